@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Re-enables pinch when this scene starts.
+/// </summary>
+public class canPinchOnStart : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		sC.noPinch = false;
+	}
+}

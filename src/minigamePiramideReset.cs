@@ -1,0 +1,70 @@
+using UnityEngine;
+
+/// <summary>
+/// Reset button of the pyramid. It works only while the puzzle is incomplete.
+/// </summary>
+public class minigamePiramideReset : MonoBehaviour {
+
+	private minigamePiramide master;
+    private int myinst;
+    private RaycastHit2D[] hit;
+    private RaycastHit2D hitter;
+    private minigamePiramideReset hitMe;
+	private bool nomore;
+	private SpriteRenderer rende;
+
+
+	void Start () {
+		master = transform.parent.GetComponent<minigamePiramide>();
+		rende = GetComponent<SpriteRenderer>();
+		// The sprite only shows as a 0.1 second press flash.
+		rende.enabled = false;
+
+		if (SYLADOR.GameKeys.Valuei(master.tokenCompletato, "value") != master.valoreCompletato) {
+
+			myinst = transform.GetInstanceID();
+			sC.cameraMain.GetComponent<TapRecognizer>().OnGesture += new GestureRecognizerTS<TapGesture>.GestureEventHandler(OnTap);
+			gC.gControl.AbbandonaScena += new gC.GuiControllerEventHandler(OnLeaveScene);
+			nomore = false;
+		}
+	}
+	
+
+	// tocco
+	public void OnTap(TapGesture gesture) {
+		if (nomore || !master.enabled || gC.overlayOps || gC.guiOps || sC.noInput) return;
+
+		// determino eventuale oggetto cliccato tra piu' oggetti affini nella stessa posizione
+		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
+		if (hit.Length == 0) return;
+		if (hit.Length > 0) hitter = hit[0];
+		foreach (RaycastHit2D h in hit) {
+			if (h.collider.renderer.sortingOrder > hitter.collider.renderer.sortingOrder) hitter = h;
+		}
+		
+		// effettuo reazione all'oggetto corrispondente
+		hitMe = hitter.transform.GetComponent<minigamePiramideReset>();
+		// Completion is checked again so a solved puzzle can't be reset.
+		if (hitMe is minigamePiramideReset && hitMe.transform.GetInstanceID() == myinst && SYLADOR.GameKeys.Valuei(master.tokenCompletato, "value") != master.valoreCompletato) {
+			// nomore blocks repeated taps until clicked clears it 0.1 seconds later.
+			nomore = true;
+			AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
+			// resetGame starts goHome, which moves every moved peg back and sets the move count to
+			// zero.
+			master.resetGame();
+			rende.enabled = true;
+			Invoke("clicked", 0.1f);
+		}
+    }
+    private void clicked() {
+        nomore = false;
+		rende.enabled = false;
+	}
+
+
+
+	public void OnLeaveScene(object source, SYLADOREvent e) {
+		sC.cameraMain.GetComponent<TapRecognizer>().OnGesture -= new GestureRecognizerTS<TapGesture>.GestureEventHandler(OnTap);
+		gC.gControl.AbbandonaScena -= new gC.GuiControllerEventHandler(OnLeaveScene);
+	}
+}
