@@ -1,7 +1,6 @@
 using SYLADOR;
 using UnityEngine;
 using System.Linq;
-using CML;
 
 public class aK : MonoBehaviour {
 

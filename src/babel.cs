@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using CML;
 
 public class babel : MonoBehaviour {
 

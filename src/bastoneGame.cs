@@ -1,5 +1,5 @@
 using UnityEngine;
-using slCommon;using Facebook.MiniJSON;
+using slCommon;
 
 /// <summary>
 /// Stick code lock: three entries are compared against the comma-separated sequenza.

@@ -20,7 +20,7 @@ public class clupAutoCloseDelayed : MonoBehaviour {
 
         void esegui() {
             if ( sC.lastSelection != null && sC.lastSelection is ente  ) {
-                (sC.lastSelection as ente).externalCloseLastCloseUp();
+                (sC.lastSelection as ente).externalCloseLastCloseUp(0f);
             }
 
             CancelInvoke();

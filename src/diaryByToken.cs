@@ -34,7 +34,7 @@ public class diaryByToken: MonoBehaviour {
 			gC.gControl.addToDiary(pagDiarioB, true);
 		}
 		// Marks the pages as given so later Starts skip them.
-		GameKeys.Set(chiaveControllo, campoControllo, "1");
+		GameKeys.Set(chiaveControllo, "1", campoControllo);
 
 		CancelInvoke("azioneDiario");
 	}

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using UDEA;
 using UnityEngine;
 using UnityEngine.UI;
-using gameSystem;
 
 /// <summary>
 /// Drives the monster body, tentacles, energy bar and hit flash; animation events on its clips call

@@ -1,4 +1,3 @@
-using UDEA;
 using UnityEngine;
 
 public class fightHelp : MonoBehaviour {

@@ -1,9 +1,8 @@
 /// Classe generale di controllo del minigioco
 
 using System;
-using UDEA;
+using static UDEA;
 using UnityEngine;
-using gameSystem;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;

@@ -201,6 +201,7 @@ public class gC : MonoBehaviour
 	mappaGetInV3.TweenCompleted -= OnInsediaMapComplete;
 	gameModeBtn.Click -= OnGameModeButton;
 	mainMenuBtn.Click -= OnMainMenuBtn;
+	exitNoSave.Click -= OnExitButtonNoSave;
 	black.TweenStarted -= operWindowPanel;
 	
     invbtn.Click += OnInvClick;
@@ -256,6 +257,7 @@ public class gC : MonoBehaviour
 	mappaGetInV3.TweenCompleted += OnInsediaMapComplete;
 	gameModeBtn.Click += OnGameModeButton;
 	mainMenuBtn.Click += OnMainMenuBtn;
+	exitNoSave.Click += OnExitButtonNoSave;
 	black.TweenStarted += operWindowPanel;
 
     // Only X is forced to the panel's current position, keeping the slide vertical. Y and Z come
@@ -456,6 +458,7 @@ public class gC : MonoBehaviour
 	mappaGetInV3.TweenCompleted -= OnInsediaMapComplete;
 	gameModeBtn.Click -= OnGameModeButton;
 	mainMenuBtn.Click -= OnMainMenuBtn;
+	exitNoSave.Click -= OnExitButtonNoSave;
 	black.TweenStarted -= operWindowPanel;
 }
   /// <summary>
@@ -1011,6 +1014,14 @@ public class gC : MonoBehaviour
 		panGuideTween.Play();
 	}	
 	public void OnGuideButton(dfControl control, dfMouseEventArgs mouseEvent) {
+		overlayOps = true;
+		panGuide.gameObject.SetActive(true);
+		panGuide.Show();
+		panGuide.Enable();
+		OnGuideIndexButton(control, mouseEvent);
+		panGuideTween.StartValue = 0.0f;
+		panGuideTween.EndValue = 1.0f;
+		panGuideTween.Play();
 	}
 	private void OnGuideTweenEnded() {
 		if(panGuide.Opacity == 0.0f) {
@@ -2738,13 +2749,13 @@ public class gC : MonoBehaviour
     tempSlotD = tempSlot.GetComponent<slot>();
     tempSlotD.id = item.data_type;
     if (norm){
-      tempSlot.GetComponent<dfPanel>().ZOrder = item.Int("zorder");
+      tempSlot.GetComponent<dfPanel>().ZOrder = item.Int("zord");
     }else{
       // Restored limbo items go to ZOrder 100, after the saved order.
       tempSlot.GetComponent<dfPanel>().ZOrder = 100;
     }
     tempSlotD.coldStart();
-    UDEA.GameKeys.Add("inventory", 1, "value");
+    if (!norm) UDEA.GameKeys.Add("inventory", 1, "value");
   }
   public void slotRemove(string val){
 	otherSlotDezoom(null);

@@ -45,7 +45,7 @@ public class glowReward : MonoBehaviour {
 			}
 		}
 		// Imposto l'aspetto secondo la difficoltà
-		reSetDifficulty(((CML)SYLADOR.GameKeys).GetFirstNodeOfType("difficulty"));
+		reSetDifficulty(SYLADOR.GameKeys.GetFirstNodeOfType("difficulty"));
 		// Mi aggiungo alla collezione di quelli a scena
 		gC.gControl.glowRewardScript.Add(this);
 	}

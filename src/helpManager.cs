@@ -18,6 +18,7 @@ public class HelpManager : MonoBehaviour {
 
     public static Hint GetHint(bool silente = false) {
         FindCurrentHint(silente);
+        s_hCurrentHint = s_hCurrentHints.FirstOrDefault();
         return s_hCurrentHint;
     }
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UDEA;
+using static UDEA;
 
 public class luceTunnel : MonoBehaviour {
 

@@ -1,5 +1,4 @@
 using Facebook;
-using ProyectoJaltetec;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using SG;//simple game!
-using aS;
 
 public class multiToken : MonoBehaviour {
 	public string[] nome;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using SYLADOR;
-using SYLADOR.GameManager;
 
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 
 using SYLADOR;
-using SYLADOR.GameManager;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DigitalRubyArktos;
 using System.Linq;
 
 /// <summary>

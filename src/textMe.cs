@@ -1,5 +1,4 @@
 using UnityEngine;
-using PDollarGestureRecognizer;
 using SYLADOR;
 
 /// <summary>

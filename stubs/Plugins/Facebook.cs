@@ -1,0 +1,47 @@
+// Stand-in for the Facebook SDK (FB, FBResult): no network; Init completes, Login reports logged in, Feed records its post.
+using System.Collections.Generic;
+
+namespace Facebook
+{
+	public delegate void InitDelegate();
+	public delegate void HideUnityDelegate(bool isGameShown);
+	public delegate void FacebookDelegate(FBResult result);
+
+	public class FBResult
+	{
+		public string Text { get; private set; }
+		public string Error { get; private set; }	// null = OK
+
+		public FBResult(string text) { Text = text; }
+		public FBResult(string text, string error) { Text = text; Error = error; }
+	}
+
+	public static class FB
+	{
+		// What one Feed call was given.
+		public class FeedPost { public string toId, link, linkName, linkCaption, picture; }
+
+		public static bool IsInitialized { get; set; }
+		public static bool IsLoggedIn { get; set; }
+		public static bool LoginAccepted = true;	// a test sets false for a cancelled login
+		public static string LoginError;	// a test sets a message for a failed login
+		public static readonly List<FeedPost> Feeds = new List<FeedPost>();
+
+		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
+		{
+			IsInitialized = true;
+			if (onInitComplete != null) onInitComplete();
+		}
+
+		public static void Login(string scope, FacebookDelegate callback)
+		{
+			IsLoggedIn = LoginError == null && LoginAccepted;
+			if (callback != null) callback(new FBResult(string.Empty, LoginError));
+		}
+
+		public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string picture = "")
+		{
+			Feeds.Add(new FeedPost { toId = toId, link = link, linkName = linkName, linkCaption = linkCaption, picture = picture });
+		}
+	}
+}

@@ -1,0 +1,28 @@
+// Stand-in for the mobile native rate-us / dialog plugin: shows nothing and answers with a set result ("later" unless a test sets it).
+using System;
+
+public enum MNDialogResult { RATED, DECLINED, LATER }
+
+public class MobileNativeRateUs
+{
+	public static MNDialogResult Answer = MNDialogResult.LATER;	// a test sets RATED or DECLINED
+	public static int Shown;	// how many times a dialog was started
+	public event Action<MNDialogResult> OnComplete;
+	public string title, message, yes, later, no, appleId, androidAppUrl;
+
+	public MobileNativeRateUs(string title, string message, string yes, string later, string no)
+	{
+		this.title = title; this.message = message; this.yes = yes; this.later = later; this.no = no;
+	}
+
+	public void SetAppleId(string appleId) { this.appleId = appleId; }
+	public void SetAndroidAppUrl(string androidAppUrl) { this.androidAppUrl = androidAppUrl; }
+
+	public void Start()
+	{
+		Shown++;
+		if (OnComplete != null) OnComplete(Answer);
+	}
+}
+
+public class MobileNativeDialog { }
