@@ -20,6 +20,6 @@ public static class saveopts {
 	// acceso dall'inspector di mainTitle; il link si legge dal file linkName
 	public static bool surveyPellaRa = false;
 	public static string pellaRalink = "";
-	public static string user = "Player";
+	public static string user;
 	public static List<string> listaUtenti = new List<string>();
 }

@@ -17,21 +17,23 @@ public class tutorPanel : MonoBehaviour {
 	public int iconeMinigioco;
 
 	GameObject blocco;
-	bool collegato;
 
-	void Awake() {
+	void Start() {
 		collega();
 	}
 
 	void OnDestroy() {
-		if (!collegato) return;
+		scollega();
+	}
+
+	void scollega() {
 		if (okBtn != null) okBtn.Click -= OnOkClick;
 		if (skipBtn != null) skipBtn.Click -= OnSkipClick;
 	}
 
+	// Subscribed again at each opening: a copy made by Instantiate starts without handlers.
 	void collega() {
-		if (collegato) return;
-		collegato = true;
+		scollega();
 		if (okBtn != null) okBtn.Click += OnOkClick;
 		if (skipBtn != null) skipBtn.Click += OnSkipClick;
 	}
@@ -44,7 +46,6 @@ public class tutorPanel : MonoBehaviour {
 	/// Texts of the OK and Skip buttons and of the box title, already translated (gC.setupGc).
 	/// </summary>
 	public void setBtnText(string ok, string skip, string title) {
-		collega();
 		if (okBtn != null) okBtn.Text = ok;
 		if (skipBtn != null) skipBtn.Text = skip;
 		if (titolo != null) titolo.Text = title;

@@ -27,6 +27,9 @@ namespace Facebook
 		public static string LoginError;	// a test sets a message for a failed login
 		public static readonly List<FeedPost> Feeds = new List<FeedPost>();
 
+		// Host.Reset restores the defaults.
+		static FB() { UnityEngine.Host.Resetting += () => { IsInitialized = IsLoggedIn = false; LoginAccepted = true; LoginError = null; Feeds.Clear(); }; }
+
 		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
 		{
 			IsInitialized = true;

@@ -10,6 +10,9 @@ public class MobileNativeRateUs
 	public event Action<MNDialogResult> OnComplete;
 	public string title, message, yes, later, no, appleId, androidAppUrl;
 
+	// Host.Reset restores the defaults.
+	static MobileNativeRateUs() { UnityEngine.Host.Resetting += () => { Answer = MNDialogResult.LATER; Shown = 0; }; }
+
 	public MobileNativeRateUs(string title, string message, string yes, string later, string no)
 	{
 		this.title = title; this.message = message; this.yes = yes; this.later = later; this.no = no;

@@ -156,6 +156,9 @@ namespace UnityEngine
 				{
 					bool shown = (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsDefined(typeof(HideInInspector), false)) || f.IsDefined(typeof(SerializeField), false);
 					Type ft = f.FieldType;
+					// Serialized arrays and lists are never null in a loaded scene: empty ones.
+					if (shown && !f.IsInitOnly && f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+						f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
 					if (!shown || f.IsInitOnly || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
 					if ((Object)f.GetValue(c) != null) continue;
 					Object blank;

@@ -4,6 +4,7 @@ using System;
 namespace UnityEngine
 {
 	// Holds its values and a playing flag; no particles are simulated (SetParticles stores what it is given).
+	[RequireComponent(typeof(ParticleSystemRenderer))]
 	public sealed class ParticleSystem : Component
 	{
 		public struct Particle
