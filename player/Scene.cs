@@ -21,6 +21,9 @@ public static class Scene
 		for (int i = 0; i < GameScenes.Length; i++) Host.RegisterScene(GameScenes[i], 20 + i, GameScene);
 	}
 
+	// A bare game scene under another name (scenes named by the data).
+	public static void Register(string name) { Host.RegisterScene(name, 30, GameScene); }
+
 	// Adds T to a new object (or to go), fills its unassigned inspector references, lets setup finish the
 	// scene's data, then activates it so that Awake sees a complete object, as in a loaded scene.
 	public static T Make<T>(string name, Transform parent, Action<T> setup = null, GameObject go = null, Action<T> pre = null) where T : Component
@@ -165,7 +168,7 @@ public static class Scene
 		go.SetActive(false);
 		AudioSource voce = go.AddComponent<AudioSource>();
 		voce.clip = new AudioClip();
-		voce.clip.length = 10f;
+		voce.clip.length = 30f;
 		Make<introPlayer>("intro", null, p =>
 		{
 			p.numeroElementi = 1;
@@ -173,6 +176,7 @@ public static class Scene
 			foreach (GameObject o in new[] { p.objPaginaLettura, p.objLetteraChiusa, p.objLetteraAperta, p.objLetteraHires, p.objBustaTerra, p.objData })
 				o.AddComponent<SpriteRenderer>();
 			p.objHandheld.AddComponent<AudioSource>();
+			p.handVideo.BlankLength = 60f;
 		}, go);
 		go.SetActive(true);
 		foreach (centerMeOnTitle c in go.GetComponentsInChildren<centerMeOnTitle>(true)) c.gameObject.SetActive(true);
@@ -216,14 +220,14 @@ public static class Scene
 		inGameMode mode = null;
 		gC g = Make<gC>("UI Root", null, c =>
 		{
+			// The slot prefab: an asset in Unity, here a kept object outside the GUI.
 			GameObject prefab = new GameObject("slotBase");
-			prefab.transform.parent = c.transform;
+			UnityEngine.Object.DontDestroyOnLoad(prefab);
 			prefab.AddComponent<dfPanel>();
 			GameObject icon = new GameObject("icona");
 			icon.transform.parent = prefab.transform;
 			icon.AddComponent<dfSprite>();
 			prefab.AddComponent<slot>();
-			prefab.SetActive(false);
 			c.slotBase = prefab.transform;
 			c.maskCongiuObj.AddComponent<dfTextureSprite>();
 			c.maskCongiuObj.AddComponent<dfTweenFloat>();

@@ -28,7 +28,7 @@ public class RayInfo {
 	/// </summary>
 	public static void Emit(Vector3 pos, Vector3 dir, float range, float range2, float intensity, Color color, Transform emitter) {
 		float len = (float)System.Math.Sqrt(dir.x * dir.x + dir.y * dir.y);
-		if (len < 0.001f || range <= 0f || intensity <= 0f) return;
+		if (len < 0.001f || !(range > 0f) || !(intensity > 0f)) return;
 		Vector2 d = new Vector2(dir.x / len, dir.y / len);
 		int n = System.Math.Min(maxPassi, (int)System.Math.Ceiling(range / passo));
 		for (int i = 0; i <= n; i++) {

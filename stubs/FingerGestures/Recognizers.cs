@@ -15,12 +15,15 @@ public static partial class FingerGestures
 	{
 		if (!active.Exists(x => ReferenceEquals(x, c))) active.Add(c);
 		Host.GesturePointer -= Route; Host.GesturePointer += Route;
+		Host.Resetting -= Clear; Host.Resetting += Clear;
 	}
 	internal static void Unregister(FingerGestureComponent c)
 	{
 		active.RemoveAll(x => ReferenceEquals(x, c));
 		if (active.Count == 0) Host.GesturePointer -= Route;
 	}
+
+	static void Clear() { down.Clear(); fingers.Clear(); active.RemoveAll(c => c == null); }
 
 	// One pass per pointer event: finger state, then detectors (so FingerUp comes before a drag's Ended), then recognizers,
 	// each in enabling order. A handler's exception is logged into Host.Errors and the others still run.
@@ -47,7 +50,7 @@ internal static class FgRun
 	internal static void Safe(Action a)
 	{
 		try { a(); }
-		catch (Exception e) { Console.Error.WriteLine(e); Host.Errors.Add(e); }
+		catch (Exception e) { Host.ReportException(e); }
 	}
 }
 

@@ -1,0 +1,97 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// A fresh engine world for each test: statics of the game back at their initial values, a temporary data folder,
+// the scenes of player/ registered.
+public static class World
+{
+	static readonly List<KeyValuePair<FieldInfo, object>> initial = new List<KeyValuePair<FieldInfo, object>>();
+
+	static World()
+	{
+		foreach (Type t in typeof(gC).Assembly.GetTypes())
+		{
+			if (t.IsGenericTypeDefinition) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) initial.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+		}
+	}
+
+	public static string Data;
+
+	// keepData: the same data folder (saves, profiles, PlayerPrefs), as a second run of the game finds it.
+	public static void Fresh(bool keepData = false)
+	{
+		Host.Reset();
+		saveme.Reset();
+		foreach (KeyValuePair<FieldInfo, object> kv in initial)
+		{
+			object v = kv.Value;
+			if (v is IList || v is IDictionary) v = Activator.CreateInstance(v.GetType());
+			kv.Key.SetValue(null, v);
+		}
+		if (!keepData) Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Data);
+		Host.SetDataPath(Data);
+		Environment.SetEnvironmentVariable("OBB_PATH", Path.Combine(Data, "obb"));
+		Scene.RegisterAll();
+	}
+
+	// A new game for profile "Test" from the resources: the loader scene, then frames until the first game scene
+	// (GameState's startscena) has loaded.
+	public static void NewGame(bool keepData = false)
+	{
+		Fresh(keepData);
+		// What the title leaves behind: its music manager, the translations and the profile.
+		Scene.Music();
+		babel.Traduzione = new CML(string.Empty);
+		babel.Traduzione.LoadFile("indicelingue", false);
+		saveopts.user = "Test";
+		Host.LoadSceneNow("loader");
+		Host.RunUntil(() => sC.started && Application.loadedLevelName != "loader", 10f);
+	}
+
+	// Enters a game scene built by the test (its entes under the "plane"), as a gate or the map would.
+	public static void Enter(string name, Action<Transform> build)
+	{
+		Host.RegisterScene(name, 90, () =>
+		{
+			GameObject plane = Scene.Sprite("plane", null);
+			plane.tag = "plane";
+			build(plane.transform);
+		});
+		Application.LoadLevel(name);
+		Host.RunUntil(() => sC.started && Application.loadedLevelName == name, 10f);
+		Host.RunSeconds(1f);
+	}
+
+	// A scene object: sprite, box collider and ente, with its GameState node (value 1 unless given).
+	public static ente Ente(Transform plane, string id, dt.tp tipo, float x, float y, int order = 1, Action<ente> setup = null)
+	{
+		if (UDEA.GameKeys.GetFirstNodeOfType(id) == null) UDEA.GameKeys.Seti(id, 1, "value");
+		GameObject go = Scene.Sprite(id, plane);
+		go.SetActive(false);
+		go.transform.localPosition = new Vector3(x, y, 0);
+		go.GetComponent<SpriteRenderer>().sortingOrder = order;
+		go.AddComponent<BoxCollider2D>();
+		ente en = Scene.Make<ente>(id, null, e =>
+		{
+			e.tipo = tipo;
+			if (setup != null) setup(e);
+		}, go, e => e.id = id);
+		go.SetActive(true);
+		return en;
+	}
+
+	public static string Save(string suffix) { return Path.Combine(Application.persistentDataPath, saveopts.user + suffix); }
+
+	public static void Tap(Component c)
+	{
+		Host.TapWorld(c.transform.position);
+		Host.RunSeconds(0.5f);
+	}
+}
