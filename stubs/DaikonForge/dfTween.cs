@@ -23,6 +23,10 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 
 	protected abstract T Lerp(T a, T b, float t);
 
+	protected dfTweenBase() { dfCopies.Made(this); }
+	// Like Unity's, a copy made by Instantiate starts without event handlers.
+	protected void Awake() { if (dfCopies.IsNewCopy(this)) { TweenStarted = null; TweenCompleted = null; } }
+
 	// Starts (or restarts) from StartValue; raises TweenStarted.
 	public void Play() { elapsed = 0f; IsPlaying = true; Apply(StartValue); dfRun.Raise(TweenStarted); }
 	// Halts where it is; no TweenCompleted.

@@ -1,5 +1,4 @@
 // Stand-in for the FingerGestures library: fingers, gesture and finger-event objects, written from the game's calls.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -24,7 +24,7 @@ public class PointCloudGesture : Gesture
 public class PointCloudRegognizer : GestureRecognizerTS<PointCloudGesture>
 {
 	public List<PointCloudGestureTemplate> Templates = new List<PointCloudGestureTemplate>();
-	public float MaxMatchDistance = 0.12f, MinStrokeSize = 10f;
+	public float MaxMatchDistance = 0.1f, MinStrokeSize = 10f;
 	public int SampleCount = 32;
 	int finger = -1;
 	readonly List<Vector2> stroke = new List<Vector2>();
