@@ -1,0 +1,688 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// In-scene jobs S2..S16 (jobs.md §2.B), each entered as the player does: a tap, a drag, a pinch, a GUI click,
+// a timer. Then the rules they rest on.
+public class SceneTests
+{
+	// World.NewGame with the loader scene's occluder kept across loads, as its noDestrpy keeps it (sC.occluder is
+	// used at every scene change), the GUI's own camera (Camera.allCameras[1] of standOutP), and the language the
+	// title sets.
+	static void NewGame()
+	{
+		Action<string> keep = n =>
+		{
+			GameObject occ = GameObject.FindWithTag("occluder");
+			if (n == "loader" && occ != null && occ.GetComponent<noDestrpy>() == null) occ.AddComponent<noDestrpy>();
+		};
+		Host.OnSceneLoaded += keep;
+		try { World.NewGame(); } finally { Host.OnSceneLoaded -= keep; }
+		new GameObject("Camera").AddComponent<Camera>().transform.parent = gC.gControl.transform;
+		sC.sysLang = "English";
+	}
+
+	// A node of the game state: "field=value" pairs.
+	static void Node(string key, params string[] fields)
+	{
+		foreach (string f in fields)
+		{
+			int i = f.IndexOf('=');
+			UDEA.GameKeys.Set(key, f.Substring(i + 1), f.Substring(0, i));
+		}
+	}
+	static int K(string key, string field = "value") { return UDEA.GameKeys.Valuei(key, field); }
+	static string V(string key, string field = "value") { return UDEA.GameKeys.Value(key, field); }
+
+	// A game scene whose art is 20 x 15 units, larger than the screen as the scenes' art is: its objects (World.Ente,
+	// 1 unit) are a twentieth of its width.
+	static void Enter(string name, Action<Transform> build)
+	{
+		World.Enter(name, plane =>
+		{
+			plane.GetComponent<SpriteRenderer>().sprite = new Sprite { bounds = new Bounds(Vector3.zero, new Vector3(20f, 15f, 0f)) };
+			build(plane);
+		});
+	}
+	// World.Ente under a short name.
+	static ente E(Transform plane, string id, dt.tp tipo, float x, float y, int order = 1, Action<ente> setup = null)
+	{
+		return World.Ente(plane, id, tipo, x, y, order, setup);
+	}
+	static Vector2 Screen(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return new Vector2(s.x, s.y);
+	}
+	// Where a finger lets go for the dragged item, drawn toccoOff above the finger, to land on c.
+	static Vector2 DropOn(Component c) { return Screen(c.transform.position - sC.screenController.toccoOff); }
+
+	// An inventory slot of the item, laid in the strip at the screen's top-left corner, as a saved game rebuilds it.
+	static slot InInventory(string id)
+	{
+		Node(id, "type=item", "value=1", "zord=" + K("inventory"));
+		UDEA.GameKeys.Add("inventory", 1);
+		gC.gControl.invScrl.Size = new Vector2(630, 63);
+		gC.gControl.inventoryCreate(UDEA.GameKeys.GetFirstNodeOfType(id));
+		slot s = Slot(id);
+		s.me.Size = new Vector2(63, 63);
+		gC.gControl.invScrl.Layout();
+		Host.Frame();
+		return s;
+	}
+	static cmlData Data(CML lista, string type, params string[] fields)
+	{
+		cmlData d = lista.AddNode(type);
+		foreach (string f in fields) d.Set(f.Substring(0, f.IndexOf('=')), f.Substring(f.IndexOf('=') + 1));
+		return d;
+	}
+	static Vector2 Centre(dfControl c) { Rect r = c.GetScreenRect(); return new Vector2(r.x + r.width / 2f, r.y + r.height / 2f); }
+
+	static slot Slot(string id) { return gC.gControl.invScrl.GetComponentsInChildren<slot>().FirstOrDefault(s => s.id == id); }
+	static string Caption() { return gC.gControl.ttx.GetComponent<dfLabel>().Text; }
+	static object Private(object o, string name)
+	{
+		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o);
+	}
+	// The scenes loaded from now on.
+	static List<string> loads;
+	static SceneTests() { Host.OnSceneLoaded += n => { if (loads != null) loads.Add(n); }; }
+	static List<string> Loads() { return loads = new List<string>(); }
+
+	[Fact]
+	public void S2_tapping_an_item_takes_it_into_the_inventory()
+	{
+		NewGame();
+		Node("chiave", "value=1", "dest=chiave_oro");
+		ente item = null;
+		Enter("Stanza_S2", p => item = E(p, "chiave", dt.tp.ITEMTAKE, 0, 0));
+		int inv = K("inventory");
+		World.Tap(item);
+		Assert.Equal(0, K("chiave"));
+		Assert.False(item.gameObject.activeSelf);
+		Assert.Equal(1, K("chiave_oro"));
+		Assert.Equal(inv + 1, K("inventory"));
+		Assert.NotNull(Slot("chiave_oro"));
+		Assert.Empty(Host.Errors);
+	}
+
+	// Children of a close-up that listen to its broadcasts.
+	class Spia : MonoBehaviour
+	{
+		public int ins, outs, pops;
+		void popUpIn() { ins++; }
+		void popUpOut() { outs++; }
+		void popped() { pops++; }
+	}
+
+	[Fact]
+	public void S3_a_tap_opens_a_close_up_and_area_chiusura_closes_it()
+	{
+		NewGame();
+		Node("cassetto", "value=1", "dest=clup_cassetto");
+		Node("clup_cassetto", "value=0");
+		ente mobile = null;
+		Spia spia = null;
+		GameObject area = null;
+		Enter("Stanza_S3", p =>
+		{
+			mobile = E(p, "cassetto", dt.tp.OBJCOMB, 0, 0);
+			ente clup = E(p, "clup_cassetto", dt.tp.soldi, 0, 0, 50);
+			spia = new GameObject("spia").AddComponent<Spia>();
+			spia.transform.parent = clup.transform;
+			area = Scene.Sprite("area_chiusura", clup.transform);
+			area.AddComponent<BoxCollider2D>();
+			area.GetComponent<SpriteRenderer>().sortingOrder = 60;
+		});
+		World.Tap(mobile);
+		Host.RunSeconds(1f);
+		Assert.Equal(1, K("clup_cassetto"));
+		Assert.Equal(1, spia.ins);
+		Assert.Equal(1, spia.pops);
+		World.Tap(area.transform);
+		Host.RunSeconds(1f);
+		Assert.Equal(0, K("clup_cassetto"));
+		Assert.Equal(1, spia.outs);
+		Assert.Null(sC.lastSelection);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S4_a_gate_goes_through_vuota_to_its_destination()
+	{
+		NewGame();
+		Scene.Register("Stanza_S4b");
+		Node("porta", "value=1", "dest=Stanza_S4b");
+		ente porta = null;
+		Enter("Stanza_S4", p => porta = E(p, "porta", dt.tp.GATE, 0, 0));
+		List<string> seen = Loads();
+		World.Tap(porta);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Stanza_S4b", 5f));
+		Assert.Equal(new[] { "vuota", "Stanza_S4b" }, seen);
+		Assert.Equal("Stanza_S4b", V("vuotadest"));
+		Assert.Empty(Host.Errors);
+	}
+
+	// "tunnel": its camera with the sway and the close, and the light coloured for the destination.
+	static void Tunnel()
+	{
+		Host.RegisterScene("tunnel", 6, () =>
+		{
+			GameObject cam = new GameObject("newCamera");
+			cam.SetActive(false);
+			cam.AddComponent<Camera>();
+			cam.AddComponent<AudioListener>();
+			Scene.Make<fineTunnel>("newCamera", null, null, cam);
+			cam.SetActive(true);
+			GameObject luce = new GameObject("luce");
+			luce.SetActive(false);
+			luce.AddComponent<Light>();
+			luce.AddComponent<luceTunnel>();
+			luce.SetActive(true);
+		});
+	}
+
+	[Fact]
+	public void S4_a_3D_gate_goes_through_the_tunnel_and_its_skip_button()
+	{
+		NewGame();
+		Tunnel();
+		Scene.Register("Stanza_S4b");
+		Node("galleria", "value=1", "dest=Stanza_S4b");
+		Node("tunneldest", "tnl_Stanza_S4b=(0.5,0.25,1)");
+		ente galleria = null;
+		Enter("Stanza_S4", p => galleria = E(p, "galleria", dt.tp.GATE, 0, 0, 1, e => e.isGate3D = true));
+		World.Tap(galleria);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "tunnel", 5f));
+		Host.RunSeconds(0.5f);
+		Assert.Equal(new Color(0.5f, 0.25f, 1f, 1f), GameObject.Find("luce").GetComponent<Light>().color);
+		Assert.False(sC.cameraMain.enabled);
+		// The clip's event shows the skip button.
+		GameObject.Find("newCamera").GetComponent<fineTunnel>().raccogliDati();
+		Host.RunSeconds(1.5f);
+		Assert.True(Host.Click(gC.gControl.skipBtn));
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Stanza_S4b", 5f));
+		Assert.True(sC.cameraMain.enabled);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S5_tapping_an_object_that_wants_an_item_shows_its_caption()
+	{
+		NewGame();
+		Node("statua", "value=1", "txttap=l000034");
+		ente statua = null;
+		Enter("Stanza_S5", p => statua = E(p, "statua", dt.tp.OBJREQ, 0, 0));
+		World.Tap(statua);
+		Assert.Equal(babel.trd("l000034"), Caption());
+		Assert.NotEqual("", Caption());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S6_an_inventory_item_dragged_onto_the_object_that_wants_it_runs_its_actions()
+	{
+		NewGame();
+		Node("serratura", "value=1", "itr=chiave", "act== porta_aperta 1,- chiave 1");
+		ente serratura = null;
+		Enter("Stanza_S6", p => serratura = E(p, "serratura", dt.tp.movingControl, 0, 0));
+		slot s = InInventory("chiave");
+		Host.Drag(0, Centre(s.me), Centre(s.me) + new Vector2(40, -40), DropOn(serratura));
+		Host.RunSeconds(0.5f);
+		Assert.Equal(1, K("porta_aperta"));
+		Assert.Equal(0, K("chiave"));
+		Assert.Null(Slot("chiave"));
+		Assert.Equal("", V("carrier"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S7_a_scene_piece_dropped_on_an_empty_container_stays_in_it()
+	{
+		NewGame();
+		Node("pezzo", "value=1", "crd=up");
+		ente pezzo = null, scatola = null;
+		Enter("Stanza_S7", p =>
+		{
+			pezzo = E(p, "pezzo", dt.tp.NA, -3, 0, 2, e => e.draggable = true);
+			scatola = E(p, "scatola", dt.tp.guiPack, 3, 0);
+		});
+		Host.Drag(0, Screen(pezzo.transform.position), Screen(Vector3.zero), DropOn(scatola));
+		Host.RunSeconds(0.5f);
+		Assert.Equal("up", V("scatola_contained"));
+		Assert.Equal("pezzo", V("scatola_contained", "bring"));
+		Assert.Equal("scatola_contained", V("pezzo", "cont"));
+		Assert.Equal(scatola.transform.localPosition, pezzo.transform.localPosition);
+		Assert.Equal("", V("carrier"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S8_a_spread_zooms_the_scene_in_a_close_out_and_not_while_pinch_is_off()
+	{
+		NewGame();
+		GameObject blocco = null;
+		Enter("Stanza_S8", p =>
+		{
+			blocco = new GameObject("blocco");
+			blocco.SetActive(false);
+			blocco.AddComponent<noPinchOnEnable>();
+		});
+		Transform scena = sC.screenController.scenaBase;
+		float fit = scena.localScale.x;
+		Vector2 c = new Vector2(600, 400);
+		Host.Pinch(c, 100, 300);
+		Host.RunSeconds(1f);
+		Assert.Equal(sC.screenController.maxscale, scena.localScale.x, 3);
+		Host.Pinch(c, 300, 100);
+		Host.RunSeconds(1f);
+		Assert.Equal(fit, scena.localScale.x, 3);
+		blocco.SetActive(true);
+		Host.Pinch(c, 100, 300);
+		Host.RunSeconds(1f);
+		Assert.Equal(fit, scena.localScale.x, 3);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S9_finding_every_hidden_object_completes_the_scene()
+	{
+		NewGame();
+		Node("Stanza_S9", "ho=ho_s9");
+		foreach (string o in new[] { "ho_a", "ho_b" })
+		{
+			Node(o, "type=ho_s9", "name=l000034", "value=0", "max=1");
+			Node("ico_" + o, "value=1", "dest=" + o);
+		}
+		// The panel's rows, as the GUI holds them (gC.Start lists them).
+		for (int i = 0; i < 2; i++) new GameObject("riga" + i).AddComponent<dfLabel>().transform.parent = gC.gControl.hScrl.transform;
+		typeof(gC).GetField("hList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gC.gControl, gC.gControl.hScrl.GetComponentsInChildren<dfLabel>());
+		ente a = null, b = null;
+		Enter("Stanza_S9", p =>
+		{
+			a = E(p, "ico_ho_a", dt.tp.SPRITEICON, -3, 0);
+			b = E(p, "ico_ho_b", dt.tp.SPRITEICON, 3, 0);
+		});
+		Assert.True(gC.gControl.hPanel.gameObject.activeSelf);
+		World.Tap(a);
+		Host.RunSeconds(1f);
+		Assert.Equal(1, K("ho_a"));
+		Assert.Equal(0, K("ho_s9_completed"));
+		World.Tap(b);
+		Host.RunSeconds(1f);
+		Assert.Equal(1, K("ho_s9_completed"));
+		Assert.False(gC.gControl.hPanel.gameObject.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S10_the_inventory_button_slides_the_panel_in_and_out()
+	{
+		NewGame();
+		Enter("Stanza_S10", p => { });
+		slot lente = InInventory("lente");
+		Host.Click(lente.me);
+		Assert.True(lente.zoomed);
+		Assert.False((bool)Private(gC.gControl, "invOpen"));
+		Host.Click(gC.gControl.invbtn);
+		Assert.True((bool)Private(gC.gControl, "invOpen"));
+		Assert.False(lente.zoomed);
+		Host.RunSeconds(1.5f);
+		Host.Click(gC.gControl.invbtn);
+		Assert.False((bool)Private(gC.gControl, "invOpen"));
+		Host.Click(gC.gControl.scrlDx);
+		Host.RunSeconds(0.5f);
+		Assert.Equal(63f, gC.gControl.invScrl.ScrollPosition.x);
+		Assert.Empty(Host.Errors);
+	}
+
+	// The combiner's slots, as the GUI holds them under combBase (gC.Start lists them).
+	static slotComb[] Combiner(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			GameObject go = new GameObject("comb" + i);
+			go.transform.parent = gC.gControl.combBase;
+			go.AddComponent<dfPanel>();
+			go.AddComponent<slotComb>().idx = i;
+		}
+		gC.combSlots = gC.gControl.combBase.GetComponentsInChildren<slotComb>();
+		return gC.combSlots;
+	}
+
+	[Fact]
+	public void S11_two_pieces_in_the_combiner_become_the_recipe_result()
+	{
+		NewGame();
+		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
+		Enter("Stanza_S11", p => { });
+		slotComb[] comb = Combiner(3);
+		slot vetro = InInventory("vetro"), cornice = InInventory("cornice");
+		Host.Click(gC.gControl.cmbbtn);
+		Assert.True(Host.GuiDrag(vetro.me, comb[0].GetComponent<dfPanel>()));
+		Assert.True(Host.GuiDrag(cornice.me, comb[1].GetComponent<dfPanel>()));
+		Assert.Same(cornice, comb[1].droppedSlot);
+		Assert.True(Host.Click(gC.gControl.cmbactbtn));
+		Host.RunSeconds(1f);
+		Assert.Equal(0, K("vetro"));
+		Assert.Equal(0, K("cornice"));
+		Assert.Equal(1, K("lente"));
+		Assert.Null(Slot("vetro"));
+		Assert.NotNull(Slot("lente"));
+		Assert.Null(comb[0].droppedSlot);
+		Assert.Empty(Host.Errors);
+	}
+
+	static bool Sparkles(ente e)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(standOutP)).Any(p => ReferenceEquals(Private(p, "eFrom"), e));
+	}
+
+	[Fact]
+	public void S12_the_hint_button_sparkles_the_object_of_the_open_hint()
+	{
+		NewGame();
+		Node("vaso_rotto", "value=0");
+		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S12", "rqr=vaso_rotto=0", "sprk=vaso", "rloc=l000034");
+		ente vaso = null;
+		Enter("Stanza_S12", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0));
+		Host.Click(gC.gControl.helpBtn);
+		Host.RunSeconds(0.5f);
+		Assert.True(Sparkles(vaso));
+		Assert.Equal(babel.trd("l000034"), Caption());
+		Assert.False(gC.gControl.helpBtn.IsEnabled);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S13_the_hint_button_comes_back_after_the_cooldown_and_a_hint_elsewhere_teleports()
+	{
+		NewGame();
+		Node("difficulty", "helpcooldown_0=2");
+		Node("vaso_rotto", "value=0");
+		Node("Stanza_S13b", "visitata=1", "isinday=0");
+		Scene.Register("Stanza_S13b");
+		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S13", "rqr=vaso_rotto=0", "sprk=vaso", "nextHintId=2");
+		Data(HelpManager.Hints, "Hint", "hId=2", "value=close", "loc=Stanza_S13b", "rqr=x=0");
+		ente vaso = null;
+		Enter("Stanza_S13", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0));
+		Host.Click(gC.gControl.helpBtn);
+		Host.RunSeconds(1f);
+		Assert.False(gC.gControl.helpBtn.IsEnabled);
+		Host.RunSeconds(1.5f);
+		Assert.True(gC.gControl.helpBtn.IsEnabled);
+		// The first hint is done: the next one is in another scene, whose picture zooms in.
+		UDEA.GameKeys.Seti("vaso_rotto", 1);
+		Host.Click(gC.gControl.helpBtn);
+		Host.RunSeconds(1.5f);
+		Assert.True(gC.helpZoomed);
+		Assert.Equal("Stanza_S13b", gC.gControl.teleButton.BackgroundSprite);
+		List<string> seen = Loads();
+		Host.Click(gC.gControl.teleButton);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Stanza_S13b", 5f));
+		Assert.Equal(new[] { "vuota", "Stanza_S13b" }, seen);
+		Assert.Equal(0, K("daystate"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S14_after_a_quiet_while_a_ring_shows_on_an_object_then_goes()
+	{
+		NewGame();
+		Node("difficulty", "suggedurata_0=1");
+		gC.gControl.ring.gameObject.AddComponent<ringAutoDesctruct>();
+		ente vaso = null;
+		Enter("Stanza_S14", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0, 1, e => e.showPersistent = true));
+		Assert.True(Host.RunUntil(() => vaso.GetComponentInChildren<ringAutoDesctruct>() != null, 16f));
+		Host.RunSeconds(3.5f);
+		Assert.Null(vaso.GetComponentInChildren<ringAutoDesctruct>());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S15_three_taps_in_a_row_on_bare_ground_crack_the_screen_for_a_while()
+	{
+		NewGame();
+		GameObject terra = null;
+		Enter("Stanza_S15", p =>
+		{
+			terra = Scene.Sprite("terra", p);
+			terra.SetActive(false);
+			terra.AddComponent<BoxCollider2D>();
+			Scene.Make<antiTap>("terra", null, a => a.durataPenale = 1f, terra);
+			terra.SetActive(true);
+		});
+		World.Tap(terra.transform);
+		World.Tap(terra.transform);
+		Assert.Equal(0, K("noinput"));
+		Host.TapWorld(terra.transform.position);
+		Assert.Equal(1, K("noinput"));
+		Assert.True(sC.noInput);
+		Host.RunSeconds(1.2f);
+		Assert.Equal(0, K("noinput"));
+		Assert.False(sC.noInput);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S16_an_action_adds_a_diary_page_and_the_diary_opens_on_it()
+	{
+		NewGame();
+		Node("quaderno", "value=1", "act=pdiario add 3");
+		ente quaderno = null;
+		Enter("Stanza_S16", p => quaderno = E(p, "quaderno", dt.tp.ITEMREQ, 0, 0));
+		World.Tap(quaderno);
+		Assert.Contains("3", V("diaryelems").Split(','));
+		// The diary's fade, as the GUI binds it to the panel.
+		dfTweenFloat fade = gC.gControl.diaryTwn;
+		fade.Target = gC.gControl.panDiary;
+		fade.PropertyName = "Opacity";
+		fade.EndValue = 1f;
+		Host.Click(gC.gControl.diaryBtn);
+		Host.RunSeconds(1.5f);
+		Assert.True(gC.gControl.panDiary.gameObject.activeSelf);
+		Assert.Equal(0, K("diaryelems", "poz"));
+		Assert.True(gC.overlayOps);
+		Assert.Empty(Host.Errors);
+	}
+
+	// ---- rules ----
+
+	[Fact]
+	public void Rules_action_verbs_of_an_object_and_a_broken_list_stopping()
+	{
+		NewGame();
+		Node("monete", "value=1");
+		Node("candele", "value=3");
+		Node("porta", "value=0", "dsc=x");
+		Node("cesto", "value=1", "act=+ monete 2,- candele 1,= porta 5,mfield porta@txt a#b@c,mfield porta@dsc *,itm rim sasso");
+		Node("leva", "value=1", "act== uno 1,rotto,= due 1");
+		ente cesto = null, leva = null;
+		Enter("Stanza_R1", p =>
+		{
+			cesto = E(p, "cesto", dt.tp.ITEMREQ, -3, 0);
+			leva = E(p, "leva", dt.tp.ITEMREQ, 3, 0);
+		});
+		InInventory("sasso");
+		World.Tap(cesto);
+		Assert.Equal(new[] { 3, 2, 5, 0 }, new[] { K("monete"), K("candele"), K("porta"), K("sasso") });
+		Assert.Equal("a b,c", V("porta", "txt"));
+		Assert.Equal("", V("porta", "dsc"));
+		Assert.Null(Slot("sasso"));
+		World.Tap(leva);
+		Assert.Equal(1, K("uno"));
+		Assert.Equal(0, K("due"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Rules_key_conditions_bare_key_at_least_n_tap_requirement_and_alternative_text()
+	{
+		NewGame();
+		Node("cofanetto", "value=1", "dest=anello", "brqr=chiavetta,leva=2", "txt=l000261");
+		Node("leggio", "value=1", "trqr=luce", "tact== letto 1");
+		Node("uscio", "value=1", "itr=chiave", "txt=l000602", "txtalt=l000603", "txalrq=lume");
+		ente cofanetto = null, leggio = null, uscio = null;
+		Enter("Stanza_R2", p =>
+		{
+			cofanetto = E(p, "cofanetto", dt.tp.ITEMTAKE, -4, 0);
+			leggio = E(p, "leggio", dt.tp.NA, 0, 0);
+			uscio = E(p, "uscio", dt.tp.ITEMREQ, 4, 0);
+		});
+		World.Tap(cofanetto);
+		Assert.Equal("l000261", Caption());
+		Node("chiavetta", "value=1");
+		World.Tap(cofanetto);
+		Assert.Equal(0, K("anello"));
+		Node("leva", "value=3");
+		World.Tap(cofanetto);
+		Assert.Equal(1, K("anello"));
+		World.Tap(leggio);
+		Assert.Equal(0, K("letto"));
+		Node("luce", "value=1");
+		World.Tap(leggio);
+		Assert.Equal(1, K("letto"));
+		World.Tap(uscio);
+		Assert.Equal("l000603", Caption());
+		Node("lume", "value=1");
+		World.Tap(uscio);
+		Assert.Equal("l000602", Caption());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Rules_a_wrong_item_dropped_goes_back_and_a_listed_one_is_left_there()
+	{
+		NewGame();
+		Node("serratura", "value=1", "itr=chiave", "actfail=+ tentativi 1", "txtfail=l000604");
+		Node("altare", "value=1", "itr=calice,sasso");
+		ente serratura = null, altare = null;
+		Enter("Stanza_R3", p =>
+		{
+			serratura = E(p, "serratura", dt.tp.movingControl, -3, 0);
+			altare = E(p, "altare", dt.tp.ingranaggio, 3, 0);
+		});
+		slot sasso = InInventory("sasso");
+		Host.Drag(0, Centre(sasso.me), Centre(sasso.me) + new Vector2(40, -40), DropOn(serratura));
+		Host.RunSeconds(0.5f);
+		Assert.Equal(1, K("sasso"));
+		Assert.NotNull(Slot("sasso"));
+		Assert.False(sasso.isDrag);
+		Assert.Same(sasso.transform, sasso.icnTrsn.parent);
+		Assert.Equal("", V("carrier"));
+		Assert.Equal(1, K("tentativi"));
+		Assert.Equal("l000604", Caption());
+		Host.Drag(0, Centre(sasso.me), Centre(sasso.me) + new Vector2(40, -40), DropOn(altare));
+		Host.RunSeconds(0.5f);
+		Assert.Equal(1, K("sasso_dropped"));
+		Assert.Equal(0, K("sasso"));
+		Assert.Null(Slot("sasso"));
+		Assert.Empty(Host.Errors);
+	}
+
+	class Mosaico : MonoBehaviour
+	{
+		public ente[] scambiati;
+		void swapDone(ente[] e) { scambiati = e; }
+	}
+
+	[Fact]
+	public void Rules_scene_pieces_swap_places_and_an_occupied_container_sends_one_back()
+	{
+		NewGame();
+		Node("tessera_b", "value=1", "itr=tessera_a");
+		Node("scatola_contained", "value=up");
+		Node("pezzo", "value=1", "crd=up");
+		ente a = null, b = null, pezzo = null, scatola = null;
+		Mosaico m = null;
+		Enter("Stanza_R4", p =>
+		{
+			m = new GameObject("mosaico").AddComponent<Mosaico>();
+			m.transform.parent = p;
+			a = E(p, "tessera_a", dt.tp.rotswap, -3, 2, 2, e => e.draggable = true);
+			b = E(p, "tessera_b", dt.tp.rotswap, 3, 2);
+			a.transform.parent = m.transform;
+			b.transform.parent = m.transform;
+			pezzo = E(p, "pezzo", dt.tp.NA, -3, -3, 2, e => e.draggable = true);
+			scatola = E(p, "scatola", dt.tp.guiPack, 3, -3);
+		});
+		Vector3 pa = a.transform.localPosition, pb = b.transform.localPosition, pp = pezzo.transform.localPosition;
+		Host.Drag(0, Screen(a.transform.position), Screen(Vector3.zero), DropOn(b));
+		Host.RunSeconds(1f);
+		Assert.Equal((Vector2)pb, (Vector2)a.transform.localPosition);
+		Assert.Equal((Vector2)pa, (Vector2)b.transform.localPosition);
+		Assert.Equal(new[] { a, b }, m.scambiati);
+		Host.Drag(0, Screen(pezzo.transform.position), Screen(Vector3.zero), DropOn(scatola));
+		Host.RunSeconds(1f);
+		Assert.Equal((Vector2)pp, (Vector2)pezzo.transform.localPosition);
+		Assert.Equal("", V("pezzo", "cont"));
+		Assert.Equal("", V("carrier"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Rules_an_empty_inventory_and_a_pair_that_is_no_recipe()
+	{
+		NewGame();
+		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
+		Node("cesto", "value=1", "act=itm rim sasso");
+		Node("mela", "value=1", "dest=mela_item");
+		ente cesto = null, mela = null;
+		Enter("Stanza_R5", p =>
+		{
+			cesto = E(p, "cesto", dt.tp.ITEMREQ, -3, 0);
+			mela = E(p, "mela", dt.tp.ITEMTAKE, 3, 0);
+		});
+		slotComb[] comb = Combiner(2);
+		World.Tap(cesto);
+		Assert.Equal(0, K("sasso"));
+		World.Tap(mela);
+		Assert.Equal(0, K("mela_item", "zord"));
+		Assert.Equal(1, K("inventory"));
+		slot vetro = InInventory("vetro");
+		Host.Click(gC.gControl.cmbbtn);
+		Assert.False(Host.Click(gC.gControl.cmbactbtn));
+		Assert.True(Host.GuiDrag(Slot("mela_item").me, comb[0].GetComponent<dfPanel>()));
+		Assert.True(Host.GuiDrag(vetro.me, comb[1].GetComponent<dfPanel>()));
+		Assert.True(Host.Click(gC.gControl.cmbactbtn));
+		Host.RunSeconds(1f);
+		Assert.Null(comb[0].droppedSlot);
+		Assert.Equal(new[] { 1, 1, 0 }, new[] { K("mela_item"), K("vetro"), K("lente") });
+		Assert.Same(vetro.transform, vetro.icnTrsn.parent);
+		Assert.True(gC.gControl.cmbbtn.IsVisible);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Rules_hints_in_a_hidden_object_scene_pair_then_question_marks_then_the_back_button()
+	{
+		NewGame();
+		Node("difficulty", "helpcooldown_0=0.5");
+		Node("Stanza_R6", "ho=ho_r6", "hlp=forbici>nastro");
+		ente forbici = null, nastro = null, domanda = null;
+		Enter("Stanza_R6", p =>
+		{
+			forbici = E(p, "forbici", dt.tp.NA, -4, 0);
+			nastro = E(p, "nastro", dt.tp.NA, 0, 0);
+			domanda = E(p, "domanda", dt.tp.questionmark, 4, 0);
+		});
+		Host.Click(gC.gControl.helpBtn);
+		Host.RunSeconds(1f);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(standOutP)),
+			o => ReferenceEquals(Private(o, "eFrom"), forbici) && ReferenceEquals(Private(o, "eTo"), nastro));
+		UDEA.GameKeys.Seti("nastro", 0);
+		Host.Click(gC.gControl.helpBtn);
+		Host.RunSeconds(1f);
+		Assert.True(Sparkles(domanda));
+		UDEA.GameKeys.Seti("domanda", 0);
+		gC.gControl.backBtn.Opacity = 1f;
+		Host.Click(gC.gControl.helpBtn);
+		Host.RunSeconds(4f);
+		Assert.Equal(0.05f, gC.gControl.backBtn.Opacity);
+		Assert.True(gC.gControl.helpBtn.IsEnabled);
+		Assert.Empty(Host.Errors);
+	}
+}
