@@ -201,9 +201,10 @@ public static class Scene
 		{
 			GameObject occ = Sprite("occluder", null);
 			occ.tag = "occluder";
+			occ.AddComponent<noDestrpy>();
 		}
-		if (gC.gControl == null) Gui();
 		if (sC.screenController == null) MainCamera();
+		if (gC.gControl == null) Gui();
 	}
 
 	public static gC Gui()
@@ -217,6 +218,10 @@ public static class Scene
 			p.AddComponent<dfPanel>();
 		}
 		root.AddComponent<ParticleSystem>();
+		// The GUI's own camera, Camera.allCameras[1] after the scene camera.
+		GameObject guiCam = new GameObject("Camera");
+		guiCam.transform.parent = root.transform;
+		root.AddComponent<dfGUIManager>().RenderCamera = guiCam.AddComponent<Camera>();
 		inGameMode mode = null;
 		gC g = Make<gC>("UI Root", null, c =>
 		{
@@ -235,6 +240,9 @@ public static class Scene
 			c.braccioPlayer.AddComponent<dfTweenFloat>();
 		}, root, c => mode = c.gestGameMode = Make<inGameMode>("UI Root", null, null, root));
 		Make<partTravel>("UI Root", null, null, root);
+		// A game scene's own antiTap registers itself with gC in its Awake: no inspector reference.
+		g.antiTapScript.gameObject.SetActive(false);
+		g.antiTapScript = null;
 		root.SetActive(true);
 		return g;
 	}
@@ -250,7 +258,7 @@ public static class Scene
 		go.AddComponent<FingerDownDetector>();
 		go.AddComponent<FingerUpDetector>();
 		Make<suggeRandom>("Main Camera", null, null, go);
-		sC s = Make<sC>("Main Camera", null, null, go);
+		sC s = Make<sC>("Main Camera", null, null, go, c => c.suggeHandler = go.GetComponent<suggeRandom>());
 		Make<eC>("Main Camera", null, null, go);
 		go.SetActive(true);
 		return s;

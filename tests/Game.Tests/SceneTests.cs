@@ -9,22 +9,6 @@ using Xunit;
 // a timer. Then the rules they rest on.
 public class SceneTests
 {
-	// World.NewGame with the loader scene's occluder kept across loads, as its noDestrpy keeps it (sC.occluder is
-	// used at every scene change), the GUI's own camera (Camera.allCameras[1] of standOutP), and the language the
-	// title sets.
-	static void NewGame()
-	{
-		Action<string> keep = n =>
-		{
-			GameObject occ = GameObject.FindWithTag("occluder");
-			if (n == "loader" && occ != null && occ.GetComponent<noDestrpy>() == null) occ.AddComponent<noDestrpy>();
-		};
-		Host.OnSceneLoaded += keep;
-		try { World.NewGame(); } finally { Host.OnSceneLoaded -= keep; }
-		new GameObject("Camera").AddComponent<Camera>().transform.parent = gC.gControl.transform;
-		sC.sysLang = "English";
-	}
-
 	// A node of the game state: "field=value" pairs.
 	static void Node(string key, params string[] fields)
 	{
@@ -95,7 +79,7 @@ public class SceneTests
 	[Fact]
 	public void S2_tapping_an_item_takes_it_into_the_inventory()
 	{
-		NewGame();
+		World.NewGame();
 		Node("chiave", "value=1", "dest=chiave_oro");
 		ente item = null;
 		Enter("Stanza_S2", p => item = E(p, "chiave", dt.tp.ITEMTAKE, 0, 0));
@@ -121,7 +105,7 @@ public class SceneTests
 	[Fact]
 	public void S3_a_tap_opens_a_close_up_and_area_chiusura_closes_it()
 	{
-		NewGame();
+		World.NewGame();
 		Node("cassetto", "value=1", "dest=clup_cassetto");
 		Node("clup_cassetto", "value=0");
 		ente mobile = null;
@@ -153,7 +137,7 @@ public class SceneTests
 	[Fact]
 	public void S4_a_gate_goes_through_vuota_to_its_destination()
 	{
-		NewGame();
+		World.NewGame();
 		Scene.Register("Stanza_S4b");
 		Node("porta", "value=1", "dest=Stanza_S4b");
 		ente porta = null;
@@ -188,7 +172,7 @@ public class SceneTests
 	[Fact]
 	public void S4_a_3D_gate_goes_through_the_tunnel_and_its_skip_button()
 	{
-		NewGame();
+		World.NewGame();
 		Tunnel();
 		Scene.Register("Stanza_S4b");
 		Node("galleria", "value=1", "dest=Stanza_S4b");
@@ -212,7 +196,7 @@ public class SceneTests
 	[Fact]
 	public void S5_tapping_an_object_that_wants_an_item_shows_its_caption()
 	{
-		NewGame();
+		World.NewGame();
 		Node("statua", "value=1", "txttap=l000034");
 		ente statua = null;
 		Enter("Stanza_S5", p => statua = E(p, "statua", dt.tp.OBJREQ, 0, 0));
@@ -225,7 +209,7 @@ public class SceneTests
 	[Fact]
 	public void S6_an_inventory_item_dragged_onto_the_object_that_wants_it_runs_its_actions()
 	{
-		NewGame();
+		World.NewGame();
 		Node("serratura", "value=1", "itr=chiave", "act== porta_aperta 1,- chiave 1");
 		ente serratura = null;
 		Enter("Stanza_S6", p => serratura = E(p, "serratura", dt.tp.movingControl, 0, 0));
@@ -242,7 +226,7 @@ public class SceneTests
 	[Fact]
 	public void S7_a_scene_piece_dropped_on_an_empty_container_stays_in_it()
 	{
-		NewGame();
+		World.NewGame();
 		Node("pezzo", "value=1", "crd=up");
 		ente pezzo = null, scatola = null;
 		Enter("Stanza_S7", p =>
@@ -263,7 +247,7 @@ public class SceneTests
 	[Fact]
 	public void S8_a_spread_zooms_the_scene_in_a_close_out_and_not_while_pinch_is_off()
 	{
-		NewGame();
+		World.NewGame();
 		GameObject blocco = null;
 		Enter("Stanza_S8", p =>
 		{
@@ -290,7 +274,7 @@ public class SceneTests
 	[Fact]
 	public void S9_finding_every_hidden_object_completes_the_scene()
 	{
-		NewGame();
+		World.NewGame();
 		Node("Stanza_S9", "ho=ho_s9");
 		foreach (string o in new[] { "ho_a", "ho_b" })
 		{
@@ -321,7 +305,7 @@ public class SceneTests
 	[Fact]
 	public void S10_the_inventory_button_slides_the_panel_in_and_out()
 	{
-		NewGame();
+		World.NewGame();
 		Enter("Stanza_S10", p => { });
 		slot lente = InInventory("lente");
 		Host.Click(lente.me);
@@ -356,7 +340,7 @@ public class SceneTests
 	[Fact]
 	public void S11_two_pieces_in_the_combiner_become_the_recipe_result()
 	{
-		NewGame();
+		World.NewGame();
 		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
 		Enter("Stanza_S11", p => { });
 		slotComb[] comb = Combiner(3);
@@ -384,7 +368,7 @@ public class SceneTests
 	[Fact]
 	public void S12_the_hint_button_sparkles_the_object_of_the_open_hint()
 	{
-		NewGame();
+		World.NewGame();
 		Node("vaso_rotto", "value=0");
 		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S12", "rqr=vaso_rotto=0", "sprk=vaso", "rloc=l000034");
 		ente vaso = null;
@@ -400,7 +384,7 @@ public class SceneTests
 	[Fact]
 	public void S13_the_hint_button_comes_back_after_the_cooldown_and_a_hint_elsewhere_teleports()
 	{
-		NewGame();
+		World.NewGame();
 		Node("difficulty", "helpcooldown_0=2");
 		Node("vaso_rotto", "value=0");
 		Node("Stanza_S13b", "visitata=1", "isinday=0");
@@ -431,7 +415,7 @@ public class SceneTests
 	[Fact]
 	public void S14_after_a_quiet_while_a_ring_shows_on_an_object_then_goes()
 	{
-		NewGame();
+		World.NewGame();
 		Node("difficulty", "suggedurata_0=1");
 		gC.gControl.ring.gameObject.AddComponent<ringAutoDesctruct>();
 		ente vaso = null;
@@ -445,7 +429,7 @@ public class SceneTests
 	[Fact]
 	public void S15_three_taps_in_a_row_on_bare_ground_crack_the_screen_for_a_while()
 	{
-		NewGame();
+		World.NewGame();
 		GameObject terra = null;
 		Enter("Stanza_S15", p =>
 		{
@@ -470,7 +454,7 @@ public class SceneTests
 	[Fact]
 	public void S16_an_action_adds_a_diary_page_and_the_diary_opens_on_it()
 	{
-		NewGame();
+		World.NewGame();
 		Node("quaderno", "value=1", "act=pdiario add 3");
 		ente quaderno = null;
 		Enter("Stanza_S16", p => quaderno = E(p, "quaderno", dt.tp.ITEMREQ, 0, 0));
@@ -494,7 +478,7 @@ public class SceneTests
 	[Fact]
 	public void Rules_action_verbs_of_an_object_and_a_broken_list_stopping()
 	{
-		NewGame();
+		World.NewGame();
 		Node("monete", "value=1");
 		Node("candele", "value=3");
 		Node("porta", "value=0", "dsc=x");
@@ -521,7 +505,7 @@ public class SceneTests
 	[Fact]
 	public void Rules_key_conditions_bare_key_at_least_n_tap_requirement_and_alternative_text()
 	{
-		NewGame();
+		World.NewGame();
 		Node("cofanetto", "value=1", "dest=anello", "brqr=chiavetta,leva=2", "txt=l000261");
 		Node("leggio", "value=1", "trqr=luce", "tact== letto 1");
 		Node("uscio", "value=1", "itr=chiave", "txt=l000602", "txtalt=l000603", "txalrq=lume");
@@ -556,7 +540,7 @@ public class SceneTests
 	[Fact]
 	public void Rules_a_wrong_item_dropped_goes_back_and_a_listed_one_is_left_there()
 	{
-		NewGame();
+		World.NewGame();
 		Node("serratura", "value=1", "itr=chiave", "actfail=+ tentativi 1", "txtfail=l000604");
 		Node("altare", "value=1", "itr=calice,sasso");
 		ente serratura = null, altare = null;
@@ -592,7 +576,7 @@ public class SceneTests
 	[Fact]
 	public void Rules_scene_pieces_swap_places_and_an_occupied_container_sends_one_back()
 	{
-		NewGame();
+		World.NewGame();
 		Node("tessera_b", "value=1", "itr=tessera_a");
 		Node("scatola_contained", "value=up");
 		Node("pezzo", "value=1", "crd=up");
@@ -626,7 +610,7 @@ public class SceneTests
 	[Fact]
 	public void Rules_an_empty_inventory_and_a_pair_that_is_no_recipe()
 	{
-		NewGame();
+		World.NewGame();
 		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
 		Node("cesto", "value=1", "act=itm rim sasso");
 		Node("mela", "value=1", "dest=mela_item");
@@ -659,7 +643,7 @@ public class SceneTests
 	[Fact]
 	public void Rules_hints_in_a_hidden_object_scene_pair_then_question_marks_then_the_back_button()
 	{
-		NewGame();
+		World.NewGame();
 		Node("difficulty", "helpcooldown_0=0.5");
 		Node("Stanza_R6", "ho=ho_r6", "hlp=forbici>nastro");
 		ente forbici = null, nastro = null, domanda = null;

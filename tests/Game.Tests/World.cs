@@ -47,12 +47,14 @@ public static class World
 	{
 		Fresh(keepData);
 		// What the title leaves behind: its music manager, the translations and the profile.
-		Scene.Music();
+		Scene.Music().beginPlay();
 		babel.Traduzione = new CML(string.Empty);
 		babel.Traduzione.LoadFile("indicelingue", false);
 		saveopts.user = "Test";
 		Host.LoadSceneNow("loader");
 		Host.RunUntil(() => sC.started && Application.loadedLevelName != "loader", 10f);
+		// The loader reads the language from the profile's prefs, which the title writes.
+		sC.sysLang = "English";
 	}
 
 	// Enters a game scene built by the test (its entes under the "plane"), as a gate or the map would.
