@@ -98,9 +98,8 @@ public static class Scene
 	{
 		GameObject go = new GameObject("managerMusica");
 		go.SetActive(false);
-		go.AddComponent<AudioSource>();
-		go.AddComponent<AudioSource>();
-		go.AddComponent<AudioSource>();
+		// Music channels loop; musicManager keeps the last one, for comments, to one play.
+		for (int i = 0; i < 3; i++) go.AddComponent<AudioSource>().loop = true;
 		Make<musicManager>("managerMusica", null, m =>
 		{
 			m.clips = new musicManager.brani[4];
@@ -258,7 +257,11 @@ public static class Scene
 		go.AddComponent<FingerDownDetector>();
 		go.AddComponent<FingerUpDetector>();
 		Make<suggeRandom>("Main Camera", null, null, go);
-		sC s = Make<sC>("Main Camera", null, null, go, c => c.suggeHandler = go.GetComponent<suggeRandom>());
+		sC s = Make<sC>("Main Camera", null, null, go, c =>
+		{
+			c.suggeHandler = go.GetComponent<suggeRandom>();
+			c.DefaultLanguage = SystemLanguage.English;
+		});
 		Make<eC>("Main Camera", null, null, go);
 		go.SetActive(true);
 		return s;

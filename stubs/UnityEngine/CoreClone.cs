@@ -159,6 +159,8 @@ namespace UnityEngine
 					// Serialized arrays and lists are never null in a loaded scene: empty ones.
 					if (shown && !f.IsInitOnly && f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
 						f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+					// Nor are serialized strings: empty ones.
+					if (shown && !f.IsInitOnly && ft == typeof(string) && f.GetValue(c) == null) f.SetValue(c, string.Empty);
 					if (!shown || f.IsInitOnly || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
 					if ((Object)f.GetValue(c) != null) continue;
 					Object blank;

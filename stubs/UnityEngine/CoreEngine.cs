@@ -518,6 +518,7 @@ namespace UnityEngine
 				if (m != null && Call(c, m, null) is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
 			}
 			Tick(i => i.fixedUpdate);
+			Physics2D.StepTriggers();
 			Tick(i => i.update);
 			ResumeRoutines(false);
 			RunInvokes();

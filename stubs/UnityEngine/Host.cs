@@ -64,7 +64,7 @@ namespace UnityEngine
 
 		// Blank objects for the component's unassigned public / [SerializeField] engine-object fields
 		// ([HideInInspector] ones stay as they are): components, GameObjects and Transforms on new child objects
-		// named after the field, other objects new and named after the field; arrays and lists stay as they are.
+		// named after the field, other objects new and named after the field; null arrays, lists and strings become empty ones.
 		public static T FillInspector<T>(T c) where T : Component
 		{
 			Engine.FillInspector(c);

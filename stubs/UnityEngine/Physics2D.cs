@@ -99,6 +99,37 @@ namespace UnityEngine
 	{
 		public const int AllLayers = -1;
 
+		static Physics2D() { Host.Resetting += () => touching.Clear(); }
+
+		// Trigger messages, once per frame after FixedUpdate: two live colliders of different objects, one of them a
+		// trigger and a Rigidbody2D on either object (Unity's rule), get OnTriggerEnter2D when their shapes start to
+		// overlap, OnTriggerStay2D while they do and OnTriggerExit2D when they part; each side is sent the other.
+		static List<KeyValuePair<Collider2D, Collider2D>> touching = new List<KeyValuePair<Collider2D, Collider2D>>();
+		internal static void StepTriggers()
+		{
+			List<Collider2D> all = Colliders(AllLayers);
+			List<KeyValuePair<Collider2D, Collider2D>> now = new List<KeyValuePair<Collider2D, Collider2D>>();
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider2D a = all[i], b = all[j];
+					if (!a.isTrigger && !b.isTrigger || a.gameObject == b.gameObject) continue;
+					if (a.GetComponent<Rigidbody2D>() == null && b.GetComponent<Rigidbody2D>() == null) continue;
+					if (Overlap(a.WorldShape(), b.WorldShape())) now.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
+				}
+			List<KeyValuePair<Collider2D, Collider2D>> before = touching;
+			touching = now;
+			foreach (KeyValuePair<Collider2D, Collider2D> p in now)
+				Touch(p, before.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+			foreach (KeyValuePair<Collider2D, Collider2D> p in before)
+				if (!now.Contains(p) && p.Key != null && p.Value != null) Touch(p, "OnTriggerExit2D");
+		}
+		static void Touch(KeyValuePair<Collider2D, Collider2D> p, string message)
+		{
+			p.Key.gameObject.SendMessage(message, p.Value, SendMessageOptions.DontRequireReceiver);
+			if (p.Value != null && p.Key != null) p.Value.gameObject.SendMessage(message, p.Key, SendMessageOptions.DontRequireReceiver);
+		}
+
 		// Live colliders on the mask's layers, in creation order of their objects (then of the components).
 		static List<Collider2D> Colliders(int layerMask)
 		{

@@ -10,14 +10,6 @@ using Xunit;
 public class SceneTests
 {
 	// A node of the game state: "field=value" pairs.
-	static void Node(string key, params string[] fields)
-	{
-		foreach (string f in fields)
-		{
-			int i = f.IndexOf('=');
-			UDEA.GameKeys.Set(key, f.Substring(i + 1), f.Substring(0, i));
-		}
-	}
 	static int K(string key, string field = "value") { return UDEA.GameKeys.Valuei(key, field); }
 	static string V(string key, string field = "value") { return UDEA.GameKeys.Value(key, field); }
 
@@ -47,7 +39,7 @@ public class SceneTests
 	// An inventory slot of the item, laid in the strip at the screen's top-left corner, as a saved game rebuilds it.
 	static slot InInventory(string id)
 	{
-		Node(id, "type=item", "value=1", "zord=" + K("inventory"));
+		World.Node(id, "type=item", "value=1", "zord=" + K("inventory"));
 		UDEA.GameKeys.Add("inventory", 1);
 		gC.gControl.invScrl.Size = new Vector2(630, 63);
 		gC.gControl.inventoryCreate(UDEA.GameKeys.GetFirstNodeOfType(id));
@@ -80,7 +72,7 @@ public class SceneTests
 	public void S2_tapping_an_item_takes_it_into_the_inventory()
 	{
 		World.NewGame();
-		Node("chiave", "value=1", "dest=chiave_oro");
+		World.Node("chiave", "value=1", "dest=chiave_oro");
 		ente item = null;
 		Enter("Stanza_S2", p => item = E(p, "chiave", dt.tp.ITEMTAKE, 0, 0));
 		int inv = K("inventory");
@@ -106,8 +98,8 @@ public class SceneTests
 	public void S3_a_tap_opens_a_close_up_and_area_chiusura_closes_it()
 	{
 		World.NewGame();
-		Node("cassetto", "value=1", "dest=clup_cassetto");
-		Node("clup_cassetto", "value=0");
+		World.Node("cassetto", "value=1", "dest=clup_cassetto");
+		World.Node("clup_cassetto", "value=0");
 		ente mobile = null;
 		Spia spia = null;
 		GameObject area = null;
@@ -139,7 +131,7 @@ public class SceneTests
 	{
 		World.NewGame();
 		Scene.Register("Stanza_S4b");
-		Node("porta", "value=1", "dest=Stanza_S4b");
+		World.Node("porta", "value=1", "dest=Stanza_S4b");
 		ente porta = null;
 		Enter("Stanza_S4", p => porta = E(p, "porta", dt.tp.GATE, 0, 0));
 		List<string> seen = Loads();
@@ -175,8 +167,8 @@ public class SceneTests
 		World.NewGame();
 		Tunnel();
 		Scene.Register("Stanza_S4b");
-		Node("galleria", "value=1", "dest=Stanza_S4b");
-		Node("tunneldest", "tnl_Stanza_S4b=(0.5,0.25,1)");
+		World.Node("galleria", "value=1", "dest=Stanza_S4b");
+		World.Node("tunneldest", "tnl_Stanza_S4b=(0.5,0.25,1)");
 		ente galleria = null;
 		Enter("Stanza_S4", p => galleria = E(p, "galleria", dt.tp.GATE, 0, 0, 1, e => e.isGate3D = true));
 		World.Tap(galleria);
@@ -197,7 +189,7 @@ public class SceneTests
 	public void S5_tapping_an_object_that_wants_an_item_shows_its_caption()
 	{
 		World.NewGame();
-		Node("statua", "value=1", "txttap=l000034");
+		World.Node("statua", "value=1", "txttap=l000034");
 		ente statua = null;
 		Enter("Stanza_S5", p => statua = E(p, "statua", dt.tp.OBJREQ, 0, 0));
 		World.Tap(statua);
@@ -210,7 +202,7 @@ public class SceneTests
 	public void S6_an_inventory_item_dragged_onto_the_object_that_wants_it_runs_its_actions()
 	{
 		World.NewGame();
-		Node("serratura", "value=1", "itr=chiave", "act== porta_aperta 1,- chiave 1");
+		World.Node("serratura", "value=1", "itr=chiave", "act== porta_aperta 1,- chiave 1");
 		ente serratura = null;
 		Enter("Stanza_S6", p => serratura = E(p, "serratura", dt.tp.movingControl, 0, 0));
 		slot s = InInventory("chiave");
@@ -227,7 +219,7 @@ public class SceneTests
 	public void S7_a_scene_piece_dropped_on_an_empty_container_stays_in_it()
 	{
 		World.NewGame();
-		Node("pezzo", "value=1", "crd=up");
+		World.Node("pezzo", "value=1", "crd=up");
 		ente pezzo = null, scatola = null;
 		Enter("Stanza_S7", p =>
 		{
@@ -275,11 +267,11 @@ public class SceneTests
 	public void S9_finding_every_hidden_object_completes_the_scene()
 	{
 		World.NewGame();
-		Node("Stanza_S9", "ho=ho_s9");
+		World.Node("Stanza_S9", "ho=ho_s9");
 		foreach (string o in new[] { "ho_a", "ho_b" })
 		{
-			Node(o, "type=ho_s9", "name=l000034", "value=0", "max=1");
-			Node("ico_" + o, "value=1", "dest=" + o);
+			World.Node(o, "type=ho_s9", "name=l000034", "value=0", "max=1");
+			World.Node("ico_" + o, "value=1", "dest=" + o);
 		}
 		// The panel's rows, as the GUI holds them (gC.Start lists them).
 		for (int i = 0; i < 2; i++) new GameObject("riga" + i).AddComponent<dfLabel>().transform.parent = gC.gControl.hScrl.transform;
@@ -369,7 +361,7 @@ public class SceneTests
 	public void S12_the_hint_button_sparkles_the_object_of_the_open_hint()
 	{
 		World.NewGame();
-		Node("vaso_rotto", "value=0");
+		World.Node("vaso_rotto", "value=0");
 		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S12", "rqr=vaso_rotto=0", "sprk=vaso", "rloc=l000034");
 		ente vaso = null;
 		Enter("Stanza_S12", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0));
@@ -385,9 +377,9 @@ public class SceneTests
 	public void S13_the_hint_button_comes_back_after_the_cooldown_and_a_hint_elsewhere_teleports()
 	{
 		World.NewGame();
-		Node("difficulty", "helpcooldown_0=2");
-		Node("vaso_rotto", "value=0");
-		Node("Stanza_S13b", "visitata=1", "isinday=0");
+		World.Node("difficulty", "helpcooldown_0=2");
+		World.Node("vaso_rotto", "value=0");
+		World.Node("Stanza_S13b", "visitata=1", "isinday=0");
 		Scene.Register("Stanza_S13b");
 		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S13", "rqr=vaso_rotto=0", "sprk=vaso", "nextHintId=2");
 		Data(HelpManager.Hints, "Hint", "hId=2", "value=close", "loc=Stanza_S13b", "rqr=x=0");
@@ -416,7 +408,7 @@ public class SceneTests
 	public void S14_after_a_quiet_while_a_ring_shows_on_an_object_then_goes()
 	{
 		World.NewGame();
-		Node("difficulty", "suggedurata_0=1");
+		World.Node("difficulty", "suggedurata_0=1");
 		gC.gControl.ring.gameObject.AddComponent<ringAutoDesctruct>();
 		ente vaso = null;
 		Enter("Stanza_S14", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0, 1, e => e.showPersistent = true));
@@ -455,7 +447,7 @@ public class SceneTests
 	public void S16_an_action_adds_a_diary_page_and_the_diary_opens_on_it()
 	{
 		World.NewGame();
-		Node("quaderno", "value=1", "act=pdiario add 3");
+		World.Node("quaderno", "value=1", "act=pdiario add 3");
 		ente quaderno = null;
 		Enter("Stanza_S16", p => quaderno = E(p, "quaderno", dt.tp.ITEMREQ, 0, 0));
 		World.Tap(quaderno);
@@ -479,11 +471,11 @@ public class SceneTests
 	public void Rules_action_verbs_of_an_object_and_a_broken_list_stopping()
 	{
 		World.NewGame();
-		Node("monete", "value=1");
-		Node("candele", "value=3");
-		Node("porta", "value=0", "dsc=x");
-		Node("cesto", "value=1", "act=+ monete 2,- candele 1,= porta 5,mfield porta@txt a#b@c,mfield porta@dsc *,itm rim sasso");
-		Node("leva", "value=1", "act== uno 1,rotto,= due 1");
+		World.Node("monete", "value=1");
+		World.Node("candele", "value=3");
+		World.Node("porta", "value=0", "dsc=x");
+		World.Node("cesto", "value=1", "act=+ monete 2,- candele 1,= porta 5,mfield porta@txt a#b@c,mfield porta@dsc *,itm rim sasso");
+		World.Node("leva", "value=1", "act== uno 1,rotto,= due 1");
 		ente cesto = null, leva = null;
 		Enter("Stanza_R1", p =>
 		{
@@ -506,9 +498,9 @@ public class SceneTests
 	public void Rules_key_conditions_bare_key_at_least_n_tap_requirement_and_alternative_text()
 	{
 		World.NewGame();
-		Node("cofanetto", "value=1", "dest=anello", "brqr=chiavetta,leva=2", "txt=l000261");
-		Node("leggio", "value=1", "trqr=luce", "tact== letto 1");
-		Node("uscio", "value=1", "itr=chiave", "txt=l000602", "txtalt=l000603", "txalrq=lume");
+		World.Node("cofanetto", "value=1", "dest=anello", "brqr=chiavetta,leva=2", "txt=l000261");
+		World.Node("leggio", "value=1", "trqr=luce", "tact== letto 1");
+		World.Node("uscio", "value=1", "itr=chiave", "txt=l000602", "txtalt=l000603", "txalrq=lume");
 		ente cofanetto = null, leggio = null, uscio = null;
 		Enter("Stanza_R2", p =>
 		{
@@ -518,20 +510,20 @@ public class SceneTests
 		});
 		World.Tap(cofanetto);
 		Assert.Equal("l000261", Caption());
-		Node("chiavetta", "value=1");
+		World.Node("chiavetta", "value=1");
 		World.Tap(cofanetto);
 		Assert.Equal(0, K("anello"));
-		Node("leva", "value=3");
+		World.Node("leva", "value=3");
 		World.Tap(cofanetto);
 		Assert.Equal(1, K("anello"));
 		World.Tap(leggio);
 		Assert.Equal(0, K("letto"));
-		Node("luce", "value=1");
+		World.Node("luce", "value=1");
 		World.Tap(leggio);
 		Assert.Equal(1, K("letto"));
 		World.Tap(uscio);
 		Assert.Equal("l000603", Caption());
-		Node("lume", "value=1");
+		World.Node("lume", "value=1");
 		World.Tap(uscio);
 		Assert.Equal("l000602", Caption());
 		Assert.Empty(Host.Errors);
@@ -541,8 +533,8 @@ public class SceneTests
 	public void Rules_a_wrong_item_dropped_goes_back_and_a_listed_one_is_left_there()
 	{
 		World.NewGame();
-		Node("serratura", "value=1", "itr=chiave", "actfail=+ tentativi 1", "txtfail=l000604");
-		Node("altare", "value=1", "itr=calice,sasso");
+		World.Node("serratura", "value=1", "itr=chiave", "actfail=+ tentativi 1", "txtfail=l000604");
+		World.Node("altare", "value=1", "itr=calice,sasso");
 		ente serratura = null, altare = null;
 		Enter("Stanza_R3", p =>
 		{
@@ -577,9 +569,9 @@ public class SceneTests
 	public void Rules_scene_pieces_swap_places_and_an_occupied_container_sends_one_back()
 	{
 		World.NewGame();
-		Node("tessera_b", "value=1", "itr=tessera_a");
-		Node("scatola_contained", "value=up");
-		Node("pezzo", "value=1", "crd=up");
+		World.Node("tessera_b", "value=1", "itr=tessera_a");
+		World.Node("scatola_contained", "value=up");
+		World.Node("pezzo", "value=1", "crd=up");
 		ente a = null, b = null, pezzo = null, scatola = null;
 		Mosaico m = null;
 		Enter("Stanza_R4", p =>
@@ -612,8 +604,8 @@ public class SceneTests
 	{
 		World.NewGame();
 		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
-		Node("cesto", "value=1", "act=itm rim sasso");
-		Node("mela", "value=1", "dest=mela_item");
+		World.Node("cesto", "value=1", "act=itm rim sasso");
+		World.Node("mela", "value=1", "dest=mela_item");
 		ente cesto = null, mela = null;
 		Enter("Stanza_R5", p =>
 		{
@@ -644,8 +636,8 @@ public class SceneTests
 	public void Rules_hints_in_a_hidden_object_scene_pair_then_question_marks_then_the_back_button()
 	{
 		World.NewGame();
-		Node("difficulty", "helpcooldown_0=0.5");
-		Node("Stanza_R6", "ho=ho_r6", "hlp=forbici>nastro");
+		World.Node("difficulty", "helpcooldown_0=0.5");
+		World.Node("Stanza_R6", "ho=ho_r6", "hlp=forbici>nastro");
 		ente forbici = null, nastro = null, domanda = null;
 		Enter("Stanza_R6", p =>
 		{

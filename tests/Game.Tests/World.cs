@@ -89,6 +89,16 @@ public static class World
 		return en;
 	}
 
+	// A node of the game state from "field=value" pairs.
+	public static void Node(string key, params string[] fields)
+	{
+		foreach (string f in fields)
+		{
+			int i = f.IndexOf('=');
+			UDEA.GameKeys.Set(key, f.Substring(i + 1), f.Substring(0, i));
+		}
+	}
+
 	public static string Save(string suffix) { return Path.Combine(Application.persistentDataPath, saveopts.user + suffix); }
 
 	public static void Tap(Component c)
