@@ -47,7 +47,13 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Dir("persistent"); } }
 		public static string dataPath { get { return Dir("data"); } }
 
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-		public static void Quit() { Host.QuitRequested = true; }
+		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
+		// The player quits at the end of the frame; every script hears OnApplicationQuit first.
+		public static void Quit()
+		{
+			if (Host.QuitRequested) return;
+			Host.QuitRequested = true;
+			Engine.SendToAll("OnApplicationQuit");
+		}
 	}
 }

@@ -493,6 +493,21 @@ namespace UnityEngine
 			Host.RaiseSceneLoaded(name);
 		}
 
+		// A parameterless message to every script on an active object (OnApplicationQuit).
+		internal static void SendToAll(string message)
+		{
+			foreach (GameObject g in objects.ToArray())
+			{
+				if (g.m_Destroyed || !g.activeInHierarchy) continue;
+				foreach (Component c in g.m_Comps.ToArray())
+				{
+					if (!(c is MonoBehaviour) || c.m_Destroyed) continue;
+					foreach (MethodInfo m in Methods(c.GetType(), message))
+						if (m.GetParameters().Length == 0) { Call(c, m, null); break; }
+				}
+			}
+		}
+
 		static void Tick(Func<Info, MethodInfo> which)
 		{
 			foreach (Component c in ticking.ToArray())

@@ -12,6 +12,7 @@ namespace UnityEngine
 		public static readonly List<string> LogErrors = new List<string>();
 		public static bool Quiet = true;
 		public static bool QuitRequested { get; internal set; }
+		public static readonly List<string> OpenedUrls = new List<string>();
 
 		public static event Action<string> OnSceneLoaded;
 		public static event Action<PointerPhase, int, Vector2> GuiPointer;
@@ -27,6 +28,7 @@ namespace UnityEngine
 			Input.Clear();
 			SetScreen(1024, 768, 96f);
 			QuitRequested = false;
+			OpenedUrls.Clear();
 			Raise(Resetting);
 			Errors.Clear();
 			LogErrors.Clear();

@@ -396,10 +396,13 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void T12_quit_asks_the_application_to_quit()
+	public void T12_quit_asks_the_application_to_quit_and_opens_the_survey_link_when_it_was_loaded()
 	{
 		mainTitle t = Appear();
+		saveopts.surveyPellaRa = true;
+		saveopts.pellaRalink = "survey-link";
 		t.quitta();
 		Assert.True(Host.QuitRequested);
+		Assert.Equal(new[] { "survey-link" }, Host.OpenedUrls);
 	}
 }
