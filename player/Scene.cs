@@ -82,6 +82,7 @@ public static class Scene
 	{
 		GameObject go = new GameObject(name);
 		go.tag = "MainCamera";
+		go.transform.position = new Vector3(0, 0, -10);
 		Camera cam = go.AddComponent<Camera>();
 		go.AddComponent<AudioListener>();
 		return cam;
