@@ -408,6 +408,10 @@ public class GameTests
 		Host.RunSeconds(1.5f);
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[2].clip);
 		Assert.DoesNotContain(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
+		mm.mGetinNow(3, true);
+		Host.RunSeconds(0.5f);
+		Assert.Equal(3, K("currentmusic"));
+		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[3].clip);
 		Assert.Empty(Host.Errors);
 	}
 
