@@ -465,6 +465,48 @@ public class SceneTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void S3_a_close_up_with_an_auto_close_shuts_itself_after_its_delay()
+	{
+		World.NewGame();
+		World.Node("vetrina", "value=1", "dest=clup_vetrina");
+		World.Node("clup_vetrina", "value=0");
+		ente vetrina = null;
+		Enter("Stanza_S3b", p =>
+		{
+			vetrina = E(p, "vetrina", dt.tp.OBJCOMB, 0, 0);
+			ente clup = E(p, "clup_vetrina", dt.tp.soldi, 0, 0, 50);
+			clupAutoCloseDelayed chiusura = new GameObject("chiusura").AddComponent<clupAutoCloseDelayed>();
+			chiusura.ritardo = 3f;
+			chiusura.transform.parent = clup.transform;
+		});
+		World.Tap(vetrina);
+		Host.RunSeconds(1f);
+		Assert.Equal(1, K("clup_vetrina"));
+		Host.RunSeconds(4f);
+		Assert.Equal(0, K("clup_vetrina"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S16_a_token_gives_its_diary_page_once_across_visits()
+	{
+		World.NewGame();
+		World.Node("lettera", "value=1", "letta=si");
+		World.Node("diario_lettera", "value=1", "dato=0");
+		Action<Transform> room = p => Scene.Make<diaryByToken>("pagine", p, d =>
+		{
+			d.chiave = "lettera"; d.campo = "letta"; d.valore = "si";
+			d.chiaveControllo = "diario_lettera"; d.campoControllo = "dato";
+			d.pagDiarioA = "7"; d.delay = 0.5f;
+		});
+		Enter("Stanza_S16b", room);
+		Assert.Equal("1", V("diario_lettera", "dato"));
+		Enter("Stanza_S16b", room);
+		Assert.Equal(1, V("diaryelems").Split(',').Count(x => x == "7"));
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- rules ----
 
 	[Fact]

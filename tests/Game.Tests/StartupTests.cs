@@ -80,13 +80,14 @@ public class StartupTests
 		World.NewGame();
 		UDEA.GameKeys.Set("chiave_oro", "item", "type");
 		UDEA.GameKeys.Seti("chiave_oro", 1, "value");
-		UDEA.GameKeys.Seti("chiave_oro", 0, "zord");
+		UDEA.GameKeys.Seti("chiave_oro", 2, "zord");
 		UDEA.GameKeys.Seti("inventory", 1, "value");
 		World.Enter("Cortile_Test", plane => { });
 		Scene.Register("Cortile_Test");
 		World.NewGame(true);
 		Assert.Equal("Cortile_Test", Application.loadedLevelName);
-		Assert.Contains(gC.gControl.invScrl.GetComponentsInChildren<slot>(), s => s.id == "chiave_oro");
+		slot oro = gC.gControl.invScrl.GetComponentsInChildren<slot>().Single(s => s.id == "chiave_oro");
+		Assert.Equal(2, oro.me.ZOrder);
 		Assert.Equal(1, UDEA.GameKeys.Valuei("inventory"));
 	}
 }
