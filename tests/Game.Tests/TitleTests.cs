@@ -273,6 +273,9 @@ public class TitleTests
 		t.SocialButton(0);
 		Assert.Single(FB.Feeds);
 		Assert.Equal("http://onelink.to/crjke8", FB.Feeds[0].link);
+		t.SocialButton(1);
+		t.SocialButton(2);
+		Assert.Equal(2, Host.OpenedUrls.Count);
 		MobileNativeRateUs.Answer = MNDialogResult.DECLINED;
 		t.SocialButton(3);
 		Assert.Equal(1, PlayerPrefs.GetInt("canrate"));
