@@ -39,16 +39,6 @@ public class EndingTests
 		});
 	}
 
-	// A game scene whose art is 20 x 15 units, as the scenes' art is larger than the screen.
-	static void EnterScene(string name, Action<Transform> build)
-	{
-		World.Enter(name, plane =>
-		{
-			plane.GetComponent<SpriteRenderer>().sprite = new Sprite { bounds = new Bounds(Vector3.zero, new Vector3(20f, 15f, 0f)) };
-			build(plane);
-		});
-	}
-
 	static finalScript Coda() { return UnityEngine.Object.FindObjectOfType<finalScript>(); }
 
 	// The last game scene's animation reaches its clip event toolScript.cambiaScena("coda").
@@ -57,7 +47,7 @@ public class EndingTests
 		World.NewGame();
 		RegisterCoda();
 		toolScript tool = null;
-		EnterScene("Finale_Test", plane => tool = Scene.Make<toolScript>("finale", plane));
+		World.EnterLarge("Finale_Test", plane => tool = Scene.Make<toolScript>("finale", plane));
 		tool.cambiaScena("coda");
 	}
 
@@ -120,7 +110,7 @@ public class EndingTests
 	static void EnterSurvey()
 	{
 		World.NewGame();
-		EnterScene("Questionario_Test", plane =>
+		World.EnterLarge("Questionario_Test", plane =>
 		{
 			Scene.Make<surveyPage>("survey", plane);
 			Scene.Make<UnityAnalitycsEvent>("surveyEvent", plane);

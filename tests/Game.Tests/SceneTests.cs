@@ -13,21 +13,6 @@ public class SceneTests
 	static int K(string key, string field = "value") { return UDEA.GameKeys.Valuei(key, field); }
 	static string V(string key, string field = "value") { return UDEA.GameKeys.Value(key, field); }
 
-	// A game scene whose art is 20 x 15 units, larger than the screen as the scenes' art is: its objects (World.Ente,
-	// 1 unit) are a twentieth of its width.
-	static void Enter(string name, Action<Transform> build)
-	{
-		World.Enter(name, plane =>
-		{
-			plane.GetComponent<SpriteRenderer>().sprite = new Sprite { bounds = new Bounds(Vector3.zero, new Vector3(20f, 15f, 0f)) };
-			build(plane);
-		});
-	}
-	// World.Ente under a short name.
-	static ente E(Transform plane, string id, dt.tp tipo, float x, float y, int order = 1, Action<ente> setup = null)
-	{
-		return World.Ente(plane, id, tipo, x, y, order, setup);
-	}
 	static Vector2 Screen(Vector3 world)
 	{
 		Vector3 s = Camera.main.WorldToScreenPoint(world);
@@ -74,7 +59,7 @@ public class SceneTests
 		World.NewGame();
 		World.Node("chiave", "value=1", "dest=chiave_oro");
 		ente item = null;
-		Enter("Stanza_S2", p => item = E(p, "chiave", dt.tp.ITEMTAKE, 0, 0));
+		World.EnterLarge("Stanza_S2", p => item = World.Ente(p, "chiave", dt.tp.ITEMTAKE, 0, 0));
 		int inv = K("inventory");
 		World.Tap(item);
 		Assert.Equal(0, K("chiave"));
@@ -103,10 +88,10 @@ public class SceneTests
 		ente mobile = null;
 		Spia spia = null;
 		GameObject area = null;
-		Enter("Stanza_S3", p =>
+		World.EnterLarge("Stanza_S3", p =>
 		{
-			mobile = E(p, "cassetto", dt.tp.OBJCOMB, 0, 0);
-			ente clup = E(p, "clup_cassetto", dt.tp.soldi, 0, 0, 50);
+			mobile = World.Ente(p, "cassetto", dt.tp.OBJCOMB, 0, 0);
+			ente clup = World.Ente(p, "clup_cassetto", dt.tp.soldi, 0, 0, 50);
 			spia = new GameObject("spia").AddComponent<Spia>();
 			spia.transform.parent = clup.transform;
 			area = Scene.Sprite("area_chiusura", clup.transform);
@@ -133,7 +118,7 @@ public class SceneTests
 		Scene.Register("Stanza_S4b");
 		World.Node("porta", "value=1", "dest=Stanza_S4b");
 		ente porta = null;
-		Enter("Stanza_S4", p => porta = E(p, "porta", dt.tp.GATE, 0, 0));
+		World.EnterLarge("Stanza_S4", p => porta = World.Ente(p, "porta", dt.tp.GATE, 0, 0));
 		List<string> seen = Loads();
 		World.Tap(porta);
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Stanza_S4b", 5f));
@@ -170,7 +155,7 @@ public class SceneTests
 		World.Node("galleria", "value=1", "dest=Stanza_S4b");
 		World.Node("tunneldest", "tnl_Stanza_S4b=(0.5,0.25,1)");
 		ente galleria = null;
-		Enter("Stanza_S4", p => galleria = E(p, "galleria", dt.tp.GATE, 0, 0, 1, e => e.isGate3D = true));
+		World.EnterLarge("Stanza_S4", p => galleria = World.Ente(p, "galleria", dt.tp.GATE, 0, 0, 1, e => e.isGate3D = true));
 		World.Tap(galleria);
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "tunnel", 5f));
 		Host.RunSeconds(0.5f);
@@ -191,7 +176,7 @@ public class SceneTests
 		World.NewGame();
 		World.Node("statua", "value=1", "txttap=l000034");
 		ente statua = null;
-		Enter("Stanza_S5", p => statua = E(p, "statua", dt.tp.OBJREQ, 0, 0));
+		World.EnterLarge("Stanza_S5", p => statua = World.Ente(p, "statua", dt.tp.OBJREQ, 0, 0));
 		World.Tap(statua);
 		Assert.Equal(babel.trd("l000034"), Caption());
 		Assert.NotEqual("", Caption());
@@ -204,7 +189,7 @@ public class SceneTests
 		World.NewGame();
 		World.Node("serratura", "value=1", "itr=chiave", "act== porta_aperta 1,- chiave 1");
 		ente serratura = null;
-		Enter("Stanza_S6", p => serratura = E(p, "serratura", dt.tp.movingControl, 0, 0));
+		World.EnterLarge("Stanza_S6", p => serratura = World.Ente(p, "serratura", dt.tp.movingControl, 0, 0));
 		slot s = InInventory("chiave");
 		Host.Drag(0, Centre(s.me), Centre(s.me) + new Vector2(40, -40), DropOn(serratura));
 		Host.RunSeconds(0.5f);
@@ -221,10 +206,10 @@ public class SceneTests
 		World.NewGame();
 		World.Node("pezzo", "value=1", "crd=up");
 		ente pezzo = null, scatola = null;
-		Enter("Stanza_S7", p =>
+		World.EnterLarge("Stanza_S7", p =>
 		{
-			pezzo = E(p, "pezzo", dt.tp.NA, -3, 0, 2, e => e.draggable = true);
-			scatola = E(p, "scatola", dt.tp.guiPack, 3, 0);
+			pezzo = World.Ente(p, "pezzo", dt.tp.NA, -3, 0, 2, e => e.draggable = true);
+			scatola = World.Ente(p, "scatola", dt.tp.guiPack, 3, 0);
 		});
 		Host.Drag(0, Screen(pezzo.transform.position), Screen(Vector3.zero), DropOn(scatola));
 		Host.RunSeconds(0.5f);
@@ -241,7 +226,7 @@ public class SceneTests
 	{
 		World.NewGame();
 		GameObject blocco = null;
-		Enter("Stanza_S8", p =>
+		World.EnterLarge("Stanza_S8", p =>
 		{
 			blocco = new GameObject("blocco");
 			blocco.SetActive(false);
@@ -277,10 +262,10 @@ public class SceneTests
 		for (int i = 0; i < 2; i++) new GameObject("riga" + i).AddComponent<dfLabel>().transform.parent = gC.gControl.hScrl.transform;
 		typeof(gC).GetField("hList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gC.gControl, gC.gControl.hScrl.GetComponentsInChildren<dfLabel>());
 		ente a = null, b = null;
-		Enter("Stanza_S9", p =>
+		World.EnterLarge("Stanza_S9", p =>
 		{
-			a = E(p, "ico_ho_a", dt.tp.SPRITEICON, -3, 0);
-			b = E(p, "ico_ho_b", dt.tp.SPRITEICON, 3, 0);
+			a = World.Ente(p, "ico_ho_a", dt.tp.SPRITEICON, -3, 0);
+			b = World.Ente(p, "ico_ho_b", dt.tp.SPRITEICON, 3, 0);
 		});
 		Assert.True(gC.gControl.hPanel.gameObject.activeSelf);
 		World.Tap(a);
@@ -298,7 +283,7 @@ public class SceneTests
 	public void S10_the_inventory_button_slides_the_panel_in_and_out()
 	{
 		World.NewGame();
-		Enter("Stanza_S10", p => { });
+		World.EnterLarge("Stanza_S10", p => { });
 		slot lente = InInventory("lente");
 		Host.Click(lente.me);
 		Assert.True(lente.zoomed);
@@ -334,7 +319,7 @@ public class SceneTests
 	{
 		World.NewGame();
 		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
-		Enter("Stanza_S11", p => { });
+		World.EnterLarge("Stanza_S11", p => { });
 		slotComb[] comb = Combiner(3);
 		slot vetro = InInventory("vetro"), cornice = InInventory("cornice");
 		Host.Click(gC.gControl.cmbbtn);
@@ -364,7 +349,7 @@ public class SceneTests
 		World.Node("vaso_rotto", "value=0");
 		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S12", "rqr=vaso_rotto=0", "sprk=vaso", "rloc=l000034");
 		ente vaso = null;
-		Enter("Stanza_S12", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0));
+		World.EnterLarge("Stanza_S12", p => vaso = World.Ente(p, "vaso", dt.tp.NA, 0, 0));
 		Host.Click(gC.gControl.helpBtn);
 		Host.RunSeconds(0.5f);
 		Assert.True(Sparkles(vaso));
@@ -384,7 +369,7 @@ public class SceneTests
 		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S13", "rqr=vaso_rotto=0", "sprk=vaso", "nextHintId=2");
 		Data(HelpManager.Hints, "Hint", "hId=2", "value=close", "loc=Stanza_S13b", "rqr=x=0");
 		ente vaso = null;
-		Enter("Stanza_S13", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0));
+		World.EnterLarge("Stanza_S13", p => vaso = World.Ente(p, "vaso", dt.tp.NA, 0, 0));
 		Host.Click(gC.gControl.helpBtn);
 		Host.RunSeconds(1f);
 		Assert.False(gC.gControl.helpBtn.IsEnabled);
@@ -411,7 +396,7 @@ public class SceneTests
 		World.Node("difficulty", "suggedurata_0=1");
 		gC.gControl.ring.gameObject.AddComponent<ringAutoDesctruct>();
 		ente vaso = null;
-		Enter("Stanza_S14", p => vaso = E(p, "vaso", dt.tp.NA, 0, 0, 1, e => e.showPersistent = true));
+		World.EnterLarge("Stanza_S14", p => vaso = World.Ente(p, "vaso", dt.tp.NA, 0, 0, 1, e => e.showPersistent = true));
 		Assert.True(Host.RunUntil(() => vaso.GetComponentInChildren<ringAutoDesctruct>() != null, 16f));
 		Host.RunSeconds(3.5f);
 		Assert.Null(vaso.GetComponentInChildren<ringAutoDesctruct>());
@@ -423,7 +408,7 @@ public class SceneTests
 	{
 		World.NewGame();
 		GameObject terra = null;
-		Enter("Stanza_S15", p =>
+		World.EnterLarge("Stanza_S15", p =>
 		{
 			terra = Scene.Sprite("terra", p);
 			terra.SetActive(false);
@@ -449,7 +434,7 @@ public class SceneTests
 		World.NewGame();
 		World.Node("quaderno", "value=1", "act=pdiario add 3");
 		ente quaderno = null;
-		Enter("Stanza_S16", p => quaderno = E(p, "quaderno", dt.tp.ITEMREQ, 0, 0));
+		World.EnterLarge("Stanza_S16", p => quaderno = World.Ente(p, "quaderno", dt.tp.ITEMREQ, 0, 0));
 		World.Tap(quaderno);
 		Assert.Contains("3", V("diaryelems").Split(','));
 		// The diary's fade, as the GUI binds it to the panel.
@@ -472,10 +457,10 @@ public class SceneTests
 		World.Node("vetrina", "value=1", "dest=clup_vetrina");
 		World.Node("clup_vetrina", "value=0");
 		ente vetrina = null;
-		Enter("Stanza_S3b", p =>
+		World.EnterLarge("Stanza_S3b", p =>
 		{
-			vetrina = E(p, "vetrina", dt.tp.OBJCOMB, 0, 0);
-			ente clup = E(p, "clup_vetrina", dt.tp.soldi, 0, 0, 50);
+			vetrina = World.Ente(p, "vetrina", dt.tp.OBJCOMB, 0, 0);
+			ente clup = World.Ente(p, "clup_vetrina", dt.tp.soldi, 0, 0, 50);
 			clupAutoCloseDelayed chiusura = new GameObject("chiusura").AddComponent<clupAutoCloseDelayed>();
 			chiusura.ritardo = 3f;
 			chiusura.transform.parent = clup.transform;
@@ -500,9 +485,9 @@ public class SceneTests
 			d.chiaveControllo = "diario_lettera"; d.campoControllo = "dato";
 			d.pagDiarioA = "7"; d.delay = 0.5f;
 		});
-		Enter("Stanza_S16b", room);
+		World.EnterLarge("Stanza_S16b", room);
 		Assert.Equal("1", V("diario_lettera", "dato"));
-		Enter("Stanza_S16b", room);
+		World.EnterLarge("Stanza_S16b", room);
 		Assert.Equal(1, V("diaryelems").Split(',').Count(x => x == "7"));
 		Assert.Empty(Host.Errors);
 	}
@@ -519,10 +504,10 @@ public class SceneTests
 		World.Node("cesto", "value=1", "act=+ monete 2,- candele 1,= porta 5,mfield porta@txt a#b@c,mfield porta@dsc *,itm rim sasso");
 		World.Node("leva", "value=1", "act== uno 1,rotto,= due 1");
 		ente cesto = null, leva = null;
-		Enter("Stanza_R1", p =>
+		World.EnterLarge("Stanza_R1", p =>
 		{
-			cesto = E(p, "cesto", dt.tp.ITEMREQ, -3, 0);
-			leva = E(p, "leva", dt.tp.ITEMREQ, 3, 0);
+			cesto = World.Ente(p, "cesto", dt.tp.ITEMREQ, -3, 0);
+			leva = World.Ente(p, "leva", dt.tp.ITEMREQ, 3, 0);
 		});
 		InInventory("sasso");
 		World.Tap(cesto);
@@ -544,11 +529,11 @@ public class SceneTests
 		World.Node("leggio", "value=1", "trqr=luce", "tact== letto 1");
 		World.Node("uscio", "value=1", "itr=chiave", "txt=l000602", "txtalt=l000603", "txalrq=lume");
 		ente cofanetto = null, leggio = null, uscio = null;
-		Enter("Stanza_R2", p =>
+		World.EnterLarge("Stanza_R2", p =>
 		{
-			cofanetto = E(p, "cofanetto", dt.tp.ITEMTAKE, -4, 0);
-			leggio = E(p, "leggio", dt.tp.NA, 0, 0);
-			uscio = E(p, "uscio", dt.tp.ITEMREQ, 4, 0);
+			cofanetto = World.Ente(p, "cofanetto", dt.tp.ITEMTAKE, -4, 0);
+			leggio = World.Ente(p, "leggio", dt.tp.NA, 0, 0);
+			uscio = World.Ente(p, "uscio", dt.tp.ITEMREQ, 4, 0);
 		});
 		World.Tap(cofanetto);
 		Assert.Equal("l000261", Caption());
@@ -578,10 +563,10 @@ public class SceneTests
 		World.Node("serratura", "value=1", "itr=chiave", "actfail=+ tentativi 1", "txtfail=l000604");
 		World.Node("altare", "value=1", "itr=calice,sasso");
 		ente serratura = null, altare = null;
-		Enter("Stanza_R3", p =>
+		World.EnterLarge("Stanza_R3", p =>
 		{
-			serratura = E(p, "serratura", dt.tp.movingControl, -3, 0);
-			altare = E(p, "altare", dt.tp.ingranaggio, 3, 0);
+			serratura = World.Ente(p, "serratura", dt.tp.movingControl, -3, 0);
+			altare = World.Ente(p, "altare", dt.tp.ingranaggio, 3, 0);
 		});
 		slot sasso = InInventory("sasso");
 		Host.Drag(0, Centre(sasso.me), Centre(sasso.me) + new Vector2(40, -40), DropOn(serratura));
@@ -616,16 +601,16 @@ public class SceneTests
 		World.Node("pezzo", "value=1", "crd=up");
 		ente a = null, b = null, pezzo = null, scatola = null;
 		Mosaico m = null;
-		Enter("Stanza_R4", p =>
+		World.EnterLarge("Stanza_R4", p =>
 		{
 			m = new GameObject("mosaico").AddComponent<Mosaico>();
 			m.transform.parent = p;
-			a = E(p, "tessera_a", dt.tp.rotswap, -3, 2, 2, e => e.draggable = true);
-			b = E(p, "tessera_b", dt.tp.rotswap, 3, 2);
+			a = World.Ente(p, "tessera_a", dt.tp.rotswap, -3, 2, 2, e => e.draggable = true);
+			b = World.Ente(p, "tessera_b", dt.tp.rotswap, 3, 2);
 			a.transform.parent = m.transform;
 			b.transform.parent = m.transform;
-			pezzo = E(p, "pezzo", dt.tp.NA, -3, -3, 2, e => e.draggable = true);
-			scatola = E(p, "scatola", dt.tp.guiPack, 3, -3);
+			pezzo = World.Ente(p, "pezzo", dt.tp.NA, -3, -3, 2, e => e.draggable = true);
+			scatola = World.Ente(p, "scatola", dt.tp.guiPack, 3, -3);
 		});
 		Vector3 pa = a.transform.localPosition, pb = b.transform.localPosition, pp = pezzo.transform.localPosition;
 		Host.Drag(0, Screen(a.transform.position), Screen(Vector3.zero), DropOn(b));
@@ -649,10 +634,10 @@ public class SceneTests
 		World.Node("cesto", "value=1", "act=itm rim sasso");
 		World.Node("mela", "value=1", "dest=mela_item");
 		ente cesto = null, mela = null;
-		Enter("Stanza_R5", p =>
+		World.EnterLarge("Stanza_R5", p =>
 		{
-			cesto = E(p, "cesto", dt.tp.ITEMREQ, -3, 0);
-			mela = E(p, "mela", dt.tp.ITEMTAKE, 3, 0);
+			cesto = World.Ente(p, "cesto", dt.tp.ITEMREQ, -3, 0);
+			mela = World.Ente(p, "mela", dt.tp.ITEMTAKE, 3, 0);
 		});
 		slotComb[] comb = Combiner(2);
 		World.Tap(cesto);
@@ -681,11 +666,11 @@ public class SceneTests
 		World.Node("difficulty", "helpcooldown_0=0.5");
 		World.Node("Stanza_R6", "ho=ho_r6", "hlp=forbici>nastro");
 		ente forbici = null, nastro = null, domanda = null;
-		Enter("Stanza_R6", p =>
+		World.EnterLarge("Stanza_R6", p =>
 		{
-			forbici = E(p, "forbici", dt.tp.NA, -4, 0);
-			nastro = E(p, "nastro", dt.tp.NA, 0, 0);
-			domanda = E(p, "domanda", dt.tp.questionmark, 4, 0);
+			forbici = World.Ente(p, "forbici", dt.tp.NA, -4, 0);
+			nastro = World.Ente(p, "nastro", dt.tp.NA, 0, 0);
+			domanda = World.Ente(p, "domanda", dt.tp.questionmark, 4, 0);
 		});
 		Host.Click(gC.gControl.helpBtn);
 		Host.RunSeconds(1f);

@@ -71,6 +71,17 @@ public static class World
 		Host.RunSeconds(1f);
 	}
 
+	// The same with scene art of 20 x 15 units, larger than the screen as the scenes' art is: its objects (1 unit) are a
+	// twentieth of its width.
+	public static void EnterLarge(string name, Action<Transform> build)
+	{
+		Enter(name, plane =>
+		{
+			plane.GetComponent<SpriteRenderer>().sprite = new Sprite { bounds = new Bounds(Vector3.zero, new Vector3(20f, 15f, 0f)) };
+			build(plane);
+		});
+	}
+
 	// A scene object: sprite, box collider and ente, with its GameState node (value 1 unless given).
 	public static ente Ente(Transform plane, string id, dt.tp tipo, float x, float y, int order = 1, Action<ente> setup = null)
 	{
