@@ -29,8 +29,6 @@ public class GameTests
 		n.Set("Italian", it);
 	}
 
-	static void Enter(string name, Action<Transform> build = null) { World.Enter(name, build ?? (p => { })); }
-
 	static bool Reach(string scene, float seconds = 5f) { return Host.RunUntil(() => Application.loadedLevelName == scene && sC.started, seconds); }
 
 	[Fact]
@@ -39,7 +37,7 @@ public class GameTests
 		NewGame();
 		Text("l900001", "Find the letter");
 		World.Node("task_lettera", "type=task", "desc=l900001", "dly=0.5");
-		Enter("Studio_Test");
+		World.Enter("Studio_Test");
 		UDEA.GameKeys.Seti("task_lettera", 1);
 		Assert.Equal("task_lettera", V("taskelems"));
 		Host.RunSeconds(1.5f);
@@ -61,7 +59,7 @@ public class GameTests
 		UDEA.GameKeys.Seti("orologio_completo", 1);
 		UDEA.GameKeys.Seti("lanterna_accesa", 1);
 		Scene.Register("Torre_Notte");
-		Enter("Torre_Test");
+		World.Enter("Torre_Test");
 		Assert.Equal("day", G.statu.SpriteName);
 		Assert.True(Host.Click(G.clockBtn));
 		Assert.Equal(0, K("daystate"));
@@ -78,7 +76,7 @@ public class GameTests
 		NewGame();
 		World.Node("Cortile_Test", "destd=Strada_Test", "destn=Vicolo_Test");
 		Scene.Register("Strada_Test");
-		Enter("Cortile_Test");
+		World.Enter("Cortile_Test");
 		Assert.True(Host.Click(G.backBtn));
 		Assert.Equal("Strada_Test", V("vuotadest"));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "vuota", 3f));
@@ -91,7 +89,7 @@ public class GameTests
 	{
 		NewGame();
 		PlayerPrefs.SetInt("qck", 1);
-		Enter("Salotto_Test");
+		World.Enter("Salotto_Test");
 		Assert.True(Host.Click(G.menuBtn));
 		Assert.Equal(1, K("noinput"));
 		Assert.False(G.helpBtn.IsEnabled);
@@ -111,7 +109,7 @@ public class GameTests
 		NewGame();
 		UDEA.GameKeys.Setf("audioSFXvolume", 0.5f);
 		sourceAudio amb = null;
-		Enter("Bottega_Test", plane =>
+		World.Enter("Bottega_Test", plane =>
 		{
 			GameObject go = new GameObject("ambiente");
 			go.SetActive(false);
@@ -183,8 +181,8 @@ public class GameTests
 		NewGame(g => Map(g, "Due_Canti_01", "Mappa_A", "Mappa_B"));
 		Text("l900010", "The old square");
 		World.Node("Mappa_A", "dscrscn=l900010");
-		Enter("Mappa_A");
-		Enter("Mappa_B");
+		World.Enter("Mappa_A");
+		World.Enter("Mappa_B");
 		Assert.False(G.realMapBtn.IsEnabled);
 		UDEA.GameKeys.Seti("mappattiva", 1);
 		Host.RunSeconds(1.5f);
@@ -237,7 +235,7 @@ public class GameTests
 		Fill(guidoGuidi.Guidelist.AddNode("00001"), "head=l900031", "desc=l900032", "pag=2/2", "pix=scale, soffitta");
 		// The index's jump to page 1 (made once the pages are there: it takes its caption from page 1 at its Start).
 		Ctl<dfButton>("vaiPag1", G.panGuideIndice.transform).AddComponent<guidaJump>().JumpPage = 1;
-		Enter("Scala_Test");
+		World.Enter("Scala_Test");
 		Assert.False(G.panGuide.gameObject.activeSelf);
 		Assert.True(Host.Click(G.guideBtn));
 		Host.RunSeconds(1.5f);
@@ -268,7 +266,7 @@ public class GameTests
 	public void S23_a_custom_difficulty_set_in_the_panel_is_stored_saved_and_applied_everywhere()
 	{
 		NewGame(Tabs);
-		Enter("Soffitta_Test");
+		World.Enter("Soffitta_Test");
 		inGameMode m = G.gestGameMode;
 		Assert.True(Host.Click(G.gameModeBtn));
 		Assert.Equal("10", m.helpCoolDownValueLbl.Text);
@@ -320,7 +318,7 @@ public class GameTests
 		Text("l900020", "Tap the menu to pause.");
 		Tutorial("t0000", "value=0", "isBlock=1", "layord=50", "layname=Default", "boxpos=(120, 80, 0)", "msg=l900020",
 			"actout=tutorial_menu_visto", "ritardo=0.5", "nfrec=1", "frec_0=ui@menuBtn", "frot_0=90");
-		Enter("Carrozza_01");
+		World.Enter("Carrozza_01");
 		Assert.True(sC.tutoOpen);
 		Assert.Contains("t0000", V("tutorialLevel", "fatti").Split(','));
 		Assert.Equal("Tap the menu to pause.", G.tutorBox.testo.Text);
@@ -348,7 +346,7 @@ public class GameTests
 		Text("l900040", "The door is locked.", "La porta è chiusa.");
 		World.Node("Portone_Test", "txt=l900040", "txc=1");
 		sC.sysLang = "Italian";
-		Enter("Portone_Test");
+		World.Enter("Portone_Test");
 		Assert.Equal("La porta è chiusa.", G.ttx.GetComponent<dfLabel>().Text);
 		Assert.Equal(0, K("Portone_Test", "txc"));
 		AudioSource voce = G.ttx.speakerSource;
@@ -361,7 +359,7 @@ public class GameTests
 	public void S27_saving_writes_the_three_files_with_this_scene_to_start_from_and_brings_limbo_items_home()
 	{
 		NewGame();
-		Enter("Ingresso_Test");
+		World.Enter("Ingresso_Test");
 		string[] files = { "_gamestate.txt", "_actionlist.txt", "_combinerlist.txt" };
 		foreach (string f in files) File.Delete(World.Save(f));
 		World.Node("ombrello", "type=item", "value=0", "limbo=1");
@@ -382,7 +380,7 @@ public class GameTests
 	public void S29_a_rule_opens_when_its_step_key_is_set_and_acts_when_its_requirement_is_met()
 	{
 		NewGame();
-		Enter("Cantina_Test");
+		World.Enter("Cantina_Test");
 		cmlData r = Rule("r1", "sts=locked", "stp=leva_abbassata", "rqr=chiave_girata", "act== porta_aperta 1");
 		UDEA.GameKeys.Seti("chiave_girata", 1);
 		Assert.Equal("locked", r.String("sts"));
@@ -398,7 +396,7 @@ public class GameTests
 	public void S30_a_fadeto_rule_brings_in_track_2_on_the_beat_and_records_it()
 	{
 		NewGame();
-		Enter("Chiesa_Test");
+		World.Enter("Chiesa_Test");
 		musicManager mm = sC.mM;
 		AudioSource[] src = mm.GetComponents<AudioSource>();
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
@@ -429,14 +427,14 @@ public class GameTests
 		NewGame(Mask);
 		UDEA.GameKeys.Seti("maschera_indossata", 1);
 		toolScript tool = null;
-		Enter("Congiura_Test", plane => tool = Scene.Make<toolScript>("anim", plane));
+		World.Enter("Congiura_Test", plane => tool = Scene.Make<toolScript>("anim", plane));
 		Assert.True(G.maskCongiuObj.activeSelf);
 		Assert.Equal(1f, G.maskCongiuObj.GetComponent<dfTextureSprite>().Opacity);
 		Assert.False(G.braccioPlayer.activeSelf);
 		tool.vaiABraccio();
 		Assert.True(G.braccioPlayer.activeSelf);
 		Assert.True(G.braccioPlayer.GetComponent<dfTweenFloat>().IsPlaying);
-		Enter("Strada_Test");
+		World.Enter("Strada_Test");
 		Host.RunSeconds(1.5f);
 		Assert.False(G.maskCongiuObj.activeSelf);
 		Assert.Empty(Host.Errors);
@@ -470,7 +468,7 @@ public class GameTests
 		World.Node("Ponte_Test", "destd=Fiume_Test", "3dg=1");
 		World.Node("tunneldest", "tnl_Fiume_Test=(0.5,0.25,1)");
 		Scene.Register("Fiume_Test");
-		Enter("Ponte_Test");
+		World.Enter("Ponte_Test");
 		Assert.True(Host.Click(G.backBtn));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "tunnel", 3f));
 		Host.RunSeconds(1f);
@@ -495,7 +493,7 @@ public class GameTests
 	{
 		NewGame();
 		World.Node("task_pozzo", "type=task", "desc=l000602", "dly=0", "dlyo=1");
-		Enter("Pozzo_Test");
+		World.Enter("Pozzo_Test");
 		UDEA.GameKeys.Seti("task_pozzo", 1);
 		Host.RunSeconds(3f);
 		UDEA.GameKeys.Seti("task_pozzo", 0);
@@ -518,7 +516,7 @@ public class GameTests
 		World.Node("Vicolo_Test", "clock=Vicolo_Giorno", "destd=Piazza_Test", "destn=Osteria_Test");
 		World.Node("noback", "value=Osteria_Test");
 		Scene.Register("Osteria_Test");
-		Enter("Vicolo_Test");
+		World.Enter("Vicolo_Test");
 		Assert.True(Host.Click(G.clockBtn));
 		Assert.Equal("l000034", G.ttx.GetComponent<dfLabel>().Text);
 		Assert.Equal(1, K("task_trovalanterna"));
@@ -534,7 +532,7 @@ public class GameTests
 	public void S21_resume_gives_input_back_and_exit_without_saving_leaves_the_last_save()
 	{
 		NewGame();
-		Enter("Salotto_Test");
+		World.Enter("Salotto_Test");
 		string saved = File.ReadAllText(World.Save("_gamestate.txt"));
 		Assert.True(Host.Click(G.menuBtn));
 		Assert.True(Host.Click(G.resumeBtn));
@@ -551,7 +549,7 @@ public class GameTests
 	public void S23_cancel_keeps_the_stored_difficulty_and_the_cooldown_stays_within_3_to_90()
 	{
 		NewGame(Tabs);
-		Enter("Soffitta_Test");
+		World.Enter("Soffitta_Test");
 		inGameMode m = G.gestGameMode;
 		Assert.True(Host.Click(G.gameModeBtn));
 		for (int i = 0; i < 10; i++) Host.DoubleClick(m.helpCoolDownPlusBtn);
@@ -579,7 +577,7 @@ public class GameTests
 		Rule("d", "sts=open", "rqr=passo_4", "act=tutor open t0102");
 		Rule("e", "sts=open", "rqr=passo_5", "act=tutor open t0103");
 		ente quadro = null;
-		Enter("Galleria_Test", plane => quadro = World.Ente(plane, "quadro", dt.tp.NA, 0, 0));
+		World.Enter("Galleria_Test", plane => quadro = World.Ente(plane, "quadro", dt.tp.NA, 0, 0));
 		UDEA.GameKeys.Seti("passo_1", 1);
 		Host.RunSeconds(0.5f);
 		Assert.False(sC.tutoOpen);
@@ -614,7 +612,7 @@ public class GameTests
 		Text("l000052", "Good evening");
 		sC.sysLang = "Italian";
 		dialogueAnimEvent clip = null;
-		Enter("Ponte_Test", plane => clip = Scene.Make<dialogueAnimEvent>("guardia", plane));
+		World.Enter("Ponte_Test", plane => clip = Scene.Make<dialogueAnimEvent>("guardia", plane));
 		clip.showDialogue("l900050");
 		Host.RunSeconds(2.5f);
 		Assert.Equal("Who goes there?", G.dlg.GetComponent<dfLabel>().Text);
@@ -631,7 +629,7 @@ public class GameTests
 		File.Delete(World.Save("_gamestate.txt"));
 		UDEA.GameKeys.Seti("bastonedapasseggio_inserito", 1);
 		Rule("s", "sts=open", "rqr=letto_rifatto", "act=savgam x x");
-		Enter("Stanza_Letto");
+		World.Enter("Stanza_Letto");
 		Assert.False(File.Exists(World.Save("_gamestate.txt")));
 		UDEA.GameKeys.Seti("letto_rifatto", 1);
 		Assert.Equal("Stanza_Letto", V("startscena"));
@@ -644,7 +642,7 @@ public class GameTests
 	{
 		NewGame();
 		World.Node("fogli", "type=item", "value=0", "limbo=1", "usi=1");
-		Enter("Scrittoio_Test");
+		World.Enter("Scrittoio_Test");
 		Assert.Contains(G.invScrl.GetComponentsInChildren<slot>(), sl => sl.id == "fogli");
 		cmlData noReq = Rule("n", "sts=locked", "act== x 1");
 		cmlData bad = Rule("b", "sts=open", "rqr=inchiostro", "act== y");
@@ -666,7 +664,7 @@ public class GameTests
 	{
 		NewGame();
 		toolScript tool = null;
-		Enter("Chiesa_Test", plane => tool = Scene.Make<toolScript>("anim", plane));
+		World.Enter("Chiesa_Test", plane => tool = Scene.Make<toolScript>("anim", plane));
 		musicManager mm = sC.mM;
 		AudioSource[] src = mm.GetComponents<AudioSource>();
 		Rule("c", "sts=open", "rqr=indizio", "act=mscore clue 3");
@@ -692,11 +690,11 @@ public class GameTests
 	public void S31_in_the_pre_mask_scene_the_mask_comes_in_when_put_on_there_but_not_elsewhere()
 	{
 		NewGame(Mask);
-		Enter("Cortile_Test");
+		World.Enter("Cortile_Test");
 		UDEA.GameKeys.Seti("maschera_indossata", 1);
 		Assert.False(G.maskCongiuObj.activeSelf);
 		UDEA.GameKeys.Seti("maschera_indossata", 0);
-		Enter("Anticamera_Test");
+		World.Enter("Anticamera_Test");
 		UDEA.GameKeys.Seti("maschera_indossata", 1);
 		Assert.True(G.maskCongiuObj.activeSelf);
 		Assert.True(G.maskCongiuObj.GetComponent<dfTweenFloat>().IsPlaying);

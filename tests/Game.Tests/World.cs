@@ -58,13 +58,13 @@ public static class World
 	}
 
 	// Enters a game scene built by the test (its entes under the "plane"), as a gate or the map would.
-	public static void Enter(string name, Action<Transform> build)
+	public static void Enter(string name, Action<Transform> build = null)
 	{
 		Host.RegisterScene(name, 90, () =>
 		{
 			GameObject plane = Scene.Sprite("plane", null);
 			plane.tag = "plane";
-			build(plane.transform);
+			if (build != null) build(plane.transform);
 		});
 		Application.LoadLevel(name);
 		Host.RunUntil(() => sC.started && Application.loadedLevelName == name, 10f);
