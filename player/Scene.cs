@@ -93,6 +93,7 @@ public static class Scene
 	{
 		MakeCamera("Main Camera");
 		Make<loadsplash>("splash", null);
+		Make<UnityAnalyticsIntegration>("UnityAnalytics", null);
 	}
 
 	public static musicManager Music()
@@ -238,6 +239,10 @@ public static class Scene
 			c.maskCongiuObj.AddComponent<dfTweenFloat>();
 			c.braccioPlayer.AddComponent<dfTextureSprite>();
 			c.braccioPlayer.AddComponent<dfTweenFloat>();
+			// The diary's fade, bound to its panel.
+			c.diaryTwn.Target = c.panDiary;
+			c.diaryTwn.PropertyName = "Opacity";
+			c.diaryTwn.EndValue = 1f;
 		}, root, c => mode = c.gestGameMode = Make<inGameMode>("UI Root", null, null, root));
 		Make<partTravel>("UI Root", null, null, root);
 		// A game scene's own antiTap registers itself with gC in its Awake: no inspector reference.

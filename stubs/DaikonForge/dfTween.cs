@@ -8,7 +8,8 @@ using UnityEngine;
 // tween still runs its value (CurrentValue) and its events.
 public abstract class dfTweenBase<T> : MonoBehaviour
 {
-	float elapsed;
+	float elapsed, length;
+	T from, to;
 	object boundOn; MemberInfo member; string boundName; Component boundTarget;
 
 	public T StartValue { get; set; }
@@ -27,8 +28,8 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 	// Like Unity's, a copy made by Instantiate starts without event handlers.
 	protected void Awake() { if (dfCopies.IsNewCopy(this)) { TweenStarted = null; TweenCompleted = null; } }
 
-	// Starts (or restarts) from StartValue; raises TweenStarted.
-	public void Play() { elapsed = 0f; IsPlaying = true; Apply(StartValue); dfRun.Raise(TweenStarted); }
+	// Starts (or restarts) from StartValue; raises TweenStarted. The values set while it runs are for its next Play.
+	public void Play() { elapsed = 0f; from = StartValue; to = EndValue; length = Length; IsPlaying = true; Apply(from); dfRun.Raise(TweenStarted); }
 	// Halts where it is; no TweenCompleted.
 	public void Stop() { IsPlaying = false; }
 	// Halts and goes back to StartValue.
@@ -38,9 +39,9 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 	{
 		if (!IsPlaying) return;
 		elapsed += Time.deltaTime;
-		if (elapsed < Length) { Apply(Lerp(StartValue, EndValue, elapsed / Length)); return; }
-		if (Loop && Length > 0f) { elapsed %= Length; Apply(Lerp(StartValue, EndValue, elapsed / Length)); return; }
-		Apply(EndValue);
+		if (elapsed < length) { Apply(Lerp(from, to, elapsed / length)); return; }
+		if (Loop && length > 0f) { elapsed %= length; Apply(Lerp(from, to, elapsed / length)); return; }
+		Apply(to);
 		IsPlaying = false;
 		dfRun.Raise(TweenCompleted);
 	}

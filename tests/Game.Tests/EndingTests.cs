@@ -181,10 +181,11 @@ public class EndingTests
 	[Fact]
 	public void E3_analytics_starts_and_the_gui_reports_the_diary_and_the_task_list()
 	{
-		World.NewGame();
-		Scene.Make<UnityAnalyticsIntegration>("UnityAnalytics", null);
+		World.Fresh();
+		Scene.Splash();
 		Host.Frame();
 		Assert.Equal("YOUR_UNITY_ANALYTICS_APP_ID", UnityAnalytics.AppId);
+		World.NewGame();
 		Assert.True(Host.Click(gC.gControl.diaryBtn));
 		Assert.Contains(UnityAnalytics.Events, e => e.Key == "ShowDiary" && (int)e.Value["par"] == 1);
 		Host.RunSeconds(2f);

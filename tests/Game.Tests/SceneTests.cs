@@ -437,16 +437,16 @@ public class SceneTests
 		World.EnterLarge("Stanza_S16", p => quaderno = World.Ente(p, "quaderno", dt.tp.ITEMREQ, 0, 0));
 		World.Tap(quaderno);
 		Assert.Contains("3", V("diaryelems").Split(','));
-		// The diary's fade, as the GUI binds it to the panel.
-		dfTweenFloat fade = gC.gControl.diaryTwn;
-		fade.Target = gC.gControl.panDiary;
-		fade.PropertyName = "Opacity";
-		fade.EndValue = 1f;
+		// The page notification: the pen writes, waits and leaves.
+		Host.RunSeconds(2.5f);
 		Host.Click(gC.gControl.diaryBtn);
 		Host.RunSeconds(1.5f);
-		Assert.True(gC.gControl.panDiary.gameObject.activeSelf);
-		Assert.Equal(0, K("diaryelems", "poz"));
+		Assert.Equal(1f, gC.gControl.panDiary.Opacity);
 		Assert.True(gC.overlayOps);
+		Assert.Equal("diario/English_3", gC.gControl.diaryPagB.Texture.name);
+		Host.Click(gC.gControl.diaryBtn);
+		Host.RunSeconds(1.5f);
+		Assert.False(gC.gControl.panDiary.gameObject.activeSelf);
 		Assert.Empty(Host.Errors);
 	}
 
