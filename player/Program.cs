@@ -11,10 +11,11 @@ public static class Program
 		Host.OnSceneLoaded += name => Console.WriteLine("scene: " + name);
 		Scene.RegisterAll();
 		// An installed game has its main expansion file in place.
-		string obb = Environment.GetEnvironmentVariable("OBB_PATH") ?? Path.Combine(Application.persistentDataPath, "obb");
+		string obb = Environment.GetEnvironmentVariable("OBB_PATH");
+		if (string.IsNullOrEmpty(obb)) obb = Path.Combine(Application.persistentDataPath, "obb");
 		Environment.SetEnvironmentVariable("OBB_PATH", obb);
 		Directory.CreateDirectory(obb);
-		File.WriteAllText(Path.Combine(obb, "main.obb"), "");
+		if (!File.Exists(Path.Combine(obb, "main.obb"))) File.WriteAllText(Path.Combine(obb, "main.obb"), "");
 		Scene.Splash();
 		if (!Host.RunUntil(() => Application.loadedLevelName == "preloader", 10f)) return Fail("the title did not load");
 		Scene.PressStart();

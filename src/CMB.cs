@@ -28,11 +28,9 @@ public static class CMB {
 	/// gC.combDone (the pieces are used up, the result goes to the inventory); otherwise every piece goes back.
 	/// </summary>
 	public static void doCombineAll() {
-		if (gC.gControl == null || gC.combSlots == null) return;
-
 		List<string> dentro = new List<string>();
 		foreach (slotComb sc in gC.combSlots) {
-			if (sc != null && sc.droppedSlot != null) dentro.Add(sc.droppedSlot.id);
+			if (sc.droppedSlot != null) dentro.Add(sc.droppedSlot.id);
 		}
 
 		string ris = trovaRicetta(dentro);

@@ -17,8 +17,6 @@ public class CMLGameKeys : CML {
 
 	public CMLGameKeys() : base() {}
 
-	public CMLGameKeys(string data) : base(data) {}
-
 	public void rebuildID() {
 		Renumber();
 	}
@@ -47,9 +45,7 @@ public class CMLGameKeys : CML {
 	/// <summary>Read as a number and truncated ("2.7" → 2); missing or not a number → 0.</summary>
 	public int Valuei(string key, string field = "value") {
 		double d;
-		if (!double.TryParse(Value(key, field).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d) || double.IsNaN(d)) return 0;
-		if (d >= int.MaxValue) return int.MaxValue;
-		if (d <= int.MinValue) return int.MinValue;
+		if (!double.TryParse(Value(key, field).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return 0;
 		return (int)d;
 	}
 
@@ -91,12 +87,11 @@ public class CMLGameKeys : CML {
 
 	/// <summary>
 	/// Requirement "key=value" met: the key holds AT LEAST value (>=). HasExactly is the separate
-	/// exact test, used where the callers want exactness (src/Hint.cs:104, src/helpManager.cs:117);
-	/// and the requirement parsers of src/ente.cs:238-242 (checkORtoken, checkANDtoken at :276-279)
-	/// and src/aK.cs:64-68/111-115 turn an unreadable or -1 number into 0, which with >= is the
-	/// neutral "no requirement" rather than "must still be 0". A bare key there means key=1: at
-	/// least one, which stays met when a count goes past it (hidden-object finds count up to
-	/// "max", src/gC.cs:2562; "+ key n" actions add).
+	/// exact test, used where the callers want exactness (Hint, HelpManager); and the requirement
+	/// parsers of ente (checkORtoken, checkANDtoken) and aK turn an unreadable or -1 number into 0,
+	/// which with >= is the neutral "no requirement" rather than "must still be 0". A bare key there
+	/// means key=1: at least one, which stays met when a count goes past it (hidden-object finds
+	/// count up to "max" in gC; "+ key n" actions add).
 	/// </summary>
 	public bool DoesHave(string key, float value, string field = "value") {
 		return Valuef(key, field) >= value;

@@ -71,8 +71,7 @@ public class HelpManager : MonoBehaviour {
 
     public static cmlData GetHintAsCML() {
         FindCurrentHint();
-        // Uses id as an index into Elements; s_hCurrentHint is never assigned here, so it stays
-        // null.
+        // Uses id as an index into Elements; s_hCurrentHint is the hint the last GetHint found.
         return s_lHints.Elements[s_hCurrentHint.id];
     }
 	

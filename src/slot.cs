@@ -68,7 +68,7 @@ public class slot : MonoBehaviour {
 	}
 
 	string nomeIcona() {
-		string s = (UDEA.GameKeys != null) ? SYLADOR.GameKeys.Value(id, "icon") : string.Empty;
+		string s = SYLADOR.GameKeys.Value(id, "icon");
 		return (s == string.Empty) ? id : s;
 	}
 
@@ -99,10 +99,8 @@ public class slot : MonoBehaviour {
 	/// </summary>
 	public void taken() {
 		prepara();
-		if (UDEA.GameKeys != null) {
-			SYLADOR.GameKeys.Seti(id, 0);
-			if (SYLADOR.GameKeys.Value("carrier") == id) SYLADOR.GameKeys.Set("carrier", string.Empty);
-		}
+		SYLADOR.GameKeys.Seti(id, 0);
+		if (SYLADOR.GameKeys.Value("carrier") == id) SYLADOR.GameKeys.Set("carrier", string.Empty);
 		if (isDrag || sC.currentSlot == this) {
 			sC.inDragging = false;
 			sC.isGuiDrag = false;
@@ -110,7 +108,7 @@ public class slot : MonoBehaviour {
 			sC.iconaPivotOff = Vector3.zero;
 		}
 		if (sC.currentSlot == this) sC.currentSlot = null;
-		if (zoomed && gC.gControl != null) gC.gControl.otherSlotDezoom(null);
+		if (zoomed) gC.gControl.otherSlotDezoom(null);
 		isDrag = false;
 		zoomed = false;
 		CancelInvoke();
@@ -148,7 +146,7 @@ public class slot : MonoBehaviour {
 			sC.iconaOff = Vector3.zero;
 			sC.iconaPivotOff = Vector3.zero;
 		}
-		if (UDEA.GameKeys != null && SYLADOR.GameKeys.Value("carrier") == id) SYLADOR.GameKeys.Set("carrier", string.Empty);
+		if (SYLADOR.GameKeys.Value("carrier") == id) SYLADOR.GameKeys.Set("carrier", string.Empty);
 		StopAllCoroutines();
 		if (delay > 0f && icona != null && gameObject.activeInHierarchy) {
 			StartCoroutine(vola(guiAss(icona), delay));
@@ -181,7 +179,7 @@ public class slot : MonoBehaviour {
 	/// Difficulty change: the combination aid (gC.cmbAid) marks the items that are part of a recipe.
 	/// </summary>
 	public void reSetDifficulty() {
-		bool on = gC.gControl != null && gC.gControl.cmbAid && CMB.inRicetta(id);
+		bool on = gC.gControl.cmbAid && CMB.inRicetta(id);
 		if (aiuto != null) aiuto.IsVisible = on;
 	}
 
@@ -191,7 +189,7 @@ public class slot : MonoBehaviour {
 	public void startZoomOp() {
 		prepara();
 		if (!zoomed) {
-			if (gC.gControl != null) gC.gControl.otherSlotDezoom(this);
+			gC.gControl.otherSlotDezoom(this);
 			zoomed = true;
 			if (icona != null) icona.BringToFront();
 		} else {
@@ -213,8 +211,8 @@ public class slot : MonoBehaviour {
 	public void OnDragStart(dfControl control, dfDragEventArgs args) {
 		prepara();
 		if (disableMe || isDrag || inVolo || sC.noInput || Input.GetMouseButton(1)) return;
-		if (UDEA.GameKeys == null || !SYLADOR.GameKeys.isStringEmpty("carrier")) return;
-		if (gC.gControl != null) gC.gControl.otherSlotDezoom(null);
+		if (!SYLADOR.GameKeys.isStringEmpty("carrier")) return;
+		gC.gControl.otherSlotDezoom(null);
 		args.State = dfDragDropState.Dragging;
 		args.Data = this;
 		args.Use();
@@ -255,11 +253,8 @@ public class slot : MonoBehaviour {
 		if (!isDrag || icona == null || !Input.GetMouseButton(0)) return;
 		// Centred where sC tests the drop: the item's offset and toccoOff above the finger.
 		Vector3 s = Input.mousePosition;
-		if (sC.cameraMain != null) {
-			Vector3 w = sC.cameraMain.ScreenToWorldPoint(s) + sC.iconaOff;
-			if (sC.screenController != null) w += sC.screenController.toccoOff;
-			s = sC.cameraMain.WorldToScreenPoint(w);
-		}
+		Vector3 w = sC.cameraMain.ScreenToWorldPoint(s) + sC.iconaOff + sC.screenController.toccoOff;
+		s = sC.cameraMain.WorldToScreenPoint(w);
 		piazza(daSchermo(s));
 	}
 

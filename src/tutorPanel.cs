@@ -11,11 +11,7 @@ public class tutorPanel : MonoBehaviour {
 	// Minigame button icons explained by some boxes: the first "mgicn" of them are shown.
 	public dfControl[] icone = new dfControl[0];
 
-	[HideInInspector]
-	public string codice, azioneUscita;
-	[HideInInspector]
-	public int iconeMinigioco;
-
+	string azioneUscita;
 	GameObject blocco;
 
 	void Start() {
@@ -61,8 +57,6 @@ public class tutorPanel : MonoBehaviour {
 		if (blocco != null && blocco != block) Destroy(blocco);
 		blocco = block;
 		azioneUscita = actOut;
-		codice = datatype;
-		iconeMinigioco = miniGameIcons;
 		if (testo != null) testo.Text = msg;
 		for (int i = 0; i < icone.Length; i++) {
 			if (icone[i] != null) icone[i].IsVisible = i < miniGameIcons;
@@ -84,7 +78,7 @@ public class tutorPanel : MonoBehaviour {
 		sC.tutoOpen = false;
 		if (blocco != null) Destroy(blocco);
 		blocco = null;
-		if (gC.gControl != null) gC.gControl.destroyTutoFreccie();
+		gC.gControl.destroyTutoFreccie();
 		string uscita = azioneUscita;
 		azioneUscita = string.Empty;
 		if (!string.IsNullOrEmpty(uscita)) {
@@ -115,7 +109,6 @@ public class tutorPanel : MonoBehaviour {
 
 	void OnOkClick(dfControl control, dfMouseEventArgs mouseEvent) {
 		gC.guiOps = true;
-		if (gC.gControl == null) return;
 		AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
 		gC.gControl.hideTutoBox();
 	}
@@ -126,7 +119,6 @@ public class tutorPanel : MonoBehaviour {
 	void OnSkipClick(dfControl control, dfMouseEventArgs mouseEvent) {
 		gC.guiOps = true;
 		SYLADOR.GameKeys.Seti("tutorialLevel", -1);
-		if (gC.gControl == null) return;
 		AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
 		gC.gControl.hideTutoBox();
 	}
