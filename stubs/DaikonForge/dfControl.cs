@@ -46,13 +46,12 @@ public class dfControl : MonoBehaviour
 
 	public event dfMouseEventHandler Click, DoubleClick, MouseEnter, MouseLeave;
 
-	public dfControl() { Register(false); }
-	protected void Awake() { Register(true); }
-	protected void OnEnable() { Register(true); }
-	// A control met first in Awake/OnEnable is a copy made by Instantiate: like Unity's, it starts without event handlers.
-	void Register(bool copy)
+	public dfControl() { Register(); }
+	protected void Awake() { Register(); }
+	protected void OnEnable() { Register(); }
+	void Register()
 	{
-		if (!all.Exists(c => ReferenceEquals(c, this))) { seq = nextSeq++; all.Add(this); if (copy) RemoveAllEventHandlers(); }
+		if (!all.Exists(c => ReferenceEquals(c, this))) { seq = nextSeq++; all.Add(this); }
 		dfInput.Hook();
 	}
 	internal static List<dfControl> Live() { all.RemoveAll(c => c == null); return new List<dfControl>(all); }

@@ -7,14 +7,12 @@ public class dfButton : dfControl
 {
 	public string BackgroundSprite { get; set; }
 	public string PressedSprite { get; set; }
-	public string HoverSprite { get; set; }
 	public Color32 HoverBackgroundColor { get; set; } = new Color32(255, 255, 255, 255);
 }
 
-// AutoSize measures the text with CharWidth per character and LineHeight per line (the host may change both).
+// AutoSize measures the text at 10 pixels per character and 20 per line.
 public class dfLabel : dfControl
 {
-	public float CharWidth = 10f, LineHeight = 20f;
 	public bool AutoSize { get; set; }
 	public string BackgroundSprite { get; set; }
 	public override Vector2 Size
@@ -25,7 +23,7 @@ public class dfLabel : dfControl
 			string[] lines = Text.Split('\n');
 			int longest = 0;
 			foreach (string l in lines) longest = Math.Max(longest, l.TrimEnd('\r').Length);
-			return new Vector2(longest * CharWidth, lines.Length * LineHeight);
+			return new Vector2(longest * 10f, lines.Length * 20f);
 		}
 		set { base.Size = value; }
 	}
@@ -46,12 +44,10 @@ public class dfPanel : dfControl
 	public string BackgroundSprite { get; set; }
 }
 
-// Lays its child controls out in a row (or column) by ascending ZOrder, each ItemSize (or its own width) plus Spacing apart,
+// Lays its child controls out in a row by ascending ZOrder, each its own width apart,
 // shifted by ScrollPosition; hits outside its rectangle are clipped.
 public class dfScrollPanel : dfControl
 {
-	public bool AutoLayout = true, Vertical;
-	public float ItemSize, Spacing;
 	Vector2 scroll;
 	public Vector2 ScrollPosition { get { return scroll; } set { scroll = value; Layout(); } }
 	protected void LateUpdate() { Layout(); }
@@ -70,12 +66,12 @@ public class dfScrollPanel : dfControl
 	}
 	public void Layout()
 	{
-		if (!AutoLayout || this == null) return;
+		if (this == null) return;
 		float at = 0f;
 		foreach (dfControl c in Items())
 		{
-			c.RelativePosition = Vertical ? new Vector3(-scroll.x, at - scroll.y, c.RelativePosition.z) : new Vector3(at - scroll.x, -scroll.y, c.RelativePosition.z);
-			at += (ItemSize > 0f ? ItemSize : (Vertical ? c.Height : c.Width)) + Spacing;
+			c.RelativePosition = new Vector3(at - scroll.x, -scroll.y, c.RelativePosition.z);
+			at += c.Width;
 		}
 	}
 }

@@ -16,10 +16,6 @@ public class dfSpriteAnimation : MonoBehaviour
 	public bool IsPlaying { get; private set; }
 	public event Action AnimationCompleted;
 
-	public dfSpriteAnimation() { dfCopies.Made(this); }
-	// Like Unity's, a copy made by Instantiate starts without event handlers.
-	protected void Awake() { if (dfCopies.IsNewCopy(this)) AnimationCompleted = null; }
-
 	public void Play() { elapsed = 0f; IsPlaying = true; ShowFrame(0f); }
 	public void Stop() { IsPlaying = false; }
 

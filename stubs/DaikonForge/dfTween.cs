@@ -24,10 +24,6 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 
 	protected abstract T Lerp(T a, T b, float t);
 
-	protected dfTweenBase() { dfCopies.Made(this); }
-	// Like Unity's, a copy made by Instantiate starts without event handlers.
-	protected void Awake() { if (dfCopies.IsNewCopy(this)) { TweenStarted = null; TweenCompleted = null; } }
-
 	// Starts (or restarts) from StartValue; raises TweenStarted. The values set while it runs are for its next Play.
 	public void Play() { elapsed = 0f; from = StartValue; to = EndValue; length = Length; IsPlaying = true; Apply(from); dfRun.Raise(TweenStarted); }
 	// Halts where it is; no TweenCompleted.

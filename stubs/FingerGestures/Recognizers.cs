@@ -79,10 +79,10 @@ public class GestureRecognizerTS<T> : FingerGestureComponent where T : Gesture
 	}
 }
 
-// A tap: a one-finger press released within MoveTolerance pixels of its down point (and within MaxDuration seconds, 0 = any).
+// A tap: a one-finger press released within MoveTolerance pixels of its down point.
 public class TapRecognizer : GestureRecognizerTS<TapGesture>
 {
-	public float MoveTolerance = 5f, MaxDuration;
+	public float MoveTolerance = 5f;
 	int finger = -1; bool failed;
 
 	internal override void OnPointer(PointerPhase phase, FingerGestures.Finger f, Vector2 pos)
@@ -97,7 +97,7 @@ public class TapRecognizer : GestureRecognizerTS<TapGesture>
 		if ((pos - f.StartPosition).magnitude > MoveTolerance) failed = true;
 		if (phase != PointerPhase.Up) return;
 		finger = -1;
-		if (failed || (MaxDuration > 0f && Time.time - f.StartTime > MaxDuration)) return;
+		if (failed) return;
 		Raise(new TapGesture { Position = pos, StartPosition = f.StartPosition, Fingers = new FingerGestures.FingerList(f) });
 	}
 	internal override void Cancel() { finger = -1; }

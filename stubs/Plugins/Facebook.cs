@@ -9,26 +9,23 @@ namespace Facebook
 
 	public class FBResult
 	{
-		public string Text { get; private set; }
 		public string Error { get; private set; }	// null = OK
 
-		public FBResult(string text) { Text = text; }
-		public FBResult(string text, string error) { Text = text; Error = error; }
+		public FBResult(string text) { }
 	}
 
 	public static class FB
 	{
 		// What one Feed call was given.
-		public class FeedPost { public string toId, link, linkName, linkCaption, picture; }
+		public class FeedPost { public string link; }
 
 		public static bool IsInitialized { get; set; }
 		public static bool IsLoggedIn { get; set; }
 		public static bool LoginAccepted = true;	// a test sets false for a cancelled login
-		public static string LoginError;	// a test sets a message for a failed login
 		public static readonly List<FeedPost> Feeds = new List<FeedPost>();
 
 		// Host.Reset restores the defaults.
-		static FB() { UnityEngine.Host.Resetting += () => { IsInitialized = IsLoggedIn = false; LoginAccepted = true; LoginError = null; Feeds.Clear(); }; }
+		static FB() { UnityEngine.Host.Resetting += () => { IsInitialized = IsLoggedIn = false; LoginAccepted = true; Feeds.Clear(); }; }
 
 		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
 		{
@@ -38,13 +35,13 @@ namespace Facebook
 
 		public static void Login(string scope, FacebookDelegate callback)
 		{
-			IsLoggedIn = LoginError == null && LoginAccepted;
-			if (callback != null) callback(new FBResult(string.Empty, LoginError));
+			IsLoggedIn = LoginAccepted;
+			if (callback != null) callback(new FBResult(string.Empty));
 		}
 
 		public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string picture = "")
 		{
-			Feeds.Add(new FeedPost { toId = toId, link = link, linkName = linkName, linkCaption = linkCaption, picture = picture });
+			Feeds.Add(new FeedPost { link = link });
 		}
 	}
 }

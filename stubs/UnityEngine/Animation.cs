@@ -3,25 +3,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	// Legacy Animation: clips are art, so a play just lasts the clip's length (clipLength, or clipLengths[name]),
+	// Legacy Animation: clips are art, so a play just lasts clipLength,
 	// computed lazily from Time.time. Clip events are the host's (tests call the event method themselves).
 	public sealed class Animation : Behaviour
 	{
 		public float clipLength = 1f;
-		public Dictionary<string, float> clipLengths = new Dictionary<string, float>();
 		public int clipCount = 1;
 		public List<string> played = new List<string>();
 		string current;
 		float startedAt;
 		bool playing;
 
-		float LengthOf(string n)
-		{
-			float l;
-			return n != null && clipLengths.TryGetValue(n, out l) ? l : clipLength;
-		}
-
-		public bool isPlaying { get { return playing && Time.time - startedAt < LengthOf(current); } }
+		public bool isPlaying { get { return playing && Time.time - startedAt < clipLength; } }
 		public bool IsPlaying(string name) { return isPlaying && current == name; }
 		public string playingClip { get { return isPlaying ? current : null; } }
 

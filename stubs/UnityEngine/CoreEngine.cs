@@ -317,7 +317,7 @@ namespace UnityEngine
 			if (routine == null) return null;
 			if (mb.m_Go == null || mb.m_Destroyed || !mb.m_Go.m_ActiveCached)
 			{
-				Debug.LogError("Coroutine '" + (name ?? routine.GetType().Name) + "' couldn't be m_Started because the the game object '" + mb.name + "' is inactive!");
+				Debug.LogError("Coroutine '" + (name ?? routine.GetType().Name) + "' couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
 			Coroutine co = new Coroutine { owner = mb, name = name, root = routine };
@@ -332,12 +332,12 @@ namespace UnityEngine
 			MethodInfo m = Pick(mb.GetType(), name, value, hasValue, true);
 			if (m == null)
 			{
-				Debug.LogError("Coroutine '" + name + "' couldn't be m_Started!");
+				Debug.LogError("Coroutine '" + name + "' couldn't be started!");
 				return null;
 			}
 			if (mb.m_Go == null || mb.m_Destroyed || !mb.m_Go.m_ActiveCached)
 			{
-				Debug.LogError("Coroutine '" + name + "' couldn't be m_Started because the the game object '" + mb.name + "' is inactive!");
+				Debug.LogError("Coroutine '" + name + "' couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
 			return Call(mb, m, Args(m, value, hasValue)) is IEnumerator e ? StartCoroutine(mb, e, name) : null;

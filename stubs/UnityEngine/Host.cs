@@ -9,16 +9,14 @@ namespace UnityEngine
 	public static partial class Host
 	{
 		public static readonly List<Exception> Errors = new List<Exception>();
-		public static readonly List<string> LogErrors = new List<string>();
-		public static bool Quiet = true;
 		public static bool QuitRequested { get; internal set; }
 		public static readonly List<string> OpenedUrls = new List<string>();
 
 		public static event Action<string> OnSceneLoaded;
-		public static event Action<PointerPhase, int, Vector2> GuiPointer;
-		public static event Action<PointerPhase, int, Vector2> GesturePointer;
+		internal static event Action<PointerPhase, int, Vector2> GuiPointer;
+		internal static event Action<PointerPhase, int, Vector2> GesturePointer;
 		// Raised at the end of Reset, for other stand-ins' statics.
-		public static event Action Resetting;
+		internal static event Action Resetting;
 
 		public static void Reset()
 		{
@@ -31,7 +29,6 @@ namespace UnityEngine
 			OpenedUrls.Clear();
 			Raise(Resetting);
 			Errors.Clear();
-			LogErrors.Clear();
 		}
 
 		public static void Frame() { Engine.RunFrame(); }

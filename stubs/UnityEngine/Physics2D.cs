@@ -82,16 +82,13 @@ namespace UnityEngine
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
 		public float distance { get; internal set; }
-		public float fraction { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public struct LayerMask
 	{
 		int mask;
 		public int value { get { return mask; } set { mask = value; } }
-		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int v) { LayerMask m = new LayerMask(); m.mask = v; return m; }
 	}
 
@@ -139,7 +136,7 @@ namespace UnityEngine
 			return list;
 		}
 
-		// Point query when direction is zero (the game's only use); otherwise the colliders crossed by the ray
+		// Point query when direction is zero; otherwise the colliders crossed by the ray
 		// within distance (sampled), nearest first.
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) { return RaycastAll(origin, direction, Mathf.Infinity, AllLayers); }
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) { return RaycastAll(origin, direction, distance, AllLayers); }
@@ -163,7 +160,6 @@ namespace UnityEngine
 		}
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, Mathf.Infinity, AllLayers); }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, AllLayers); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			RaycastHit2D[] all = RaycastAll(origin, direction, distance, layerMask);
@@ -173,8 +169,6 @@ namespace UnityEngine
 		// Sweeps a box (size, turned by angle degrees) from origin along direction. The first collider met on the
 		// mask's layers is hit; point is the middle of the contact, or the origin for a collider overlapping at the
 		// start (Unity's rule); no hit gives a default hit (collider null, point zero). Touching edges don't count.
-		public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction) { return BoxCast(origin, size, angle, direction, Mathf.Infinity, AllLayers); }
-		public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance) { return BoxCast(origin, size, angle, direction, distance, AllLayers); }
 		public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance, int layerMask)
 		{
 			float a = angle * Mathf.Deg2Rad, c = Mathf.Cos(a), s = Mathf.Sin(a);
@@ -193,7 +187,7 @@ namespace UnityEngine
 				bestT = t;
 				Vector2 point = origin;
 				if (t > 0f) point = ContactPoint(Move(box, origin + d * (t + Skin * 4f)), shape);
-				best = new RaycastHit2D { collider = col, point = point, distance = t, fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : t / distance };
+				best = new RaycastHit2D { collider = col, point = point, distance = t };
 			}
 			return best;
 		}
@@ -321,15 +315,9 @@ namespace UnityEngine
 
 	public struct JointAngleLimits2D
 	{
-		public float min { get; set; }
-		public float max { get; set; }
 	}
 
 	public class Collision2D
 	{
-		public Collider2D collider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody2D>() : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 	}
 }

@@ -13,16 +13,13 @@ namespace UnityEngine
 		internal static int Id(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return 0;
-			lock (ids)
-			{
-				int id;
-				if (!ids.TryGetValue(name, out id)) { id = ids.Count; ids[name] = id; names[id] = name; }
-				return id;
-			}
+			int id;
+			if (!ids.TryGetValue(name, out id)) { id = ids.Count; ids[name] = id; names[id] = name; }
+			return id;
 		}
 		internal static string Name(int id)
 		{
-			lock (ids) { string n; return names.TryGetValue(id, out n) ? n : "Default"; }
+			string n; return names.TryGetValue(id, out n) ? n : "Default";
 		}
 	}
 

@@ -25,18 +25,10 @@ public static class saveme {
 		chiave = key ?? string.Empty;
 	}
 
-	public static string GetKey() {
-		return chiave;
-	}
-
 	/// <summary>With or without the dot: "sav" and ".sav" both give files "name.sav".</summary>
 	public static void SetFileExtension(string ext) {
 		ext = ext ?? string.Empty;
 		estensione = (ext.Length > 0 && ext[0] != '.') ? "." + ext : ext;
-	}
-
-	public static string GetFileExtension() {
-		return estensione;
 	}
 
 	/// <summary>With or without a trailing separator; the separator is added when missing.</summary>
@@ -75,10 +67,6 @@ public static class saveme {
 		return res;
 	}
 
-	public static bool FileExists(string name) {
-		return File.Exists(fileOf(name));
-	}
-
 	/// <summary>Replaces the store with the file's entries; a missing file leaves it empty.</summary>
 	public static void LoadFile(string name, bool encrypted = false) {
 		ClearAll();
@@ -106,12 +94,14 @@ public static class saveme {
 		if (File.Exists(f)) File.Delete(f);
 	}
 
-	/// <summary>Forgets key, extension, path and store (not a saveme call of the game: for the host between tests).</summary>
-	public static void Reset() {
-		chiave = string.Empty;
-		estensione = string.Empty;
-		percorso = null;
-		ClearAll();
+	// Key, extension, path and store are forgotten by Host.Reset (not a saveme call of the game: for the host between tests).
+	static saveme() {
+		UnityEngine.Host.Resetting += () => {
+			chiave = string.Empty;
+			estensione = string.Empty;
+			percorso = null;
+			ClearAll();
+		};
 	}
 
 	public static void ClearAll() {

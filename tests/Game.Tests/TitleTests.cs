@@ -133,7 +133,7 @@ public class TitleTests
 		Host.Frame();
 		Assert.False(File.Exists(SaveOf("Anna") + "_gamestate.txt"));
 		Assert.False(File.Exists(SaveOf("Anna") + "_combinerlist.txt"));
-		Assert.False(saveme.FileExists("Anna_prefs"));
+		Assert.False(File.Exists(saveme.GetPath() + "Anna_prefs" + saveopts.myex));
 		Assert.Equal("Bruno", Saved("users", "attuser"));
 		Assert.Equal("Bruno", Saved("users", "listuser"));
 		Assert.Equal(1, t.toggleParent.childCount);
@@ -244,7 +244,7 @@ public class TitleTests
 		Assert.True(Mode(t, "easy").isOn);
 		Assert.True(t.skipMinisToggle.isOn);
 		Assert.Equal(15f, t.sparkTimeSlider.value);
-		Assert.False(saveme.FileExists("Anna_prefs"));
+		Assert.False(File.Exists(saveme.GetPath() + "Anna_prefs" + saveopts.myex));
 	}
 
 	[Fact]

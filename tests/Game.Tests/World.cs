@@ -27,7 +27,6 @@ public static class World
 	public static void Fresh(bool keepData = false)
 	{
 		Host.Reset();
-		saveme.Reset();
 		foreach (KeyValuePair<FieldInfo, object> kv in initial)
 		{
 			object v = kv.Value;
