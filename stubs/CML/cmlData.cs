@@ -16,15 +16,8 @@ public class cmlData {
 	Dictionary<string, string> campi = new Dictionary<string, string>();
 	List<string> ordine = new List<string>();
 
-	public cmlData() {}
-
 	public cmlData(int id) {
 		ID = id;
-	}
-
-	/// <summary>Field names in the order they were first set.</summary>
-	public IEnumerable<string> Fields {
-		get { return ordine; }
 	}
 
 	public bool HasField(string field) {

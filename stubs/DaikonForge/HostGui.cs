@@ -7,7 +7,7 @@ namespace UnityEngine
 		// A click on c (only if visible, enabled and interactive): raises Click, makes c the ActiveControl, then runs one frame.
 		public static bool Click(dfControl c)
 		{
-			bool done = dfInput.Click(c, c != null ? dfInput.Centre(c) : Vector2.zero, false);
+			bool done = dfInput.Click(c, false);
 			Frame();
 			return done;
 		}
@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static bool DoubleClick(dfControl c)
 		{
 			bool done = c != null && c.CanClick;
-			if (done) { dfGUIManager.SetActiveControl(c); c.RaiseDoubleClick(dfInput.Centre(c)); }
+			if (done) { dfGUIManager.SetActiveControl(c); c.RaiseDoubleClick(); }
 			Frame();
 			return done;
 		}
@@ -28,12 +28,12 @@ namespace UnityEngine
 			bool dragged = false;
 			if (from != null && from.CanClick)
 			{
-				dfDragEventArgs args = new dfDragEventArgs(from) { Position = dfInput.Centre(from) };
+				dfDragEventArgs args = new dfDragEventArgs();
 				dfRun.Deliver(from, "OnDragStart", from, args);
 				if (args.State == dfDragDropState.Dragging)
 				{
 					dragged = true;
-					if (to != null && to.IsVisibleInHierarchy) { args.Target = to; args.Position = dfInput.Centre(to); dfRun.Deliver(to, "OnDragDrop", to, args); }
+					if (to != null && to.IsVisibleInHierarchy) dfRun.Deliver(to, "OnDragDrop", to, args);
 					dfRun.Deliver(from, "OnDragEnd", from, args);
 				}
 			}

@@ -13,23 +13,13 @@ public enum dfAnchorStyle { None = 0, Top = 1, Bottom = 2, Left = 4, Right = 8, 
 
 public class dfMouseEventArgs
 {
-	public dfControl Source { get; private set; }
-	public Vector2 Position { get; private set; }
-	public bool Used { get; private set; }
-	public dfMouseEventArgs(dfControl source, Vector2 position) { Source = source; Position = position; }
-	public void Use() { Used = true; }
 }
 
 public class dfDragEventArgs
 {
-	public dfControl Source { get; set; }
-	public dfControl Target { get; set; }
 	public object Data { get; set; }
 	public dfDragDropState State { get; set; }
-	public Vector2 Position { get; set; }
-	public bool Used { get; private set; }
-	public dfDragEventArgs(dfControl source) { Source = source; }
-	public void Use() { Used = true; }
+	public void Use() { }
 }
 
 // Base of every control: values are held here; visibility, enabling and opacity compose through the transform parents.
@@ -91,7 +81,6 @@ public class dfControl : MonoBehaviour
 	public void Hide() { IsVisible = false; }
 	public void Enable() { IsEnabled = true; }
 	public void Disable() { IsEnabled = false; }
-	public bool HasFocus { get { return dfGUIManager.ActiveControl == this; } }
 	public void Focus() { dfGUIManager.SetActiveControl(this); }
 	public void Unfocus() { if (dfGUIManager.ActiveControl == this) dfGUIManager.SetActiveControl(null); }
 
@@ -105,8 +94,6 @@ public class dfControl : MonoBehaviour
 			return true;
 		}
 	}
-	// Opacity multiplied by every parent control's opacity.
-	public float EffectiveOpacity { get { float o = 1f; for (dfControl c = this; c != null; c = c.Parent) o *= c.Opacity; return o; } }
 	// What a click honours: visible (self and parents), enabled (IsEnabled and the component), active, interactive.
 	public bool CanClick { get { return IsVisibleInHierarchy && IsEnabled && IsInteractive; } }
 
@@ -128,12 +115,6 @@ public class dfControl : MonoBehaviour
 		foreach (dfControl c in Siblings()) if (c != this) { other = true; max = Math.Max(max, c.ZOrder); }
 		if (other && max >= ZOrder) ZOrder = max + 1;
 	}
-	public void SendToBack()
-	{
-		int min = int.MaxValue; bool other = false;
-		foreach (dfControl c in Siblings()) if (c != this) { other = true; min = Math.Min(min, c.ZOrder); }
-		if (other && min <= ZOrder) ZOrder = min - 1;
-	}
 	List<dfControl> Siblings() { dfControl p = Parent; return Live().FindAll(c => c.Parent == p); }
 
 	public virtual void RemoveAllEventHandlers() { Click = null; DoubleClick = null; MouseEnter = null; MouseLeave = null; }
@@ -146,10 +127,10 @@ public class dfControl : MonoBehaviour
 		return UnityEngine.Object.FindObjectOfType<dfGUIManager>();
 	}
 
-	internal void RaiseClick(Vector2 pos) { dfRun.Raise(Click, this, new dfMouseEventArgs(this, pos)); dfTabstrip ts = Parent as dfTabstrip; if (ts != null) ts.SelectTab(this); }
-	internal void RaiseDoubleClick(Vector2 pos) { dfRun.Raise(DoubleClick, this, new dfMouseEventArgs(this, pos)); }
-	internal void RaiseMouseEnter(Vector2 pos) { dfRun.Raise(MouseEnter, this, new dfMouseEventArgs(this, pos)); }
-	internal void RaiseMouseLeave(Vector2 pos) { dfRun.Raise(MouseLeave, this, new dfMouseEventArgs(this, pos)); }
+	internal void RaiseClick() { dfRun.Raise(Click, this, new dfMouseEventArgs()); dfTabstrip ts = Parent as dfTabstrip; if (ts != null) ts.SelectTab(this); }
+	internal void RaiseDoubleClick() { dfRun.Raise(DoubleClick, this, new dfMouseEventArgs()); }
+	internal void RaiseMouseEnter() { dfRun.Raise(MouseEnter, this, new dfMouseEventArgs()); }
+	internal void RaiseMouseLeave() { dfRun.Raise(MouseLeave, this, new dfMouseEventArgs()); }
 
 	// Draw order key: from the root down, (ZOrder, creation order) per level; a child is above its parent.
 	internal List<long> DrawKey()

@@ -41,7 +41,6 @@ public class dfTextureSprite : dfControl
 
 public class dfPanel : dfControl
 {
-	public string BackgroundSprite { get; set; }
 }
 
 // Lays its child controls out in a row by ascending ZOrder, each its own width apart,

@@ -5,7 +5,7 @@ using UnityEngine;
 
 // Binding: Target (any component; null = the control on the tween's own GameObject) and PropertyName (a property or field
 // of Target, else of Target.transform, e.g. "Opacity", "RelativePosition", "localEulerAngles"). Without a PropertyName the
-// tween still runs its value (CurrentValue) and its events.
+// tween still runs its events.
 public abstract class dfTweenBase<T> : MonoBehaviour
 {
 	float elapsed, length;
@@ -18,7 +18,6 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 	public bool Loop;
 	public Component Target { get; set; }
 	public string PropertyName { get; set; }
-	public T CurrentValue { get; private set; }
 	public bool IsPlaying { get; private set; }
 	public event Action TweenStarted, TweenCompleted;
 
@@ -44,7 +43,6 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 
 	void Apply(T v)
 	{
-		CurrentValue = v;
 		if (string.IsNullOrEmpty(PropertyName)) return;
 		Component target = Target != null ? Target : GetComponent<dfControl>();
 		if (target == null) return;

@@ -13,7 +13,6 @@ public static partial class FingerGestures
 		public bool IsDown { get; internal set; }
 		public Vector2 Position { get; internal set; }
 		public Vector2 StartPosition { get; internal set; }
-		public float StartTime { get; internal set; }
 		internal Finger(int index) { Index = index; }
 	}
 
@@ -22,7 +21,6 @@ public static partial class FingerGestures
 		readonly List<Finger> list;
 		public FingerList(params Finger[] fingers) { list = new List<Finger>(fingers); }
 		public Finger this[int i] { get { return list[i]; } }
-		public int Count { get { return list.Count; } }
 	}
 
 	static readonly Dictionary<int, Finger> fingers = new Dictionary<int, Finger>();
@@ -70,32 +68,27 @@ public class ContinuousGesture : Gesture
 
 public class TapGesture : Gesture
 {
-	public int Taps { get { return 1; } }
 }
 
 public class DragGesture : ContinuousGesture
 {
 	// Motion since the last Started/Updated (at Started: since the down point).
 	public Vector2 DeltaMove { get; internal set; }
-	public Vector2 TotalMove { get { return Position - StartPosition; } }
 }
 
 public class PinchGesture : ContinuousGesture
 {
 	// Change of the distance between the two fingers since the last event, in pixels; positive when spreading.
 	public float Delta { get; internal set; }
-	public float Gap { get; internal set; }
 }
 
 public class FingerEvent
 {
 	public FingerGestures.Finger Finger { get; internal set; }
 	public Vector2 Position { get; internal set; }
-	GameObject selection; bool picked;
-	public GameObject Selection { get { if (!picked) { picked = true; selection = FingerGestures.PickObject(Position); } return selection; } }
 }
 public class FingerDownEvent : FingerEvent { }
-public class FingerUpEvent : FingerEvent { public float TimeHeldDown { get; internal set; } }
+public class FingerUpEvent : FingerEvent { }
 
 public static class FingerGesturesExtensions
 {

@@ -7,16 +7,14 @@ using UnityEngine;
 public class PointCloudGestureTemplate : UnityEngine.Object
 {
 	public List<Vector2> Points = new List<Vector2>();
-	public PointCloudGestureTemplate() { }
 	public PointCloudGestureTemplate(string name, IEnumerable<Vector2> points) { this.name = name; Points.AddRange(points); }
 }
 
 public class PointCloudGesture : Gesture
 {
 	public PointCloudGestureTemplate RecognizedTemplate { get; internal set; }
-	// Mean distance of matched points, in units of the normalised symbol size (0 = identical); MatchScore = 1 - that.
+	// Mean distance of matched points, in units of the normalised symbol size (0 = identical).
 	public float MatchDistance { get; internal set; }
-	public float MatchScore { get { return Math.Max(0f, 1f - MatchDistance); } }
 }
 
 // While enabled, collects the stroke of a single finger; on its release sends OnCustomGesture(PointCloudGesture) by name to

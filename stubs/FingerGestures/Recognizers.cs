@@ -33,7 +33,7 @@ public static partial class FingerGestures
 		if (phase == PointerPhase.Down)
 		{
 			if (!down.Contains(index)) down.Add(index);
-			f.IsDown = true; f.StartPosition = pos; f.StartTime = Time.time;
+			f.IsDown = true; f.StartPosition = pos;
 		}
 		else if (phase == PointerPhase.Up) { down.Remove(index); f.IsDown = false; }
 		f.Position = pos;
@@ -182,7 +182,7 @@ public class PinchRecognizer : GestureRecognizerTS<PinchGesture>
 	{
 		FingerGestures.Finger fa = FingerGestures.GetFinger(a), fb = FingerGestures.GetFinger(b);
 		lastGap = Gap();
-		Raise(new PinchGesture { Phase = phase, Delta = delta, Gap = lastGap, Position = (fa.Position + fb.Position) / 2f, StartPosition = (fa.StartPosition + fb.StartPosition) / 2f, Fingers = new FingerGestures.FingerList(fa, fb) });
+		Raise(new PinchGesture { Phase = phase, Delta = delta, Position = (fa.Position + fb.Position) / 2f, StartPosition = (fa.StartPosition + fb.StartPosition) / 2f, Fingers = new FingerGestures.FingerList(fa, fb) });
 	}
 	internal override void Cancel() { a = b = -1; started = false; }
 }
@@ -210,7 +210,7 @@ public class FingerUpDetector : FingerGestureComponent
 	{
 		FingerUpEventHandler h = OnFingerUp;
 		if (phase != PointerPhase.Up || h == null) return;
-		FingerUpEvent e = new FingerUpEvent { Finger = f, Position = pos, TimeHeldDown = Time.time - f.StartTime };
+		FingerUpEvent e = new FingerUpEvent { Finger = f, Position = pos };
 		foreach (FingerUpEventHandler d in h.GetInvocationList()) FgRun.Safe(() => d(e));
 	}
 }

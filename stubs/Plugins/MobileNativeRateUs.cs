@@ -8,18 +8,16 @@ public class MobileNativeRateUs
 	public static MNDialogResult Answer = MNDialogResult.LATER;	// a test sets RATED or DECLINED
 	public static int Shown;	// how many times a dialog was started
 	public event Action<MNDialogResult> OnComplete;
-	public string title, message, yes, later, no, appleId, androidAppUrl;
 
 	// Host.Reset restores the defaults.
 	static MobileNativeRateUs() { UnityEngine.Host.Resetting += () => { Answer = MNDialogResult.LATER; Shown = 0; }; }
 
 	public MobileNativeRateUs(string title, string message, string yes, string later, string no)
 	{
-		this.title = title; this.message = message; this.yes = yes; this.later = later; this.no = no;
 	}
 
-	public void SetAppleId(string appleId) { this.appleId = appleId; }
-	public void SetAndroidAppUrl(string androidAppUrl) { this.androidAppUrl = androidAppUrl; }
+	public void SetAppleId(string appleId) { }
+	public void SetAndroidAppUrl(string androidAppUrl) { }
 
 	public void Start()
 	{

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public float length { get; set; } = 1f;
 		public int frequency { get; set; } = 44100;
-		public int samples { get { return (int)(length * frequency); } }
 	}
 
 	public static class AudioSettings

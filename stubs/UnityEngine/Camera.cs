@@ -7,11 +7,8 @@ namespace UnityEngine
 	// is centred on the transform's position and turned by its rotation; screen z is the distance along forward.
 	public sealed class Camera : Behaviour
 	{
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
 
 		// Enabled cameras on active objects, in creation order.

@@ -31,23 +31,14 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return m_Go.CompareTag(tag); }
 
 		public void SendMessage(string methodName) { m_Go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_Go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_Go.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_Go.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { m_Go.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { m_Go.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_Go.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_Go.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_Go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { m_Go.BroadcastMessage(methodName, value); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_Go.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { m_Go.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
 	{
 		internal bool m_Enabled = true;
 		public bool enabled { get { return m_Enabled; } set { Engine.SetEnabled(this, value); } }
-		public bool isActiveAndEnabled { get { return m_Live; } }
 	}
 }

@@ -133,8 +133,7 @@ namespace UnityEngine
 		{
 			if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(go, type);
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (r != null && go.GetComponent(r) == null) AddComponent(go, r);
+				if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(go, c);
 			if (go.m_ActiveCached) Activate(c);
@@ -216,7 +215,7 @@ namespace UnityEngine
 				MethodInfo m = GetInfo(c.GetType()).onDisable;
 				if (m != null) Call(c, m, null);
 			}
-			if (c is MonoBehaviour mb) StopCoroutines(mb, null, null);
+			if (c is MonoBehaviour mb) StopCoroutines(mb, null);
 		}
 
 		internal static void SetEnabled(Behaviour b, bool value)
@@ -297,7 +296,7 @@ namespace UnityEngine
 			c.m_Destroyed = true;
 			if (c is MonoBehaviour mb)
 			{
-				StopCoroutines(mb, null, null);
+				StopCoroutines(mb, null);
 				CancelInvokes(mb, null);
 			}
 		}
@@ -320,7 +319,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + (name ?? routine.GetType().Name) + "' couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = mb, name = name, root = routine };
+			Coroutine co = new Coroutine { owner = mb, name = name };
 			co.stack.Push(routine);
 			routines.Add(co);
 			Resume(co);
@@ -384,13 +383,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour mb, string name, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour mb, string name)
 		{
 			foreach (Coroutine co in routines)
 			{
 				if (co.done || !ReferenceEquals(co.owner, mb)) continue;
 				if (name != null && co.name != name) continue;
-				if (routine != null && !ReferenceEquals(co.root, routine)) continue;
 				co.done = true;
 			}
 		}
@@ -422,13 +420,6 @@ namespace UnityEngine
 		{
 			foreach (Invocation inv in invokes)
 				if (ReferenceEquals(inv.owner, mb) && (name == null || inv.name == name)) inv.cancelled = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string name)
-		{
-			foreach (Invocation inv in invokes)
-				if (!inv.cancelled && ReferenceEquals(inv.owner, mb) && (name == null || inv.name == name)) return true;
-			return false;
 		}
 
 		// ---- SendMessage (mode 0), BroadcastMessage (1), SendMessageUpwards (2) ----
@@ -521,7 +512,6 @@ namespace UnityEngine
 		internal static void RunFrame()
 		{
 			frame++;
-			Time.frameCount = frame;
 			Time.deltaTime = Step;
 			Time.time = (float)(frame * (double)Step);
 			Time.fixedTime = Time.time;
@@ -560,7 +550,6 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			pendingLevel = null;
 			frame = 0;
-			Time.frameCount = 0;
 			Time.time = Time.fixedTime = 0f;
 			Time.deltaTime = Step;
 		}

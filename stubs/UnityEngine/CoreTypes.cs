@@ -22,7 +22,6 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal string name;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal IEnumerator root;
 		internal Wait wait;
 		internal float until;
 		internal int frame;
@@ -41,7 +40,5 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 }

@@ -16,13 +16,11 @@ namespace UnityEngine
 		Particle[] particles = new Particle[0];
 
 		public bool isPlaying { get { return playing; } }
-		public bool loop { get; set; } = true;
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float duration { get; set; } = 5f;
 		public float gravityModifier { get; set; }
 		public int maxParticles { get; set; } = 1000;
-		public int particleCount { get { return particles.Length; } }
 
 		void Each(bool withChildren, Action<ParticleSystem> act)
 		{

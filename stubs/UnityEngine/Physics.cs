@@ -14,7 +14,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
 		public Vector2 textureCoord { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
@@ -41,10 +40,9 @@ namespace UnityEngine
 				if (k < 0f) continue;
 				float x = (o.x + d.x * k) / s.x, y = (o.y + d.y * k) / s.y;
 				if (x < -0.5f || x > 0.5f || y < -0.5f || y > 0.5f) continue;
-				Vector3 p = ray.origin + ray.direction * k;
 				float dist = k;
 				if (dist > maxDistance || (found && dist >= hitInfo.distance)) continue;
-				hitInfo = new RaycastHit { collider = c, point = p, distance = dist, textureCoord = new Vector2(x + 0.5f, y + 0.5f) };
+				hitInfo = new RaycastHit { collider = c, distance = dist, textureCoord = new Vector2(x + 0.5f, y + 0.5f) };
 				found = true;
 			}
 			return found;

@@ -97,14 +97,13 @@ namespace UnityEngine
 	public sealed class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[2];
-		public float startWidth = 1f, endWidth = 1f;
 
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index >= positions.Length) Array.Resize(ref positions, index + 1);
 			positions[index] = position;
 		}
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetWidth(float start, float end) { }
 	}
 
 	public sealed class TrailRenderer : Renderer
@@ -145,7 +144,6 @@ namespace UnityEngine
 		public void SetTexture(string propertyName, Texture value) { textures[propertyName] = value; }
 		public Texture GetTexture(string propertyName) { Texture v; return textures.TryGetValue(propertyName, out v) ? v : null; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 	}
 
 	// A blank sprite is 1×1 world units around its pivot; the host may set other bounds.

@@ -35,7 +35,6 @@ namespace UnityEngine
 		public Color GetPixel(int x, int y) { return px[Index(x, y)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = color; }
 
-		public Color[] GetPixels() { return GetPixels(0, 0, w, h); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > w || y + blockHeight > h)
@@ -44,7 +43,6 @@ namespace UnityEngine
 			for (int j = 0; j < blockHeight; j++) Array.Copy(px, (y + j) * w + x, r, j * blockWidth, blockWidth);
 			return r;
 		}
-		public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
 			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > w || y + blockHeight > h)

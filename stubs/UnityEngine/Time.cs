@@ -8,6 +8,5 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; } = Engine.Step;
 		public static float fixedTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = Engine.Step;
-		public static int frameCount { get; internal set; }
 	}
 }

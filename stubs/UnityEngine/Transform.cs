@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): plain behaviour for the game's calls; not Unity's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	// World pose = parent's world matrix × (translate localPosition · rotate localRotation · scale localScale).
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_Parent;
 		internal readonly List<Transform> m_Kids = new List<Transform>();
@@ -32,8 +31,6 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return m_Parent == null ? ls : Vector3.Scale(m_Parent.lossyScale, ls); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -45,11 +42,9 @@ namespace UnityEngine
 			Vector3 q = Quaternion.Inverse(lr) * ((m_Parent == null ? p : m_Parent.InverseTransformPoint(p)) - lp);
 			return new Vector3(Div(q.x, ls.x), Div(q.y, ls.y), Div(q.z, ls.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public void Translate(Vector3 translation) { position += rotation * translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
@@ -57,10 +52,8 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Kids.Count; } }
 		public Transform GetChild(int index) { return m_Kids[index]; }
-		public IEnumerator GetEnumerator() { return new List<Transform>(m_Kids).GetEnumerator(); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true; return false; }
 
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Kids.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null) return;
@@ -68,7 +61,6 @@ namespace UnityEngine
 			m_Parent.m_Kids.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Kids.Count)), this);
 		}
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)

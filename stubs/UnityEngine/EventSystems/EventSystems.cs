@@ -10,7 +10,7 @@ namespace UnityEngine.EventSystems
 
 	public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
 
-	// Holds its entries; nothing raises them but the host (or a test) through OnPointerEnter/OnPointerExit.
+	// Holds its entries; nothing raises them.
 	public class EventTrigger : MonoBehaviour
 	{
 		public class TriggerEvent : UnityEvent<BaseEventData> { }
@@ -24,12 +24,5 @@ namespace UnityEngine.EventSystems
 		List<Entry> entries = new List<Entry>();
 
 		public List<Entry> delegates { get { return entries; } set { entries = value; } }
-
-		void Execute(EventTriggerType id, BaseEventData eventData)
-		{
-			foreach (Entry e in entries.ToArray()) if (e.eventID == id && e.callback != null) e.callback.Invoke(eventData);
-		}
-		public virtual void OnPointerEnter(BaseEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
-		public virtual void OnPointerExit(BaseEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
 	}
 }
