@@ -5,7 +5,7 @@ using UnityEngine;
 
 // Binding: Target (any component; null = the control on the tween's own GameObject) and PropertyName (a property or field
 // of Target, else of Target.transform, e.g. "Opacity", "RelativePosition", "localEulerAngles"). Without a PropertyName the
-// tween still runs its value (CurrentValue) and its events.
+// tween still runs its events.
 public abstract class dfTweenBase<T> : MonoBehaviour
 {
 	float elapsed, length;
@@ -18,15 +18,10 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 	public bool Loop;
 	public Component Target { get; set; }
 	public string PropertyName { get; set; }
-	public T CurrentValue { get; private set; }
 	public bool IsPlaying { get; private set; }
 	public event Action TweenStarted, TweenCompleted;
 
 	protected abstract T Lerp(T a, T b, float t);
-
-	protected dfTweenBase() { dfCopies.Made(this); }
-	// Like Unity's, a copy made by Instantiate starts without event handlers.
-	protected void Awake() { if (dfCopies.IsNewCopy(this)) { TweenStarted = null; TweenCompleted = null; } }
 
 	// Starts (or restarts) from StartValue; raises TweenStarted. The values set while it runs are for its next Play.
 	public void Play() { elapsed = 0f; from = StartValue; to = EndValue; length = Length; IsPlaying = true; Apply(from); dfRun.Raise(TweenStarted); }
@@ -48,7 +43,6 @@ public abstract class dfTweenBase<T> : MonoBehaviour
 
 	void Apply(T v)
 	{
-		CurrentValue = v;
 		if (string.IsNullOrEmpty(PropertyName)) return;
 		Component target = Target != null ? Target : GetComponent<dfControl>();
 		if (target == null) return;

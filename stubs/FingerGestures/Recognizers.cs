@@ -33,7 +33,7 @@ public static partial class FingerGestures
 		if (phase == PointerPhase.Down)
 		{
 			if (!down.Contains(index)) down.Add(index);
-			f.IsDown = true; f.StartPosition = pos; f.StartTime = Time.time;
+			f.IsDown = true; f.StartPosition = pos;
 		}
 		else if (phase == PointerPhase.Up) { down.Remove(index); f.IsDown = false; }
 		f.Position = pos;
@@ -79,10 +79,10 @@ public class GestureRecognizerTS<T> : FingerGestureComponent where T : Gesture
 	}
 }
 
-// A tap: a one-finger press released within MoveTolerance pixels of its down point (and within MaxDuration seconds, 0 = any).
+// A tap: a one-finger press released within MoveTolerance pixels of its down point.
 public class TapRecognizer : GestureRecognizerTS<TapGesture>
 {
-	public float MoveTolerance = 5f, MaxDuration;
+	public float MoveTolerance = 5f;
 	int finger = -1; bool failed;
 
 	internal override void OnPointer(PointerPhase phase, FingerGestures.Finger f, Vector2 pos)
@@ -97,7 +97,7 @@ public class TapRecognizer : GestureRecognizerTS<TapGesture>
 		if ((pos - f.StartPosition).magnitude > MoveTolerance) failed = true;
 		if (phase != PointerPhase.Up) return;
 		finger = -1;
-		if (failed || (MaxDuration > 0f && Time.time - f.StartTime > MaxDuration)) return;
+		if (failed) return;
 		Raise(new TapGesture { Position = pos, StartPosition = f.StartPosition, Fingers = new FingerGestures.FingerList(f) });
 	}
 	internal override void Cancel() { finger = -1; }
@@ -182,7 +182,7 @@ public class PinchRecognizer : GestureRecognizerTS<PinchGesture>
 	{
 		FingerGestures.Finger fa = FingerGestures.GetFinger(a), fb = FingerGestures.GetFinger(b);
 		lastGap = Gap();
-		Raise(new PinchGesture { Phase = phase, Delta = delta, Gap = lastGap, Position = (fa.Position + fb.Position) / 2f, StartPosition = (fa.StartPosition + fb.StartPosition) / 2f, Fingers = new FingerGestures.FingerList(fa, fb) });
+		Raise(new PinchGesture { Phase = phase, Delta = delta, Position = (fa.Position + fb.Position) / 2f, StartPosition = (fa.StartPosition + fb.StartPosition) / 2f, Fingers = new FingerGestures.FingerList(fa, fb) });
 	}
 	internal override void Cancel() { a = b = -1; started = false; }
 }
@@ -210,7 +210,7 @@ public class FingerUpDetector : FingerGestureComponent
 	{
 		FingerUpEventHandler h = OnFingerUp;
 		if (phase != PointerPhase.Up || h == null) return;
-		FingerUpEvent e = new FingerUpEvent { Finger = f, Position = pos, TimeHeldDown = Time.time - f.StartTime };
+		FingerUpEvent e = new FingerUpEvent { Finger = f, Position = pos };
 		foreach (FingerUpEventHandler d in h.GetInvocationList()) FgRun.Safe(() => d(e));
 	}
 }
