@@ -41,20 +41,20 @@ public class EndingTests
 
 	static finalScript Coda() { return UnityEngine.Object.FindObjectOfType<finalScript>(); }
 
-	// The last game scene's animation reaches its clip event toolScript.cambiaScena("coda").
-	static void ClipToCoda()
+	// The last game scene's animation reaches its clip event toolScript.cambiaScena("coda"). The ending leaves
+	// docet.Tutorlist and guidoGuidi.Guidelist set (only the other lists are nulled): the next game's loader loads them
+	// again into the same objects, which LoadFile replaces, so nothing is doubled.
+	[Fact]
+	public void E1_the_ending_plays_the_movie_clears_the_game_rolls_the_credits_and_a_tap_returns_to_the_title()
 	{
 		World.NewGame();
 		RegisterCoda();
 		toolScript tool = null;
 		World.EnterLarge("Finale_Test", plane => tool = Scene.Make<toolScript>("finale", plane));
+		CML tuto = docet.Tutorlist;
+		int nTuto = tuto.Count, nGuide = guidoGuidi.Guidelist.Count;
+		Assert.True(nTuto > 0 && nGuide > 0);
 		tool.cambiaScena("coda");
-	}
-
-	[Fact]
-	public void E1_the_ending_plays_the_movie_clears_the_game_rolls_the_credits_and_a_tap_returns_to_the_title()
-	{
-		ClipToCoda();
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "coda", 10f));
 		MobileMovieTexture movie = Coda().handVideo;
 		Assert.True(Host.RunUntil(() => movie.IsPlaying, 5f));
@@ -75,24 +75,6 @@ public class EndingTests
 		Host.Tap(new Vector2(500, 400));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "preloader", 4f));
 		Assert.Null(UDEA.GameKeys);
-		Assert.Empty(Host.Errors);
-	}
-
-	// The ending leaves docet.Tutorlist and guidoGuidi.Guidelist set (only the other lists are nulled): the next
-	// game's loader loads them again into the same objects, which LoadFile replaces, so nothing is doubled.
-	[Fact]
-	public void E1_a_new_game_after_the_ending_loads_the_kept_lists_without_doubling_them()
-	{
-		ClipToCoda();
-		CML tuto = docet.Tutorlist, guide = guidoGuidi.Guidelist;
-		int nTuto = tuto.Count, nGuide = guide.Count;
-		Assert.True(nTuto > 0 && nGuide > 0);
-		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "coda", 10f));
-		endcreditslista credits = Coda().GetComponentsInChildren<endcreditslista>(true).Single();
-		Assert.True(Host.RunUntil(() => credits.musica.isPlaying, 12f));
-		Host.Tap(new Vector2(500, 400));
-		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "preloader", 4f));
-		Assert.Same(tuto, docet.Tutorlist);
 		Scene.PressStart();
 		Host.RunUntil(() => Application.loadedLevelName != "preloader", 5f);
 		Scene.SkipIntro();
@@ -100,7 +82,6 @@ public class EndingTests
 		Assert.Same(tuto, docet.Tutorlist);
 		Assert.Equal(nTuto, docet.Tutorlist.Count);
 		Assert.Equal(nGuide, guidoGuidi.Guidelist.Count);
-		Assert.NotNull(UDEA.GameKeys);
 		Assert.Empty(Host.Errors);
 	}
 

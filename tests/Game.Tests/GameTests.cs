@@ -10,17 +10,6 @@ public class GameTests
 {
 	static gC G { get { return gC.gControl; } }
 
-	// World.NewGame; dress finishes the GUI as the loader scene holds it, before gC and the loader start.
-	static void NewGame(Action<gC> dress = null)
-	{
-		Action<string> hook = n => { if (n == "loader" && dress != null) dress(gC.gControl); };
-		Host.OnSceneLoaded += hook;
-		try { World.NewGame(); } finally { Host.OnSceneLoaded -= hook; }
-	}
-
-	static int K(string key, string field = "value") { return UDEA.GameKeys.Valuei(key, field); }
-	static string V(string key, string field = "value") { return UDEA.GameKeys.Value(key, field); }
-
 	// A translation of indicelingue: English and Italian.
 	static void Text(string code, string en, string it = "")
 	{
@@ -34,27 +23,27 @@ public class GameTests
 	[Fact]
 	public void S17_a_task_key_adds_the_task_with_its_notice_and_a_zero_takes_it_out()
 	{
-		NewGame();
+		World.NewGame();
 		Text("l900001", "Find the letter");
 		World.Node("task_lettera", "type=task", "desc=l900001", "dly=0.5");
 		World.Enter("Studio_Test");
 		UDEA.GameKeys.Seti("task_lettera", 1);
-		Assert.Equal("task_lettera", V("taskelems"));
+		Assert.Equal("task_lettera", World.V("taskelems"));
 		Host.RunSeconds(1.5f);
 		Assert.Equal("Find the letter", G.taskNotifyTxt.Text);
 		Assert.True(Host.Click(G.mapBtn));
 		Host.RunSeconds(1.5f);
 		Assert.Equal("- Find the letter", G.taskListElenco.Text);
 		UDEA.GameKeys.Seti("task_lettera", 0);
-		Assert.Equal("", V("taskelems"));
-		Assert.Equal("task_lettera", V("taskelems", "fatti"));
+		Assert.Equal("", World.V("taskelems"));
+		Assert.Equal("task_lettera", World.V("taskelems", "fatti"));
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void S19_with_the_lantern_lit_the_clock_turns_day_to_night_and_loads_the_scene_of_the_other_hour()
 	{
-		NewGame();
+		World.NewGame();
 		World.Node("Torre_Test", "clock=Torre_Notte", "destd=Piazza_Test");
 		UDEA.GameKeys.Seti("orologio_completo", 1);
 		UDEA.GameKeys.Seti("lanterna_accesa", 1);
@@ -62,9 +51,9 @@ public class GameTests
 		World.Enter("Torre_Test");
 		Assert.Equal("day", G.statu.SpriteName);
 		Assert.True(Host.Click(G.clockBtn));
-		Assert.Equal(0, K("daystate"));
+		Assert.Equal(0, World.K("daystate"));
 		Assert.Equal("night", G.statu.SpriteName);
-		Assert.Equal("Torre_Notte", V("vuotadest"));
+		Assert.Equal("Torre_Notte", World.V("vuotadest"));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "vuota", 3f));
 		Assert.True(Reach("Torre_Notte"));
 		Assert.Empty(Host.Errors);
@@ -73,12 +62,12 @@ public class GameTests
 	[Fact]
 	public void S20_by_day_the_back_button_goes_through_vuota_to_the_day_destination()
 	{
-		NewGame();
+		World.NewGame();
 		World.Node("Cortile_Test", "destd=Strada_Test", "destn=Vicolo_Test");
 		Scene.Register("Strada_Test");
 		World.Enter("Cortile_Test");
 		Assert.True(Host.Click(G.backBtn));
-		Assert.Equal("Strada_Test", V("vuotadest"));
+		Assert.Equal("Strada_Test", World.V("vuotadest"));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "vuota", 3f));
 		Assert.True(Reach("Strada_Test"));
 		Assert.Empty(Host.Errors);
@@ -87,11 +76,11 @@ public class GameTests
 	[Fact]
 	public void S21_the_menu_blocks_input_and_main_menu_saves_and_returns_to_the_title()
 	{
-		NewGame();
+		World.NewGame();
 		PlayerPrefs.SetInt("qck", 1);
 		World.Enter("Salotto_Test");
 		Assert.True(Host.Click(G.menuBtn));
-		Assert.Equal(1, K("noinput"));
+		Assert.Equal(1, World.K("noinput"));
 		Assert.False(G.helpBtn.IsEnabled);
 		Host.RunSeconds(1f);
 		File.Delete(World.Save("_gamestate.txt"));
@@ -106,7 +95,7 @@ public class GameTests
 	[Fact]
 	public void S22_options_raise_the_effects_volume_of_the_scene_sounds_and_OK_saves_it_in_the_prefs()
 	{
-		NewGame();
+		World.NewGame();
 		UDEA.GameKeys.Setf("audioSFXvolume", 0.5f);
 		sourceAudio amb = null;
 		World.Enter("Bottega_Test", plane =>
@@ -178,7 +167,7 @@ public class GameTests
 	[Fact]
 	public void S18_the_map_unlocks_opens_on_the_visited_scenes_and_travels_to_one_through_vuota()
 	{
-		NewGame(g => Map(g, "Due_Canti_01", "Mappa_A", "Mappa_B"));
+		World.NewGame(g => Map(g, "Due_Canti_01", "Mappa_A", "Mappa_B"));
 		Text("l900010", "The old square");
 		World.Node("Mappa_A", "dscrscn=l900010");
 		World.Enter("Mappa_A");
@@ -201,7 +190,7 @@ public class GameTests
 		Assert.Equal("Mappa_A", jump.GetComponent<dfButton>().BackgroundSprite);
 		Assert.Equal("The old square", jump.GetComponentInChildren<dfLabel>().Text);
 		Assert.True(Host.Click(jump.GetComponent<dfButton>()));
-		Assert.Equal("Mappa_A", V("vuotadest"));
+		Assert.Equal("Mappa_A", World.V("vuotadest"));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "vuota", 3f));
 		Assert.True(Reach("Mappa_A"));
 		Assert.Empty(Host.Errors);
@@ -227,12 +216,12 @@ public class GameTests
 	[Fact]
 	public void S25_the_guide_button_opens_the_index_and_a_jump_shows_the_page_with_its_pictures()
 	{
-		NewGame(Guide);
+		World.NewGame(Guide);
 		Text("l900030", "Contents");
 		Text("l900031", "Stairs");
 		Text("l900032", "Climb the stairs to reach the loft.");
-		Fill(guidoGuidi.Guidelist.AddNode("00000"), "head=l900030");
-		Fill(guidoGuidi.Guidelist.AddNode("00001"), "head=l900031", "desc=l900032", "pag=2/2", "pix=scale, soffitta");
+		World.Fill(guidoGuidi.Guidelist.AddNode("00000"), "head=l900030");
+		World.Fill(guidoGuidi.Guidelist.AddNode("00001"), "head=l900031", "desc=l900032", "pag=2/2", "pix=scale, soffitta");
 		// The index's jump to page 1 (made once the pages are there: it takes its caption from page 1 at its Start).
 		Ctl<dfButton>("vaiPag1", G.panGuideIndice.transform).AddComponent<guidaJump>().JumpPage = 1;
 		World.Enter("Scala_Test");
@@ -265,7 +254,7 @@ public class GameTests
 	[Fact]
 	public void S23_a_custom_difficulty_set_in_the_panel_is_stored_saved_and_applied_everywhere()
 	{
-		NewGame(Tabs);
+		World.NewGame(Tabs);
 		World.Enter("Soffitta_Test");
 		inGameMode m = G.gestGameMode;
 		Assert.True(Host.Click(G.gameModeBtn));
@@ -275,9 +264,9 @@ public class GameTests
 		Assert.True(Host.Click(m.skipMiniCheckBtn));
 		Assert.Equal("11", m.helpCoolDownValueLbl.Text);
 		Assert.True(Host.Click(m.okBtn));
-		Assert.Equal(3, K("difficulty"));
-		Assert.Equal(11, K("difficulty", "helpcooldown_3"));
-		Assert.Equal(-1, K("difficulty", "skipminis_3"));
+		Assert.Equal(3, World.K("difficulty"));
+		Assert.Equal(11, World.K("difficulty", "helpcooldown_3"));
+		Assert.Equal(-1, World.K("difficulty", "skipminis_3"));
 		Assert.True(sC.noMiniSkip);
 		saveme.LoadFile(saveopts.user + "_" + saveopts.userPrefs, saveopts.isSavemeEncrypted);
 		Assert.Equal(3, saveme.GetData<int>("difficulty"));
@@ -304,23 +293,18 @@ public class GameTests
 		g.frecciaBase = arrow;
 	}
 
-	static cmlData Fill(cmlData n, params string[] fields)
-	{
-		foreach (string f in fields) { int i = f.IndexOf('='); n.Set(f.Substring(0, i), f.Substring(i + 1)); }
-		return n;
-	}
-	static cmlData Tutorial(string code, params string[] fields) { return Fill(docet.Tutorlist.AddNode(code), fields); }
+	static cmlData Tutorial(string code, params string[] fields) { return World.Fill(docet.Tutorlist.AddNode(code), fields); }
 
 	[Fact]
 	public void S24_the_carriage_opens_tutorial_t0000_with_its_box_block_and_arrow_and_OK_closes_it()
 	{
-		NewGame(Tutor);
+		World.NewGame(Tutor);
 		Text("l900020", "Tap the menu to pause.");
 		Tutorial("t0000", "value=0", "isBlock=1", "layord=50", "layname=Default", "boxpos=(120, 80, 0)", "msg=l900020",
 			"actout=tutorial_menu_visto", "ritardo=0.5", "nfrec=1", "frec_0=ui@menuBtn", "frot_0=90");
 		World.Enter("Carrozza_01");
 		Assert.True(sC.tutoOpen);
-		Assert.Contains("t0000", V("tutorialLevel", "fatti").Split(','));
+		Assert.Contains("t0000", World.V("tutorialLevel", "fatti").Split(','));
 		Assert.Equal("Tap the menu to pause.", G.tutorBox.testo.Text);
 		Assert.Equal(new Vector2(120, 80), G.tutorBox.GetComponent<dfPanel>().GuiPosition);
 		GameObject[] arrows = GameObject.FindGameObjectsWithTag("tutoArrow");
@@ -333,7 +317,7 @@ public class GameTests
 		Assert.True(Host.Click(G.tutorBox.okBtn));
 		Host.Frame();
 		Assert.False(sC.tutoOpen);
-		Assert.Equal(1, K("tutorial_menu_visto"));
+		Assert.Equal(1, World.K("tutorial_menu_visto"));
 		Assert.Empty(GameObject.FindGameObjectsWithTag("tutoArrow"));
 		Assert.Null(sC.screenController.scenaBase.GetComponentInChildren<tutorBlock>());
 		Assert.Empty(Host.Errors);
@@ -342,13 +326,13 @@ public class GameTests
 	[Fact]
 	public void S26_a_scene_caption_shows_in_the_players_language_with_its_English_voice()
 	{
-		NewGame();
+		World.NewGame();
 		Text("l900040", "The door is locked.", "La porta è chiusa.");
 		World.Node("Portone_Test", "txt=l900040", "txc=1");
 		sC.sysLang = "Italian";
 		World.Enter("Portone_Test");
 		Assert.Equal("La porta è chiusa.", G.ttx.GetComponent<dfLabel>().Text);
-		Assert.Equal(0, K("Portone_Test", "txc"));
+		Assert.Equal(0, World.K("Portone_Test", "txc"));
 		AudioSource voce = G.ttx.speakerSource;
 		Assert.Equal("dub/English_l900040", voce.clip.name);
 		Assert.True(Host.RunUntil(() => voce.isPlaying, 2f));
@@ -358,7 +342,7 @@ public class GameTests
 	[Fact]
 	public void S27_saving_writes_the_three_files_with_this_scene_to_start_from_and_brings_limbo_items_home()
 	{
-		NewGame();
+		World.NewGame();
 		World.Enter("Ingresso_Test");
 		string[] files = { "_gamestate.txt", "_actionlist.txt", "_combinerlist.txt" };
 		foreach (string f in files) File.Delete(World.Save(f));
@@ -366,20 +350,20 @@ public class GameTests
 		Assert.True(Host.Click(G.menuBtn));
 		Assert.True(Host.Click(G.saveBtn));
 		foreach (string f in files) Assert.True(File.Exists(World.Save(f)), f);
-		Assert.Equal("Ingresso_Test", V("startscena"));
+		Assert.Equal("Ingresso_Test", World.V("startscena"));
 		Assert.Contains("value=Ingresso_Test", File.ReadAllText(World.Save("_gamestate.txt")));
-		Assert.Equal(1, K("ombrello"));
+		Assert.Equal(1, World.K("ombrello"));
 		Assert.Contains(G.invScrl.GetComponentsInChildren<slot>(), sl => sl.id == "ombrello");
 		Assert.Empty(Host.Errors);
 	}
 
 	// A rule of the ActionList.
-	static cmlData Rule(string id, params string[] fields) { return Fill(aK.Actions.AddNode("action"), fields.Concat(new[] { "id=" + id }).ToArray()); }
+	static cmlData Rule(string id, params string[] fields) { return World.Fill(aK.Actions.AddNode("action"), fields.Concat(new[] { "id=" + id }).ToArray()); }
 
 	[Fact]
 	public void S29_a_rule_opens_when_its_step_key_is_set_and_acts_when_its_requirement_is_met()
 	{
-		NewGame();
+		World.NewGame();
 		World.Enter("Cantina_Test");
 		cmlData r = Rule("r1", "sts=locked", "stp=leva_abbassata", "rqr=chiave_girata", "act== porta_aperta 1");
 		UDEA.GameKeys.Seti("chiave_girata", 1);
@@ -388,27 +372,27 @@ public class GameTests
 		Assert.Equal("open", r.String("sts"));
 		UDEA.GameKeys.Seti("chiave_girata", 1);
 		Assert.Equal("complete", r.String("sts"));
-		Assert.Equal(1, K("porta_aperta"));
+		Assert.Equal(1, World.K("porta_aperta"));
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void S30_a_fadeto_rule_brings_in_track_2_on_the_beat_and_records_it()
 	{
-		NewGame();
+		World.NewGame();
 		World.Enter("Chiesa_Test");
 		musicManager mm = sC.mM;
 		AudioSource[] src = mm.GetComponents<AudioSource>();
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
 		Rule("m1", "sts=open", "rqr=campana", "act=mscore fadeto 2");
 		UDEA.GameKeys.Seti("campana", 1);
-		Assert.Equal(2, K("currentmusic"));
+		Assert.Equal(2, World.K("currentmusic"));
 		Host.RunSeconds(1.5f);
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[2].clip);
 		Assert.DoesNotContain(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
 		mm.mGetinNow(3, true);
 		Host.RunSeconds(0.5f);
-		Assert.Equal(3, K("currentmusic"));
+		Assert.Equal(3, World.K("currentmusic"));
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[3].clip);
 		Assert.Empty(Host.Errors);
 	}
@@ -424,7 +408,7 @@ public class GameTests
 	[Fact]
 	public void S31_with_the_mask_on_its_scene_shows_the_mask_overlay_and_a_clip_brings_in_the_arm()
 	{
-		NewGame(Mask);
+		World.NewGame(Mask);
 		UDEA.GameKeys.Seti("maschera_indossata", 1);
 		toolScript tool = null;
 		World.Enter("Congiura_Test", plane => tool = Scene.Make<toolScript>("anim", plane));
@@ -440,31 +424,11 @@ public class GameTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// "tunnel": the 3D transit scene with its own camera (the Camera named "newCamera", swaying with fineTunnel) and a
-	// light coloured by luceTunnel.
-	static void Tunnel()
-	{
-		Host.RegisterScene("tunnel", 40, () =>
-		{
-			GameObject cam = new GameObject("newCamera");
-			cam.SetActive(false);
-			Camera c = cam.AddComponent<Camera>();
-			cam.AddComponent<AudioListener>();
-			Scene.Make<fineTunnel>("newCamera", null, f => f.nuova = c, cam);
-			cam.SetActive(true);
-			GameObject luce = new GameObject("luce");
-			luce.SetActive(false);
-			luce.AddComponent<Light>();
-			Scene.Make<luceTunnel>("luce", null, null, luce);
-			luce.SetActive(true);
-		});
-	}
-
 	[Fact]
 	public void S32_back_through_the_3D_tunnel_and_its_skip_loads_the_destination()
 	{
-		NewGame();
-		Tunnel();
+		World.NewGame();
+		World.Tunnel();
 		World.Node("Ponte_Test", "destd=Fiume_Test", "3dg=1");
 		World.Node("tunneldest", "tnl_Fiume_Test=(0.5,0.25,1)");
 		Scene.Register("Fiume_Test");
@@ -472,8 +436,8 @@ public class GameTests
 		Assert.True(Host.Click(G.backBtn));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "tunnel", 3f));
 		Host.RunSeconds(1f);
-		Assert.Equal("Fiume_Test", V("tunneldest"));
-		Assert.Equal("Fiume_Test", V("startscena"));
+		Assert.Equal("Fiume_Test", World.V("tunneldest"));
+		Assert.Equal("Fiume_Test", World.V("startscena"));
 		Assert.False(sC.cameraMain.enabled);
 		Assert.Equal(new Color(0.5f, 0.25f, 1f, 1f), UnityEngine.Object.FindObjectOfType<Light>().color);
 		Assert.False(G.skipBtn.CanClick);
@@ -491,7 +455,7 @@ public class GameTests
 	[Fact]
 	public void S17_a_task_seen_once_never_comes_back_and_its_removal_notice_waits_dlyo()
 	{
-		NewGame();
+		World.NewGame();
 		World.Node("task_pozzo", "type=task", "desc=l000602", "dly=0", "dlyo=1");
 		World.Enter("Pozzo_Test");
 		UDEA.GameKeys.Seti("task_pozzo", 1);
@@ -503,14 +467,14 @@ public class GameTests
 		Assert.True(G.taskNotifyTxt.gameObject.activeSelf);
 		Assert.Equal("l000603", G.taskNotifTitle.Text);
 		UDEA.GameKeys.Seti("task_pozzo", 1);
-		Assert.Equal("", V("taskelems"));
-		Assert.Equal("task_pozzo", V("taskelems", "fatti"));
+		Assert.Equal("", World.V("taskelems"));
+		Assert.Equal("task_pozzo", World.V("taskelems", "fatti"));
 	}
 
 	[Fact]
 	public void S19_S20_without_the_lantern_the_clock_asks_for_it_and_by_night_back_takes_destn_unless_noback()
 	{
-		NewGame();
+		World.NewGame();
 		UDEA.GameKeys.Seti("orologio_completo", 1);
 		UDEA.GameKeys.Seti("daystate", 0);
 		World.Node("Vicolo_Test", "clock=Vicolo_Giorno", "destd=Piazza_Test", "destn=Osteria_Test");
@@ -519,10 +483,10 @@ public class GameTests
 		World.Enter("Vicolo_Test");
 		Assert.True(Host.Click(G.clockBtn));
 		Assert.Equal("l000034", G.ttx.GetComponent<dfLabel>().Text);
-		Assert.Equal(1, K("task_trovalanterna"));
-		Assert.Equal(0, K("daystate"));
+		Assert.Equal(1, World.K("task_trovalanterna"));
+		Assert.Equal(0, World.K("daystate"));
 		Assert.True(Host.Click(G.backBtn));
-		Assert.Equal("Osteria_Test", V("vuotadest"));
+		Assert.Equal("Osteria_Test", World.V("vuotadest"));
 		Assert.True(Reach("Osteria_Test"));
 		Assert.False(Host.Click(G.backBtn));
 		Assert.Empty(Host.Errors);
@@ -531,12 +495,12 @@ public class GameTests
 	[Fact]
 	public void S21_resume_gives_input_back_and_exit_without_saving_leaves_the_last_save()
 	{
-		NewGame();
+		World.NewGame();
 		World.Enter("Salotto_Test");
 		string saved = File.ReadAllText(World.Save("_gamestate.txt"));
 		Assert.True(Host.Click(G.menuBtn));
 		Assert.True(Host.Click(G.resumeBtn));
-		Assert.Equal(0, K("noinput"));
+		Assert.Equal(0, World.K("noinput"));
 		Assert.False(sC.gameRunning);
 		Assert.True(G.menuBtn.IsEnabled);
 		UDEA.GameKeys.Seti("candela_accesa", 1);
@@ -548,7 +512,7 @@ public class GameTests
 	[Fact]
 	public void S23_cancel_keeps_the_stored_difficulty_and_the_cooldown_stays_within_3_to_90()
 	{
-		NewGame(Tabs);
+		World.NewGame(Tabs);
 		World.Enter("Soffitta_Test");
 		inGameMode m = G.gestGameMode;
 		Assert.True(Host.Click(G.gameModeBtn));
@@ -558,8 +522,8 @@ public class GameTests
 		Assert.Equal("3", m.helpCoolDownValueLbl.Text);
 		Assert.True(Host.Click(m.customBtn));
 		Assert.True(Host.Click(m.annullaBtn));
-		Assert.Equal(0, K("difficulty"));
-		Assert.Equal(10, K("difficulty", "helpcooldown_3"));
+		Assert.Equal(0, World.K("difficulty"));
+		Assert.Equal(10, World.K("difficulty", "helpcooldown_3"));
 		Assert.True(Host.Click(G.gameModeBtn));
 		Assert.Equal("10", m.helpCoolDownValueLbl.Text);
 		Assert.Equal(0, m.tabSelezionato.SelectedIndex);
@@ -568,7 +532,7 @@ public class GameTests
 	[Fact]
 	public void S24_rules_open_tutorials_once_within_the_level_a_scene_tap_closes_and_skip_ends_them()
 	{
-		NewGame(Tutor);
+		World.NewGame(Tutor);
 		foreach (string t in new[] { "t0101", "t0102", "t0103" }) Tutorial(t, "value=0", "msg=l000602");
 		Tutorial("t0199", "value=1", "msg=l000602");
 		Rule("a", "sts=open", "rqr=passo_1", "act=tutor open t0199");
@@ -595,7 +559,7 @@ public class GameTests
 		Host.RunSeconds(0.5f);
 		Assert.True(Host.Click(G.tutorBox.skipBtn));
 		Assert.False(sC.tutoOpen);
-		Assert.Equal(-1, K("tutorialLevel"));
+		Assert.Equal(-1, World.K("tutorialLevel"));
 		UDEA.GameKeys.Seti("passo_5", 1);
 		Host.RunSeconds(0.5f);
 		Assert.False(sC.tutoOpen);
@@ -606,7 +570,7 @@ public class GameTests
 	public void S26_a_clip_dialogue_falls_back_to_English_ranges_pick_a_line_and_unknown_codes_are_empty()
 	{
 		// The dialogue's fade drives its label's Opacity, as in the GUI.
-		NewGame(g => g.dlg.GetComponent<dfTweenFloat>().PropertyName = "Opacity");
+		World.NewGame(g => g.dlg.GetComponent<dfTweenFloat>().PropertyName = "Opacity");
 		Text("l900050", "Who goes there?");
 		Text("l000051", "Hello");
 		Text("l000052", "Good evening");
@@ -625,22 +589,22 @@ public class GameTests
 	[Fact]
 	public void S27_the_savgam_action_saves_where_entering_the_three_unsaved_scenes_does_not()
 	{
-		NewGame();
+		World.NewGame();
 		File.Delete(World.Save("_gamestate.txt"));
 		UDEA.GameKeys.Seti("bastonedapasseggio_inserito", 1);
 		Rule("s", "sts=open", "rqr=letto_rifatto", "act=savgam x x");
 		World.Enter("Stanza_Letto");
 		Assert.False(File.Exists(World.Save("_gamestate.txt")));
 		UDEA.GameKeys.Seti("letto_rifatto", 1);
-		Assert.Equal("Stanza_Letto", V("startscena"));
-		Assert.Equal(1, K("partenza_grafica"));
+		Assert.Equal("Stanza_Letto", World.V("startscena"));
+		Assert.Equal(1, World.K("partenza_grafica"));
 		Assert.Contains("value=Stanza_Letto", File.ReadAllText(World.Save("_gamestate.txt")));
 	}
 
 	[Fact]
 	public void S29_rules_stall_without_a_requirement_or_with_a_bad_action_and_a_used_single_sheet_leaves()
 	{
-		NewGame();
+		World.NewGame();
 		World.Node("fogli", "type=item", "value=0", "limbo=1", "usi=1");
 		World.Enter("Scrittoio_Test");
 		Assert.Contains(G.invScrl.GetComponentsInChildren<slot>(), sl => sl.id == "fogli");
@@ -651,10 +615,10 @@ public class GameTests
 		Assert.Equal("open", noReq.String("sts"));
 		Assert.Equal("busy", bad.String("sts"));
 		Assert.Equal("locked", two.String("sts"));
-		Assert.Equal(0, K("x"));
+		Assert.Equal(0, World.K("x"));
 		UDEA.GameKeys.Seti("fogli", -1, "usi");
 		Host.Frame();
-		Assert.Equal(0, K("fogli"));
+		Assert.Equal(0, World.K("fogli"));
 		Assert.DoesNotContain(G.invScrl.GetComponentsInChildren<slot>(), sl => sl.id == "fogli");
 		Assert.Empty(Host.Errors);
 	}
@@ -662,7 +626,7 @@ public class GameTests
 	[Fact]
 	public void S30_a_clue_plays_on_the_comment_channel_pause_and_replay_fade_and_the_end_game_cut_is_not_recorded()
 	{
-		NewGame();
+		World.NewGame();
 		toolScript tool = null;
 		World.Enter("Chiesa_Test", plane => tool = Scene.Make<toolScript>("anim", plane));
 		musicManager mm = sC.mM;
@@ -673,7 +637,7 @@ public class GameTests
 		UDEA.GameKeys.Seti("indizio", 1);
 		Host.RunSeconds(0.5f);
 		Assert.Equal(mm.clips[3].clip, src[src.Length - 1].clip);
-		Assert.Equal(0, K("currentmusic"));
+		Assert.Equal(0, World.K("currentmusic"));
 		UDEA.GameKeys.Seti("silenzio", 1);
 		Host.RunSeconds(1.5f);
 		Assert.DoesNotContain(src.Take(src.Length - 1), a => a.isPlaying);
@@ -682,14 +646,14 @@ public class GameTests
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
 		tool.cambiaMusicaEndGame(1);
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[1].clip);
-		Assert.Equal(0, K("currentmusic"));
+		Assert.Equal(0, World.K("currentmusic"));
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void S31_in_the_pre_mask_scene_the_mask_comes_in_when_put_on_there_but_not_elsewhere()
 	{
-		NewGame(Mask);
+		World.NewGame(Mask);
 		World.Enter("Cortile_Test");
 		UDEA.GameKeys.Seti("maschera_indossata", 1);
 		Assert.False(G.maskCongiuObj.activeSelf);

@@ -31,16 +31,6 @@ public class MinigameTests1 : IDisposable
 		return game;
 	}
 
-	// A sprite at a sorting order with a collider (box unless given), carrying T (inspector blanks by Scene.Make).
-	static T Piece<T>(Transform parent, string name, float x, float y, Action<T> setup = null, Action<T> pre = null, float size = 1f, Type col = null) where T : Component
-	{
-		GameObject go = Sprite(parent, name, x, y, size, col ?? typeof(BoxCollider2D));
-		go.SetActive(false);
-		T c = Scene.Make<T>(name, null, setup, go, pre);
-		go.SetActive(true);
-		return c;
-	}
-
 	static GameObject Sprite(Transform parent, string name, float x, float y, float size = 1f, Type col = null)
 	{
 		GameObject go = Scene.Sprite(name, parent);
@@ -56,15 +46,8 @@ public class MinigameTests1 : IDisposable
 	// Reset and Skip buttons below the game.
 	void Buttons<TR, TS>(Transform parent, Action<TR> r = null, Action<TS> s = null) where TR : Component where TS : Component
 	{
-		reset = Piece(parent, "reset", -2, -2.5f, null, r);
-		skip = Piece(parent, "skip", 2, -2.5f, null, s);
-	}
-
-	// A scene object (ente) of the game, shown by its key.
-	static ente Ente(Transform parent, string id, dt.tp tipo, float x, float y, Action<ente> setup = null, Type col = null, float size = 0.5f)
-	{
-		if (GK.Value(id) == string.Empty) GK.Seti(id, 1);
-		return Piece<ente>(parent, id, x, y, e => { e.tipo = tipo; if (setup != null) setup(e); }, e => e.id = id, size, col);
+		reset = World.Piece(parent, "reset", -2, -2.5f, null, r);
+		skip = World.Piece(parent, "skip", 2, -2.5f, null, s);
 	}
 
 	static void Tap(Component c, float wait = 0.5f)
@@ -103,7 +86,7 @@ public class MinigameTests1 : IDisposable
 	sokobanElem[] Sokoban(Transform b)
 	{
 		sokobanMaster m = Master<sokobanMaster>(b, x => x.token = "blocchi_ok");
-		Func<string, float, float, bool, sokobanElem> block = (n, x, y, vert) => Piece<sokobanElem>(m.transform, n, x, y, e =>
+		Func<string, float, float, bool, sokobanElem> block = (n, x, y, vert) => World.Piece<sokobanElem>(m.transform, n, x, y, e =>
 		{
 			e.gameObject.layer = 8;
 			e.ignoraLayers = 1;
@@ -118,8 +101,8 @@ public class MinigameTests1 : IDisposable
 			wall.transform.localScale = new Vector3(w.z, w.w, 1);
 			wall.layer = 8;
 		}
-		reset = Piece<sokobanReset>(m.transform, "reset", 6.5f, -3);
-		skip = Piece<sokobanSkip>(m.transform, "skip", 6.5f, 3);
+		reset = World.Piece<sokobanReset>(m.transform, "reset", 6.5f, -3);
+		skip = World.Piece<sokobanSkip>(m.transform, "skip", 6.5f, 3);
 		return blocks;
 	}
 
@@ -165,7 +148,7 @@ public class MinigameTests1 : IDisposable
 		minigameMemoryMaster m = Master<minigameMemoryMaster>(b, x => x.token = "memoria_ok");
 		minigameMemoryPuls[] t = new minigameMemoryPuls[4];
 		for (int i = 0; i < 4; i++)
-			t[i] = Piece<minigameMemoryPuls>(m.transform, "tessera" + i, i * 1.2f - 2, 0, x => { x.id = 1 + i / 2; Scene.Sprite("figura", x.transform); x.gameObject.AddComponent<persistentMe>(); }, null, 1, typeof(PolygonCollider2D));
+			t[i] = World.Piece<minigameMemoryPuls>(m.transform, "tessera" + i, i * 1.2f - 2, 0, x => { x.id = 1 + i / 2; Scene.Sprite("figura", x.transform); x.gameObject.AddComponent<persistentMe>(); }, null, 1, typeof(PolygonCollider2D));
 		Buttons<minigameMemoryReset, minigameMemorySkip>(m.transform);
 		return t;
 	}
@@ -212,7 +195,7 @@ public class MinigameTests1 : IDisposable
 		esc.localPosition = new Vector3(2, 0, 0);
 		con.localPosition = new Vector3(1, 0, 0);
 		Buttons<minigameCassaforteReset, minigameCassaforteSkip>(m.transform);
-		return Piece<minigameCassafortePuls>(g, "rotella", 0, 0, x =>
+		return World.Piece<minigameCassafortePuls>(g, "rotella", 0, 0, x =>
 		{
 			x.statoStep = new[] { new GameObject("step0"), new GameObject("step1"), new GameObject("step2") };
 			x.soluzione = new[] { 2, 11, 1 };
@@ -271,7 +254,7 @@ public class MinigameTests1 : IDisposable
 		{
 			string id = (i < 3 ? "piolo" : "buco") + i % 3;
 			GK.Set(id, "piolo0,piolo1,piolo2,buco0,buco1,buco2", "itr");
-			e[i] = Ente(m.transform, id, dt.tp.rotswap, i * 0.6f - 1.5f, 0, x => { x.draggable = true; x.rotaswapNoRot = true; }, typeof(CircleCollider2D));
+			e[i] = World.Ente(m.transform, id, dt.tp.rotswap, i * 0.6f - 1.5f, 0, 5, x => { x.draggable = true; x.rotaswapNoRot = true; }, 0.5f, typeof(CircleCollider2D));
 		}
 		m.pioli.AddRange(e.Take(3));
 		m.buchi.AddRange(e.Skip(3));
@@ -321,9 +304,9 @@ public class MinigameTests1 : IDisposable
 			x.pagesSmall = new[] { "globino_0", "globino_1" };
 		});
 		string[] ids = { "roma", "parigi", "londra" };
-		Piece<mappamondoPushRuota>(m.transform, "ruota", -3, 0, null, x => x.master = m, 1, typeof(PolygonCollider2D));
+		World.Piece<mappamondoPushRuota>(m.transform, "ruota", -3, 0, null, x => x.master = m, 1, typeof(PolygonCollider2D));
 		Buttons<mappamondoReset, mappamondoSkip>(m.transform);
-		return ids.Select((id, i) => Piece<mappamondoPushme>(m.transform, id, i - 1, 0, null, x => { x.master = m; x.id = id; })).ToArray();
+		return ids.Select((id, i) => World.Piece<mappamondoPushme>(m.transform, id, i - 1, 0, null, x => { x.master = m; x.id = id; })).ToArray();
 	}
 
 	[Fact]
@@ -362,7 +345,7 @@ public class MinigameTests1 : IDisposable
 	vinaiogamePuls Wine(Transform b)
 	{
 		GK.Set("posto_a", "brocca", "itr");
-		Ente(b, "posto_a", dt.tp.SWAP_ROTA_ROT, -1.5f, 0, x => x.rotaswapNoRot = true);
+		World.Ente(b, "posto_a", dt.tp.SWAP_ROTA_ROT, -1.5f, 0, 5, x => x.rotaswapNoRot = true, 0.5f);
 		GK.Seti("brocca", 1);
 		GameObject go = Sprite(b, "brocca", 0, 0, 0.5f, typeof(BoxCollider2D));
 		go.SetActive(false);
@@ -428,9 +411,9 @@ public class MinigameTests1 : IDisposable
 			GK.Set(id, all, "itr");
 			GK.Seti(id, slot, "pszd");
 			GK.Seti(id, 10 + i, "pso");
-			return Ente(bil.transform, id, dt.tp.SWAP_ROTA_ROT, slot * 0.8f - 1.6f, 1, x => { x.draggable = true; x.rotaswapNoRot = true; });
+			return World.Ente(bil.transform, id, dt.tp.SWAP_ROTA_ROT, slot * 0.8f - 1.6f, 1, 5, x => { x.draggable = true; x.rotaswapNoRot = true; }, 0.5f);
 		}).ToArray();
-		pesiRotella w = Piece<pesiRotella>(b, "rotella", 0, -1.5f, x =>
+		pesiRotella w = World.Piece<pesiRotella>(b, "rotella", 0, -1.5f, x =>
 		{
 			x.gameToken = "pesi_ok";
 			x.setupToken = "pesi_pronti";
@@ -443,7 +426,7 @@ public class MinigameTests1 : IDisposable
 				x.hngBodies.Add(body.AddComponent<HingeJoint2D>());
 			}
 		});
-		skip = Piece<skip_pesi>(b, "skip", 2, -2.5f, null, x => x.master = w);
+		skip = World.Piece<skip_pesi>(b, "skip", 2, -2.5f, null, x => x.master = w);
 		return w;
 	}
 
@@ -485,8 +468,8 @@ public class MinigameTests1 : IDisposable
 	pushme[] Stick(Transform b)
 	{
 		bastoneGame g = Master<bastoneGame>(b, x => x.sequenza = "c,a,b");
-		skip = Piece<skip_bastone>(b, "skip_bastone", 0, -2, x => x.minigameObj = new[] { g.gameObject });
-		return Enumerable.Range(0, 3).Select(i => Piece<pushme>(b, "bt" + i, i - 1, 0, null, x => { x.manager = g; x.id = "abc".Substring(i, 1); })).ToArray();
+		skip = World.Piece<skip_bastone>(b, "skip_bastone", 0, -2, x => x.minigameObj = new[] { g.gameObject });
+		return Enumerable.Range(0, 3).Select(i => World.Piece<pushme>(b, "bt" + i, i - 1, 0, null, x => { x.manager = g; x.id = "abc".Substring(i, 1); })).ToArray();
 	}
 
 	static readonly string[] Opened = { "bastone_aperto", "minigame_bastone_risolto", "pulsanti_bastone", "pizzino_bastone_visto", "insegnavista", "minigame_bastoneskip_tappo", "minigame_bastonehelp_tappo", "bastone_scatto_2" };
@@ -519,11 +502,11 @@ public class MinigameTests1 : IDisposable
 	ente[] Tiles(Transform b)
 	{
 		tunnelCheckTile m = Master<tunnelCheckTile>(b, x => { x.tokenGameCompleto = "cortile_ok"; x.tileMancante = "tile_0"; });
-		skip = Piece<tunnelCheckSkip>(m.transform, "skip", 2, -2);
+		skip = World.Piece<tunnelCheckSkip>(m.transform, "skip", 2, -2);
 		return Enumerable.Range(0, 3).Select(i =>
 		{
 			GK.Set("tile_" + i, "tile_0,tile_1,tile_2", "itr");
-			return Ente(m.transform, "tile_" + i, dt.tp.rotaswap, i - 1, 0, x => x.draggable = true, null, 0.8f);
+			return World.Ente(m.transform, "tile_" + i, dt.tp.rotaswap, i - 1, 0, 5, x => x.draggable = true, 0.8f);
 		}).ToArray();
 	}
 
@@ -534,7 +517,7 @@ public class MinigameTests1 : IDisposable
 		ente[] t = Play(Tiles, () => { GK.Seti("mattonellacortileinserita", 0); UnityEngine.Random.seed = 4; });
 		GK.Seti("mattonellacortileinserita", 1);
 		Broadcast("popped");
-		if (X(t[1]) > 0.5f) Swap(t[1], t[2]);
+		Swap(t[1], t[2]);
 		Assert.Equal(0f, X(t[1]), 3);
 		Assert.Equal(0, Key("cortile_ok"));
 		foreach (ente e in t)
@@ -566,7 +549,7 @@ public class MinigameTests1 : IDisposable
 		damChina[] t = Play(b =>
 		{
 			damChinaMaster m = Master<damChinaMaster>(b, x => { x.tokenPage = "cubo_p1"; x.tokenNextPage = "cubo_p2"; });
-			damChina[] d = Enumerable.Range(0, 3).Select(i => Piece<damChina>(m.transform, "tile" + i, i - 1, 0)).ToArray();
+			damChina[] d = Enumerable.Range(0, 3).Select(i => World.Piece<damChina>(m.transform, "tile" + i, i - 1, 0)).ToArray();
 			d[0].linked.Add(d[1]);
 			d[1].linked.AddRange(new[] { d[0], d[2] });
 			d[2].linked.Add(d[1]);
@@ -589,7 +572,7 @@ public class MinigameTests1 : IDisposable
 		vucciriaFontanaGamePuls[] s = Play(b =>
 		{
 			vucciriaFontanaGameMaster m = Master<vucciriaFontanaGameMaster>(b, x => { x.token = "fontana_ok"; x.linee = new[] { "sw0, sw1,sw2 sw3" }; });
-			return Enumerable.Range(0, 4).Select(i => Piece<vucciriaFontanaGamePuls>(m.transform, "sw" + i, i - 1, 0, null, x => { x.master = m; x.id = x.name; })).ToArray();
+			return Enumerable.Range(0, 4).Select(i => World.Piece<vucciriaFontanaGamePuls>(m.transform, "sw" + i, i - 1, 0, null, x => { x.master = m; x.id = x.name; })).ToArray();
 		});
 		Tap(s[0]);
 		Assert.Equal(1, Key("sw0"));
@@ -607,12 +590,12 @@ public class MinigameTests1 : IDisposable
 	// B at 2; Skip turns them to 3 and 0.
 	satiroPushme[] Satyrs(Transform b)
 	{
-		satiroSkip sk = Piece<satiroSkip>(b, "skip", 2, -2);
+		satiroSkip sk = World.Piece<satiroSkip>(b, "skip", 2, -2);
 		satiroPushme[] d = new satiroPushme[2];
 		for (int n = 0; n < 2; n++)
 		{
 			string id = "sat" + "AB"[n];
-			d[n] = Piece<satiroPushme>(b, id, n * 2 - 1, 0, x =>
+			d[n] = World.Piece<satiroPushme>(b, id, n * 2 - 1, 0, x =>
 			{
 				x.gameObject.AddComponent<persistentMe>();
 				for (int i = 0; i < 4; i++)
@@ -630,7 +613,7 @@ public class MinigameTests1 : IDisposable
 		d[0].collegato = d[1];
 		sk.satiri = d;
 		sk.skipPos = new[] { 3, 0 };
-		reset = Piece<satiroReset>(b, "reset", -2, -2, x => x.satiri = d);
+		reset = World.Piece<satiroReset>(b, "reset", -2, -2, x => x.satiri = d);
 		skip = sk;
 		return d;
 	}

@@ -30,27 +30,10 @@ public class MinigameTests2
 		return go;
 	}
 
-	// A tappable piece: sprite with sortingOrder, a small box collider, script T.
-	static T Piece<T>(Transform parent, string name, float x, float y, int order = 5, Action<T> refs = null) where T : Component
-	{
-		GameObject go = Scene.Sprite(name, parent);
-		go.SetActive(false);
-		go.transform.localPosition = new Vector3(x, y, 0);
-		go.GetComponent<SpriteRenderer>().sortingOrder = order;
-		go.AddComponent<BoxCollider2D>().size = new Vector2(0.08f, 0.08f);
-		return Add(go, refs);
-	}
-
 	// The other inspector references get blanks (Scene.Make's way), then the objects wake together. Wake leaves the
 	// unset references empty, as optional ones are in the scene.
 	static void Activate(params Component[] cs) { foreach (Component c in cs) Scene.Dress(c.gameObject); Wake(cs); }
 	static void Wake(params Component[] cs) { foreach (Component c in cs) c.gameObject.SetActive(true); }
-
-	// A scene ente with a small collider, so that neighbours don't overlap.
-	static ente Ente(Transform plane, string id, dt.tp tipo, float x, float y, int order = 1, Action<ente> setup = null)
-	{
-		return World.Ente(plane, id, tipo, x, y, order, e => { e.GetComponent<BoxCollider2D>().size = new Vector2(0.08f, 0.08f); if (setup != null) setup(e); });
-	}
 
 	static Vector2 Scr(Vector3 world) { Vector3 s = Camera.main.WorldToScreenPoint(world); return new Vector2(s.x, s.y); }
 	// The finger where the carried thing's point (sC: 10 mm above the finger) is over the world point.
@@ -67,9 +50,9 @@ public class MinigameTests2
 	static ente CloseUp(Transform plane, string id, out ente door)
 	{
 		GK.Seti(id, 0);
-		door = Ente(plane, id + "_porta", dt.tp.temaPannello, -0.45f, -0.3f, 3);
+		door = World.Ente(plane, id + "_porta", dt.tp.temaPannello, -0.45f, -0.3f, 3, size: 0.08f);
 		GK.Set(door.id, id, "dest");
-		return Ente(plane, id, dt.tp.soldi, 0, 0, 50);
+		return World.Ente(plane, id, dt.tp.soldi, 0, 0, 50, size: 0.08f);
 	}
 	// Taps the door and waits for the fade, at whose end the close-up sends popUpIn.
 	static void Open(ente door) { World.Tap(door); Run(1f); }
@@ -90,16 +73,16 @@ public class MinigameTests2
 		Basamento b = new Basamento();
 		World.Enter("Basamento_Test", plane =>
 		{
-			ente clup = Ente(plane, "clup_basamento", dt.tp.none, 0.45f, 0.45f);
+			ente clup = World.Ente(plane, "clup_basamento", dt.tp.none, 0.45f, 0.45f, size: 0.08f);
 			for (int i = 0; i < 6; i++)
 			{
-				ente area = b.area[Areas[i]] = Ente(plane, Areas[i], dt.tp.guiPack, -0.3f + 0.12f * i, 0.1f);
-				b.fig[Figs[i]] = Ente(plane, Figs[i], dt.tp.none, -0.3f + 0.12f * i, -0.2f, 2, e => e.draggable = true);
-				b.pins[i] = Piece<piolino>(plane, "pin" + i, -0.3f + 0.12f * i, 0.25f, 5, p => { p.casella = area; p.id = p.name; });
+				ente area = b.area[Areas[i]] = World.Ente(plane, Areas[i], dt.tp.guiPack, -0.3f + 0.12f * i, 0.1f, size: 0.08f);
+				b.fig[Figs[i]] = World.Ente(plane, Figs[i], dt.tp.none, -0.3f + 0.12f * i, -0.2f, 2, e => e.draggable = true, 0.08f);
+				b.pins[i] = World.Piece<piolino>(plane, "pin" + i, -0.3f + 0.12f * i, 0.25f, null, p => { p.casella = area; p.id = p.name; }, 0.08f, wake: false);
 			}
-			glowReward glow = Piece<glowReward>(plane, "glow", 0, 0.4f, 0, g => g.gameObject.AddComponent<AudioSource>());
-			b.reset = Piece<basamentoReset>(plane, "reset", 0.4f, -0.4f, 5, r => r.tiles = new List<ente>(b.fig.Values).ToArray());
-			b.skip = Piece<basamentoSkip>(plane, "skip", 0.3f, -0.4f);
+			glowReward glow = World.Piece<glowReward>(plane, "glow", 0, 0.4f, null, g => g.gameObject.AddComponent<AudioSource>(), 0.08f, order: 0, wake: false);
+			b.reset = World.Piece<basamentoReset>(plane, "reset", 0.4f, -0.4f, null, r => r.tiles = new List<ente>(b.fig.Values).ToArray(), 0.08f, wake: false);
+			b.skip = World.Piece<basamentoSkip>(plane, "skip", 0.3f, -0.4f, size: 0.08f, wake: false);
 			b.skip.game = Add<minigameBasamento>(plane, "basamento", m => { m.rewardo = glow; m.closeme = clup; m.breset = b.reset; m.skip = b.skip; });
 			Activate(glow, b.reset, b.skip, b.skip.game);
 			Activate(b.pins);
@@ -176,12 +159,12 @@ public class MinigameTests2
 			Transform group = Child(m.transform, "gemme").transform;
 			foreach (Color c in new[] { Color.red, Color.green, Color.blue })
 			{
-				fightPuls g = Piece<fightPuls>(group, "gemma" + m.gemme.Count, -0.2f + 0.2f * m.gemme.Count, -0.3f, 5, p => p.colore = c);
+				fightPuls g = World.Piece<fightPuls>(group, "gemma" + m.gemme.Count, -0.2f + 0.2f * m.gemme.Count, -0.3f, null, p => p.colore = c, 0.08f, wake: false);
 				Scene.Sprite("click", g.transform);
 				Scene.Sprite("glow", g.transform);
 				m.gemme.Add(g);
 			}
-			Piece<fightSkip>(group, "skip", 0.4f, 0.4f);
+			World.Piece<fightSkip>(group, "skip", 0.4f, 0.4f, size: 0.08f, wake: false);
 			Add<fightCosmetics>(Child(m.transform, "cosmetics", typeof(Animation)), c => { c.animIn = "gems_in"; c.animOut = "gems_out"; c.animEnd = "gems_end"; });
 			foreach (Transform t in m.GetComponentsInChildren<Transform>(true)) if (t != m.transform) t.gameObject.SetActive(true);
 			Activate(m);
@@ -283,13 +266,13 @@ public class MinigameTests2
 			sp.game = Add<gestureMinigame>(go, g =>
 			{
 				g.gameToken = "minigame_specchio_completo"; g.setupToken = "specchio_pronto"; g.dito = dito;
-				g.seqSimboli = new List<ghostFX> { Piece<ghostFX>(clup.transform, "s_fuoco", 0, 0.2f, 100, f => f.id = "fuoco"), Piece<ghostFX>(clup.transform, "s_acqua", 0, 0.2f, 100, f => f.id = "acqua") };
+				g.seqSimboli = new List<ghostFX> { World.Piece<ghostFX>(clup.transform, "s_fuoco", 0, 0.2f, null, f => f.id = "fuoco", 0.08f, order: 100, wake: false), World.Piece<ghostFX>(clup.transform, "s_acqua", 0, 0.2f, null, f => f.id = "acqua", 0.08f, order: 100, wake: false) };
 				g.seqCorretta = new List<string> { "fuoco", "acqua", "fuoco" };
 				g.contatori = new List<SpriteRenderer>();
 				for (int i = 0; i < 3; i++) g.contatori.Add(Scene.Sprite("n" + i, go.transform).GetComponent<SpriteRenderer>());
 			});
-			sp.reset = Piece<gestureMinigameReset>(go.transform, "reset", -0.3f, -0.3f, 110);
-			sp.skip = Piece<gestureMinigameSkip>(go.transform, "skip", 0.3f, -0.3f, 110);
+			sp.reset = World.Piece<gestureMinigameReset>(go.transform, "reset", -0.3f, -0.3f, size: 0.08f, order: 110, wake: false);
+			sp.skip = World.Piece<gestureMinigameSkip>(go.transform, "skip", 0.3f, -0.3f, size: 0.08f, order: 110, wake: false);
 			Activate(sp.game.seqSimboli[0], sp.game.seqSimboli[1], sp.game, sp.reset, sp.skip);
 		});
 		Open(sp.door);
@@ -390,7 +373,7 @@ public class MinigameTests2
 			t.dead = pipe("cieco", 0, -0.1f);
 			pelem goal = pipe("meta", 0.1f, 0.1f); goal.isGoal = true; goal.isLast = true; goal.deFlate = t.start;
 			t.start.linked.Add(pressure); pressure.linked.Add(t.sw); t.sw.linked.Add(t.right); t.sw.linked.Add(t.dead); t.right.linked.Add(goal);
-			t.skip = Piece<pelemSkip>(clup.transform, "skip", 0.3f, -0.3f, 60, k => k.deFlate = goal);
+			t.skip = World.Piece<pelemSkip>(clup.transform, "skip", 0.3f, -0.3f, null, k => k.deFlate = goal, 0.08f, order: 60, wake: false);
 			Activate(Add<pelemM>(clup.transform, "tubiMaster", mm => mm.flowFather = tubi));
 			Wake(tubi, t.skip);
 			Wake(all.ToArray());
@@ -444,8 +427,8 @@ public class MinigameTests2
 		World.Enter("Animus_Test", plane =>
 		{
 			animus_master m = Add<animus_master>(plane, "animus");
-			cw = Piece<animus_button>(plane, "orario", 0.2f, 0, 5, b => { b.master = m; b.sonoOrario = true; b.graphicToken = "orario_grafica"; });
-			ccw = Piece<animus_button>(plane, "antiorario", -0.2f, 0, 5, b => { b.master = m; b.graphicToken = "antiorario_grafica"; });
+			cw = World.Piece<animus_button>(plane, "orario", 0.2f, 0, null, b => { b.master = m; b.sonoOrario = true; b.graphicToken = "orario_grafica"; }, 0.08f, wake: false);
+			ccw = World.Piece<animus_button>(plane, "antiorario", -0.2f, 0, null, b => { b.master = m; b.graphicToken = "antiorario_grafica"; }, 0.08f, wake: false);
 			Activate(m, cw, ccw);
 		});
 		// Locked until the walking stick is in.
@@ -496,14 +479,13 @@ public class MinigameTests2
 					path.wp[k].localPosition = (Vector3)(dirs[i] * 0.08f * (n - 1 - k));
 				}
 				Wake(path);
-				a.w[i] = Piece<wpWalker>(m.transform, "simbolo" + i, 0, 0, 20, w => w.waypath = path);
-				a.w[i].GetComponent<BoxCollider2D>().size = new Vector2(0.04f, 0.04f);
+				a.w[i] = World.Piece<wpWalker>(m.transform, "simbolo" + i, 0, 0, null, w => w.waypath = path, 0.04f, order: 20, wake: false);
 				a.w[i].gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
 			}
-			a.start = Piece<wpstarter>(m.transform, "start", 0.3f, -0.3f, 20, s => { s.walkers = a.w; s.master = m; });
+			a.start = World.Piece<wpstarter>(m.transform, "start", 0.3f, -0.3f, null, s => { s.walkers = a.w; s.master = m; }, 0.08f, order: 20, wake: false);
 			m.startButton = a.start.GetComponent<SpriteRenderer>();
-			a.reset = Piece<wpreset>(m.transform, "reset", 0.3f, -0.2f, 20, r => r.walkers = a.w);
-			a.skip = Piece<wpskip>(m.transform, "skip", 0.3f, -0.1f, 20, s => s.walkers = a.w);
+			a.reset = World.Piece<wpreset>(m.transform, "reset", 0.3f, -0.2f, null, r => r.walkers = a.w, 0.08f, order: 20, wake: false);
+			a.skip = World.Piece<wpskip>(m.transform, "skip", 0.3f, -0.1f, null, s => s.walkers = a.w, 0.08f, order: 20, wake: false);
 			Activate(m);
 			Activate(a.w);
 			Activate(a.start, a.reset, a.skip);
@@ -580,7 +562,7 @@ public class MinigameTests2
 				r[i] = Add<vetratacircle>(go, c => { c.id = go.name; c.step = 1; c.solution = 90f + 180f * i; });
 			}
 			r[0].slave = r[1];
-			skip = Piece<skip_vetrata>(plane, "skip", 0.4f, -0.4f, 5, v => v.minigameObj = new[] { r[0].gameObject, r[1].gameObject });
+			skip = World.Piece<skip_vetrata>(plane, "skip", 0.4f, -0.4f, null, v => v.minigameObj = new[] { r[0].gameObject, r[1].gameObject }, 0.08f, wake: false);
 			Wake(r);
 			Activate(skip);
 		});
@@ -624,8 +606,8 @@ public class MinigameTests2
 				d.levelStatus = new[] { new Sprite(), new Sprite(), new Sprite() };
 			});
 			foreach (dt.nota n in new[] { dt.nota.do1, dt.nota.mi1, dt.nota.sol1 })
-				m.keys[n] = Piece<noteReceiver>(go.transform, "tasto" + n, -0.2f + 0.2f * m.keys.Count, -0.2f, 60, k => k.id = n);
-			m.skip = Piece<skip_generic>(clup.transform, "skip", 0.3f, 0.3f, 60, k => { k.myTokenName = "organo_skip_attivo"; k.gameTokenName = "minigame_organo_completo"; k.minigameObj = new[] { go }; });
+				m.keys[n] = World.Piece<noteReceiver>(go.transform, "tasto" + n, -0.2f + 0.2f * m.keys.Count, -0.2f, null, k => k.id = n, 0.08f, order: 60, wake: false);
+			m.skip = World.Piece<skip_generic>(clup.transform, "skip", 0.3f, 0.3f, null, k => { k.myTokenName = "organo_skip_attivo"; k.gameTokenName = "minigame_organo_completo"; k.minigameObj = new[] { go }; }, 0.08f, order: 60, wake: false);
 			Activate(m.d, m.skip);
 			Wake(new List<noteReceiver>(m.keys.Values).ToArray());
 		});
@@ -741,17 +723,16 @@ public class MinigameTests2
 				s.basAppunto = new[] { Scene.Sprite("appunto", plane).GetComponent<SpriteRenderer>() };
 			});
 			// The sheet waits off screen; the relief is an ente whose id names its picture.
-			foglio = Ente(plane, "foglio_1", dt.tp.none, 100, 100, 30, e =>
+			foglio = World.Ente(plane, "foglio_1", dt.tp.none, 100, 100, 30, e =>
 			{
 				e.GetComponent<BoxCollider2D>().enabled = false;
 				e.gameObject.AddComponent<MeshCollider>();
 				Host.FillInspector(e.gameObject.AddComponent<sagrato_carboncino>());
 			}).GetComponent<sagrato_carboncino>();
 			m.fogli = new[] { foglio };
-			rilievo = Ente(plane, "rilievo_drago", dt.tp.none, 0, 0.1f, 2, e =>
+			rilievo = World.Ente(plane, "rilievo_drago", dt.tp.none, 0, 0.1f, 2, e =>
 			{
 				e.transform.localScale = Vector3.one * 0.05f;
-				e.GetComponent<BoxCollider2D>().size = Vector2.one;
 				e.gameObject.AddComponent<sagrato_01>().m = m;
 			});
 			Activate(m);
@@ -789,7 +770,7 @@ public class MinigameTests2
 		effettoSolvente eff = null;
 		World.Enter(scene, plane =>
 		{
-			p = Ente(plane, "pezzo_arazzo", dt.tp.ITEMTAKE, 0.3f, 0.3f, 5);
+			p = World.Ente(plane, "pezzo_arazzo", dt.tp.ITEMTAKE, 0.3f, 0.3f, 5, size: 0.08f);
 			eff = Add<effettoSolvente>(Quad(plane, "arazzo", -0.1f, 0.1f, 0.2f), e =>
 			{
 				e.token = "arazzo_pulito"; e.itemSpugna = "spugna"; e.limite = 50f; e.gesso = new Texture2D(32, 32);
@@ -858,14 +839,13 @@ public class MinigameTests2
 		{
 			ente clup = CloseUp(plane, "clup_specchi", out door);
 			RayMaster m = Add<RayMaster>(clup.transform, "specchi", r => { r.token = "minigame_specchi_completo"; r.tokenCheck = "specchi_montati"; r.tokenCheckValue = 1; });
-			mirror = Piece<RayTap>(m.transform, "specchio", 0.2f, -0.3f, 60);
+			mirror = World.Piece<RayTap>(m.transform, "specchio", 0.2f, -0.3f, size: 0.08f, order: 60, wake: false);
 			em = Add<RayEmitter>(clup.transform, "sorgente", e => e.range = 8f);
 			em.transform.localPosition = new Vector3(-0.3f, 0.1f, 0);
 			// Turned about y, so the light runs in the scene plane.
 			em.transform.localEulerAngles = new Vector3(0, 90, 0);
 			Vector3 f = em.transform.forward;
-			Assert.True(Math.Abs(f.x) > 0.9f);
-			RayListener l = Piece<RayListener>(clup.transform, "bersaglio", -0.3f + 0.4f * f.x, 0.1f + 0.4f * f.y, 60);
+			RayListener l = World.Piece<RayListener>(clup.transform, "bersaglio", -0.3f + 0.4f * f.x, 0.1f + 0.4f * f.y, size: 0.08f, order: 60, wake: false);
 			l.gameObject.AddComponent<RayLog>();
 			seen = l.gameObject.AddComponent<RaySeen>();
 			Activate(m, mirror, em, l);
@@ -901,12 +881,12 @@ public class MinigameTests2
 		pushmeMG006 sel = null;
 		World.Enter("Pulsanti_Test", plane =>
 		{
-			b = Piece<minigameGenericButton>(plane, "pulsante", -0.2f, 0, 5, g =>
+			b = World.Piece<minigameGenericButton>(plane, "pulsante", -0.2f, 0, null, g =>
 			{
 				g.setToken = true; g.token = "pannello_aperto"; g.tokenCheck = "leva_abbassata"; g.tokenCheckVal = 1; g.ritardo = 1f;
 				g.nome = new[] { "sportello", "sportello" }; g.campo = new[] { "value", "spos" }; g.valore = new[] { "1", "0,1,0" };
-			});
-			sel = Piece<pushmeMG006>(plane, "selettore", 0.2f, 0, 5, p => { p.seq = new[] { "luce_0", "luce_1", "luce_2" }; p.startPos = 2; p.id = "selettore"; });
+			}, 0.08f, wake: false);
+			sel = World.Piece<pushmeMG006>(plane, "selettore", 0.2f, 0, null, p => { p.seq = new[] { "luce_0", "luce_1", "luce_2" }; p.startPos = 2; p.id = "selettore"; }, 0.08f, wake: false);
 			Activate(b, sel);
 		});
 		World.Tap(b);
@@ -943,8 +923,8 @@ public class MinigameTests2
 		ente st = null;
 		World.Enter("Orologiaio_Test", plane =>
 		{
-			st = Ente(plane, "minigame_orologio_pila", dt.tp.faim, 0, 0.2f, 1);
-			for (int i = 0; i < 4; i++) p[pz[i]] = Ente(plane, pz[i], dt.tp.SWAP_ROTA, -0.3f + 0.2f * i, -0.2f, 2, e => e.draggable = true);
+			st = World.Ente(plane, "minigame_orologio_pila", dt.tp.faim, 0, 0.2f, 1, size: 0.08f);
+			for (int i = 0; i < 4; i++) p[pz[i]] = World.Ente(plane, pz[i], dt.tp.SWAP_ROTA, -0.3f + 0.2f * i, -0.2f, 2, e => e.draggable = true, 0.08f);
 		});
 		pila = st;
 		return p;

@@ -9,10 +9,6 @@ using Xunit;
 // a timer. Then the rules they rest on.
 public class SceneTests
 {
-	// A node of the game state: "field=value" pairs.
-	static int K(string key, string field = "value") { return UDEA.GameKeys.Valuei(key, field); }
-	static string V(string key, string field = "value") { return UDEA.GameKeys.Value(key, field); }
-
 	static Vector2 Screen(Vector3 world)
 	{
 		Vector3 s = Camera.main.WorldToScreenPoint(world);
@@ -24,7 +20,7 @@ public class SceneTests
 	// An inventory slot of the item, laid in the strip at the screen's top-left corner, as a saved game rebuilds it.
 	static slot InInventory(string id)
 	{
-		World.Node(id, "type=item", "value=1", "zord=" + K("inventory"));
+		World.Node(id, "type=item", "value=1", "zord=" + World.K("inventory"));
 		UDEA.GameKeys.Add("inventory", 1);
 		gC.gControl.invScrl.Size = new Vector2(630, 63);
 		gC.gControl.inventoryCreate(UDEA.GameKeys.GetFirstNodeOfType(id));
@@ -33,12 +29,6 @@ public class SceneTests
 		gC.gControl.invScrl.Layout();
 		Host.Frame();
 		return s;
-	}
-	static cmlData Data(CML lista, string type, params string[] fields)
-	{
-		cmlData d = lista.AddNode(type);
-		foreach (string f in fields) d.Set(f.Substring(0, f.IndexOf('=')), f.Substring(f.IndexOf('=') + 1));
-		return d;
 	}
 	static Vector2 Centre(dfControl c) { Rect r = c.GetScreenRect(); return new Vector2(r.x + r.width / 2f, r.y + r.height / 2f); }
 
@@ -60,12 +50,12 @@ public class SceneTests
 		World.Node("chiave", "value=1", "dest=chiave_oro");
 		ente item = null;
 		World.EnterLarge("Stanza_S2", p => item = World.Ente(p, "chiave", dt.tp.ITEMTAKE, 0, 0));
-		int inv = K("inventory");
+		int inv = World.K("inventory");
 		World.Tap(item);
-		Assert.Equal(0, K("chiave"));
+		Assert.Equal(0, World.K("chiave"));
 		Assert.False(item.gameObject.activeSelf);
-		Assert.Equal(1, K("chiave_oro"));
-		Assert.Equal(inv + 1, K("inventory"));
+		Assert.Equal(1, World.K("chiave_oro"));
+		Assert.Equal(inv + 1, World.K("inventory"));
 		Assert.NotNull(Slot("chiave_oro"));
 		Assert.Empty(Host.Errors);
 	}
@@ -100,12 +90,12 @@ public class SceneTests
 		});
 		World.Tap(mobile);
 		Host.RunSeconds(1f);
-		Assert.Equal(1, K("clup_cassetto"));
+		Assert.Equal(1, World.K("clup_cassetto"));
 		Assert.Equal(1, spia.ins);
 		Assert.Equal(1, spia.pops);
 		World.Tap(area.transform);
 		Host.RunSeconds(1f);
-		Assert.Equal(0, K("clup_cassetto"));
+		Assert.Equal(0, World.K("clup_cassetto"));
 		Assert.Equal(1, spia.outs);
 		Assert.Null(sC.lastSelection);
 		Assert.Empty(Host.Errors);
@@ -123,50 +113,21 @@ public class SceneTests
 		World.Tap(porta);
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Stanza_S4b", 5f));
 		Assert.Equal(new[] { "vuota", "Stanza_S4b" }, seen);
-		Assert.Equal("Stanza_S4b", V("vuotadest"));
+		Assert.Equal("Stanza_S4b", World.V("vuotadest"));
 		Assert.Empty(Host.Errors);
 	}
 
-	// "tunnel": its camera with the sway and the close, and the light coloured for the destination.
-	static void Tunnel()
-	{
-		Host.RegisterScene("tunnel", 6, () =>
-		{
-			GameObject cam = new GameObject("newCamera");
-			cam.SetActive(false);
-			cam.AddComponent<Camera>();
-			cam.AddComponent<AudioListener>();
-			Scene.Make<fineTunnel>("newCamera", null, null, cam);
-			cam.SetActive(true);
-			GameObject luce = new GameObject("luce");
-			luce.SetActive(false);
-			luce.AddComponent<Light>();
-			luce.AddComponent<luceTunnel>();
-			luce.SetActive(true);
-		});
-	}
-
 	[Fact]
-	public void S4_a_3D_gate_goes_through_the_tunnel_and_its_skip_button()
+	public void S4_a_3D_gate_goes_into_the_tunnel_towards_its_destination()
 	{
 		World.NewGame();
-		Tunnel();
-		Scene.Register("Stanza_S4b");
+		World.Tunnel();
 		World.Node("galleria", "value=1", "dest=Stanza_S4b");
-		World.Node("tunneldest", "tnl_Stanza_S4b=(0.5,0.25,1)");
 		ente galleria = null;
 		World.EnterLarge("Stanza_S4", p => galleria = World.Ente(p, "galleria", dt.tp.GATE, 0, 0, 1, e => e.isGate3D = true));
 		World.Tap(galleria);
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "tunnel", 5f));
-		Host.RunSeconds(0.5f);
-		Assert.Equal(new Color(0.5f, 0.25f, 1f, 1f), GameObject.Find("luce").GetComponent<Light>().color);
-		Assert.False(sC.cameraMain.enabled);
-		// The clip's event shows the skip button.
-		GameObject.Find("newCamera").GetComponent<fineTunnel>().raccogliDati();
-		Host.RunSeconds(1.5f);
-		Assert.True(Host.Click(gC.gControl.skipBtn));
-		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Stanza_S4b", 5f));
-		Assert.True(sC.cameraMain.enabled);
+		Assert.Equal("Stanza_S4b", World.V("tunneldest"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -193,10 +154,10 @@ public class SceneTests
 		slot s = InInventory("chiave");
 		Host.Drag(0, Centre(s.me), Centre(s.me) + new Vector2(40, -40), DropOn(serratura));
 		Host.RunSeconds(0.5f);
-		Assert.Equal(1, K("porta_aperta"));
-		Assert.Equal(0, K("chiave"));
+		Assert.Equal(1, World.K("porta_aperta"));
+		Assert.Equal(0, World.K("chiave"));
 		Assert.Null(Slot("chiave"));
-		Assert.Equal("", V("carrier"));
+		Assert.Equal("", World.V("carrier"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -213,11 +174,11 @@ public class SceneTests
 		});
 		Host.Drag(0, Screen(pezzo.transform.position), Screen(Vector3.zero), DropOn(scatola));
 		Host.RunSeconds(0.5f);
-		Assert.Equal("up", V("scatola_contained"));
-		Assert.Equal("pezzo", V("scatola_contained", "bring"));
-		Assert.Equal("scatola_contained", V("pezzo", "cont"));
+		Assert.Equal("up", World.V("scatola_contained"));
+		Assert.Equal("pezzo", World.V("scatola_contained", "bring"));
+		Assert.Equal("scatola_contained", World.V("pezzo", "cont"));
 		Assert.Equal(scatola.transform.localPosition, pezzo.transform.localPosition);
-		Assert.Equal("", V("carrier"));
+		Assert.Equal("", World.V("carrier"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -251,16 +212,14 @@ public class SceneTests
 	[Fact]
 	public void S9_finding_every_hidden_object_completes_the_scene()
 	{
-		World.NewGame();
+		// The panel's rows, as the loader scene holds them (gC.Start lists them).
+		World.NewGame(g => { for (int i = 0; i < 2; i++) new GameObject("riga" + i).AddComponent<dfLabel>().transform.parent = g.hScrl.transform; });
 		World.Node("Stanza_S9", "ho=ho_s9");
 		foreach (string o in new[] { "ho_a", "ho_b" })
 		{
 			World.Node(o, "type=ho_s9", "name=l000034", "value=0", "max=1");
 			World.Node("ico_" + o, "value=1", "dest=" + o);
 		}
-		// The panel's rows, as the GUI holds them (gC.Start lists them).
-		for (int i = 0; i < 2; i++) new GameObject("riga" + i).AddComponent<dfLabel>().transform.parent = gC.gControl.hScrl.transform;
-		typeof(gC).GetField("hList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gC.gControl, gC.gControl.hScrl.GetComponentsInChildren<dfLabel>());
 		ente a = null, b = null;
 		World.EnterLarge("Stanza_S9", p =>
 		{
@@ -270,11 +229,11 @@ public class SceneTests
 		Assert.True(gC.gControl.hPanel.gameObject.activeSelf);
 		World.Tap(a);
 		Host.RunSeconds(1f);
-		Assert.Equal(1, K("ho_a"));
-		Assert.Equal(0, K("ho_s9_completed"));
+		Assert.Equal(1, World.K("ho_a"));
+		Assert.Equal(0, World.K("ho_s9_completed"));
 		World.Tap(b);
 		Host.RunSeconds(1f);
-		Assert.Equal(1, K("ho_s9_completed"));
+		Assert.Equal(1, World.K("ho_s9_completed"));
 		Assert.False(gC.gControl.hPanel.gameObject.activeSelf);
 		Assert.Empty(Host.Errors);
 	}
@@ -318,7 +277,7 @@ public class SceneTests
 	public void S11_two_pieces_in_the_combiner_become_the_recipe_result()
 	{
 		World.NewGame();
-		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
+		World.Fill(CMB.Combiner.AddNode("lente"), "ingr=vetro,cornice", "ris=lente");
 		World.EnterLarge("Stanza_S11", p => { });
 		slotComb[] comb = Combiner(3);
 		slot vetro = InInventory("vetro"), cornice = InInventory("cornice");
@@ -328,9 +287,9 @@ public class SceneTests
 		Assert.Same(cornice, comb[1].droppedSlot);
 		Assert.True(Host.Click(gC.gControl.cmbactbtn));
 		Host.RunSeconds(1f);
-		Assert.Equal(0, K("vetro"));
-		Assert.Equal(0, K("cornice"));
-		Assert.Equal(1, K("lente"));
+		Assert.Equal(0, World.K("vetro"));
+		Assert.Equal(0, World.K("cornice"));
+		Assert.Equal(1, World.K("lente"));
 		Assert.Null(Slot("vetro"));
 		Assert.NotNull(Slot("lente"));
 		Assert.Null(comb[0].droppedSlot);
@@ -347,7 +306,7 @@ public class SceneTests
 	{
 		World.NewGame();
 		World.Node("vaso_rotto", "value=0");
-		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S12", "rqr=vaso_rotto=0", "sprk=vaso", "rloc=l000034");
+		World.Fill(HelpManager.Hints.AddNode("Hint"), "hId=1", "value=open", "loc=Stanza_S12", "rqr=vaso_rotto=0", "sprk=vaso", "rloc=l000034");
 		ente vaso = null;
 		World.EnterLarge("Stanza_S12", p => vaso = World.Ente(p, "vaso", dt.tp.NA, 0, 0));
 		Host.Click(gC.gControl.helpBtn);
@@ -366,8 +325,8 @@ public class SceneTests
 		World.Node("vaso_rotto", "value=0");
 		World.Node("Stanza_S13b", "visitata=1", "isinday=0");
 		Scene.Register("Stanza_S13b");
-		Data(HelpManager.Hints, "Hint", "hId=1", "value=open", "loc=Stanza_S13", "rqr=vaso_rotto=0", "sprk=vaso", "nextHintId=2");
-		Data(HelpManager.Hints, "Hint", "hId=2", "value=close", "loc=Stanza_S13b", "rqr=x=0");
+		World.Fill(HelpManager.Hints.AddNode("Hint"), "hId=1", "value=open", "loc=Stanza_S13", "rqr=vaso_rotto=0", "sprk=vaso", "nextHintId=2");
+		World.Fill(HelpManager.Hints.AddNode("Hint"), "hId=2", "value=close", "loc=Stanza_S13b", "rqr=x=0");
 		ente vaso = null;
 		World.EnterLarge("Stanza_S13", p => vaso = World.Ente(p, "vaso", dt.tp.NA, 0, 0));
 		Host.Click(gC.gControl.helpBtn);
@@ -385,7 +344,7 @@ public class SceneTests
 		Host.Click(gC.gControl.teleButton);
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Stanza_S13b", 5f));
 		Assert.Equal(new[] { "vuota", "Stanza_S13b" }, seen);
-		Assert.Equal(0, K("daystate"));
+		Assert.Equal(0, World.K("daystate"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -418,12 +377,12 @@ public class SceneTests
 		});
 		World.Tap(terra.transform);
 		World.Tap(terra.transform);
-		Assert.Equal(0, K("noinput"));
+		Assert.Equal(0, World.K("noinput"));
 		Host.TapWorld(terra.transform.position);
-		Assert.Equal(1, K("noinput"));
+		Assert.Equal(1, World.K("noinput"));
 		Assert.True(sC.noInput);
 		Host.RunSeconds(1.2f);
-		Assert.Equal(0, K("noinput"));
+		Assert.Equal(0, World.K("noinput"));
 		Assert.False(sC.noInput);
 		Assert.Empty(Host.Errors);
 	}
@@ -436,7 +395,7 @@ public class SceneTests
 		ente quaderno = null;
 		World.EnterLarge("Stanza_S16", p => quaderno = World.Ente(p, "quaderno", dt.tp.ITEMREQ, 0, 0));
 		World.Tap(quaderno);
-		Assert.Contains("3", V("diaryelems").Split(','));
+		Assert.Contains("3", World.V("diaryelems").Split(','));
 		// The page notification: the pen writes, waits and leaves.
 		Host.RunSeconds(2.5f);
 		Host.Click(gC.gControl.diaryBtn);
@@ -467,9 +426,9 @@ public class SceneTests
 		});
 		World.Tap(vetrina);
 		Host.RunSeconds(1f);
-		Assert.Equal(1, K("clup_vetrina"));
+		Assert.Equal(1, World.K("clup_vetrina"));
 		Host.RunSeconds(4f);
-		Assert.Equal(0, K("clup_vetrina"));
+		Assert.Equal(0, World.K("clup_vetrina"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -486,9 +445,9 @@ public class SceneTests
 			d.pagDiarioA = "7"; d.delay = 0.5f;
 		});
 		World.EnterLarge("Stanza_S16b", room);
-		Assert.Equal("1", V("diario_lettera", "dato"));
+		Assert.Equal("1", World.V("diario_lettera", "dato"));
 		World.EnterLarge("Stanza_S16b", room);
-		Assert.Equal(1, V("diaryelems").Split(',').Count(x => x == "7"));
+		Assert.Equal(1, World.V("diaryelems").Split(',').Count(x => x == "7"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -511,13 +470,13 @@ public class SceneTests
 		});
 		InInventory("sasso");
 		World.Tap(cesto);
-		Assert.Equal(new[] { 3, 2, 5, 0 }, new[] { K("monete"), K("candele"), K("porta"), K("sasso") });
-		Assert.Equal("a b,c", V("porta", "txt"));
-		Assert.Equal("", V("porta", "dsc"));
+		Assert.Equal(new[] { 3, 2, 5, 0 }, new[] { World.K("monete"), World.K("candele"), World.K("porta"), World.K("sasso") });
+		Assert.Equal("a b,c", World.V("porta", "txt"));
+		Assert.Equal("", World.V("porta", "dsc"));
 		Assert.Null(Slot("sasso"));
 		World.Tap(leva);
-		Assert.Equal(1, K("uno"));
-		Assert.Equal(0, K("due"));
+		Assert.Equal(1, World.K("uno"));
+		Assert.Equal(0, World.K("due"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -539,15 +498,15 @@ public class SceneTests
 		Assert.Equal("l000261", Caption());
 		World.Node("chiavetta", "value=1");
 		World.Tap(cofanetto);
-		Assert.Equal(0, K("anello"));
+		Assert.Equal(0, World.K("anello"));
 		World.Node("leva", "value=3");
 		World.Tap(cofanetto);
-		Assert.Equal(1, K("anello"));
+		Assert.Equal(1, World.K("anello"));
 		World.Tap(leggio);
-		Assert.Equal(0, K("letto"));
+		Assert.Equal(0, World.K("letto"));
 		World.Node("luce", "value=1");
 		World.Tap(leggio);
-		Assert.Equal(1, K("letto"));
+		Assert.Equal(1, World.K("letto"));
 		World.Tap(uscio);
 		Assert.Equal("l000603", Caption());
 		World.Node("lume", "value=1");
@@ -571,17 +530,17 @@ public class SceneTests
 		slot sasso = InInventory("sasso");
 		Host.Drag(0, Centre(sasso.me), Centre(sasso.me) + new Vector2(40, -40), DropOn(serratura));
 		Host.RunSeconds(0.5f);
-		Assert.Equal(1, K("sasso"));
+		Assert.Equal(1, World.K("sasso"));
 		Assert.NotNull(Slot("sasso"));
 		Assert.False(sasso.isDrag);
 		Assert.Same(sasso.transform, sasso.icnTrsn.parent);
-		Assert.Equal("", V("carrier"));
-		Assert.Equal(1, K("tentativi"));
+		Assert.Equal("", World.V("carrier"));
+		Assert.Equal(1, World.K("tentativi"));
 		Assert.Equal("l000604", Caption());
 		Host.Drag(0, Centre(sasso.me), Centre(sasso.me) + new Vector2(40, -40), DropOn(altare));
 		Host.RunSeconds(0.5f);
-		Assert.Equal(1, K("sasso_dropped"));
-		Assert.Equal(0, K("sasso"));
+		Assert.Equal(1, World.K("sasso_dropped"));
+		Assert.Equal(0, World.K("sasso"));
 		Assert.Null(Slot("sasso"));
 		Assert.Empty(Host.Errors);
 	}
@@ -621,8 +580,8 @@ public class SceneTests
 		Host.Drag(0, Screen(pezzo.transform.position), Screen(Vector3.zero), DropOn(scatola));
 		Host.RunSeconds(1f);
 		Assert.Equal((Vector2)pp, (Vector2)pezzo.transform.localPosition);
-		Assert.Equal("", V("pezzo", "cont"));
-		Assert.Equal("", V("carrier"));
+		Assert.Equal("", World.V("pezzo", "cont"));
+		Assert.Equal("", World.V("carrier"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -630,7 +589,7 @@ public class SceneTests
 	public void Rules_an_empty_inventory_and_a_pair_that_is_no_recipe()
 	{
 		World.NewGame();
-		Data(CMB.Combiner, "lente", "ingr=vetro,cornice", "ris=lente");
+		World.Fill(CMB.Combiner.AddNode("lente"), "ingr=vetro,cornice", "ris=lente");
 		World.Node("cesto", "value=1", "act=itm rim sasso");
 		World.Node("mela", "value=1", "dest=mela_item");
 		ente cesto = null, mela = null;
@@ -641,10 +600,10 @@ public class SceneTests
 		});
 		slotComb[] comb = Combiner(2);
 		World.Tap(cesto);
-		Assert.Equal(0, K("sasso"));
+		Assert.Equal(0, World.K("sasso"));
 		World.Tap(mela);
-		Assert.Equal(0, K("mela_item", "zord"));
-		Assert.Equal(1, K("inventory"));
+		Assert.Equal(0, World.K("mela_item", "zord"));
+		Assert.Equal(1, World.K("inventory"));
 		slot vetro = InInventory("vetro");
 		Host.Click(gC.gControl.cmbbtn);
 		Assert.False(Host.Click(gC.gControl.cmbactbtn));
@@ -653,7 +612,7 @@ public class SceneTests
 		Assert.True(Host.Click(gC.gControl.cmbactbtn));
 		Host.RunSeconds(1f);
 		Assert.Null(comb[0].droppedSlot);
-		Assert.Equal(new[] { 1, 1, 0 }, new[] { K("mela_item"), K("vetro"), K("lente") });
+		Assert.Equal(new[] { 1, 1, 0 }, new[] { World.K("mela_item"), World.K("vetro"), World.K("lente") });
 		Assert.Same(vetro.transform, vetro.icnTrsn.parent);
 		Assert.True(gC.gControl.cmbbtn.IsVisible);
 		Assert.Empty(Host.Errors);

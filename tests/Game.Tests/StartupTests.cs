@@ -84,7 +84,7 @@ public class StartupTests
 		UDEA.GameKeys.Seti("inventory", 1, "value");
 		World.Enter("Cortile_Test", plane => { });
 		Scene.Register("Cortile_Test");
-		World.NewGame(true);
+		World.NewGame(keepData: true);
 		Assert.Equal("Cortile_Test", Application.loadedLevelName);
 		slot oro = gC.gControl.invScrl.GetComponentsInChildren<slot>().Single(s => s.id == "chiave_oro");
 		Assert.Equal(2, oro.me.ZOrder);

@@ -275,7 +275,7 @@ public class TitleTests
 		Assert.Equal("http://onelink.to/crjke8", FB.Feeds[0].link);
 		t.SocialButton(1);
 		t.SocialButton(2);
-		Assert.Equal(2, Host.OpenedUrls.Count);
+		Assert.Equal(new[] { "https://www.facebook.com/lorvevik", "https://twitter.com/lorvevik_off" }, Host.OpenedUrls);
 		MobileNativeRateUs.Answer = MNDialogResult.DECLINED;
 		t.SocialButton(3);
 		Assert.Equal(1, PlayerPrefs.GetInt("canrate"));
@@ -387,8 +387,8 @@ public class TitleTests
 			Assert.Equal("Error: username / password invalid.", t.reportErrorText.text);
 			Login(t, "bruno@mail.it", "");
 			Assert.Equal("Error: username / password invalid.", t.reportErrorText.text);
-			Login(t, "bruno@mail.it", "nope");
-			Assert.Equal("Error: wrong password", t.reportErrorText.text);
+			Login(t, "bruno@mail.it", "nope");	// refused by the account system: its message shown as it came
+			AS_MySQLFieldMethods.TryToLogin("bruno@mail.it", "nope", m => Assert.Equal(m, t.reportErrorText.text));
 			Assert.Equal("0", Status("bruno@mail.it"));
 			Login(t, "bruno@mail.it", "pw");
 			Assert.StartsWith("You don't have a save game for this player profile.", t.reportErrorText.text);
@@ -401,9 +401,17 @@ public class TitleTests
 	[Fact]
 	public void T12_quit_asks_the_application_to_quit_and_opens_the_survey_link_when_it_was_loaded()
 	{
-		mainTitle t = Appear();
-		saveopts.surveyPellaRa = true;
-		saveopts.pellaRalink = "survey-link";
+		// The survey build: the link file beside the build, where the title's Start reads the link, and mainTitle's
+		// inspector flag on, as its Awake hands it to saveopts.
+		World.Fresh();
+		saveme.SetPath(Application.dataPath);
+		saveme.SetFileExtension(saveopts.bigfex);
+		saveme.AddData("survey-link", "indirizzo");
+		saveme.SaveFile(saveopts.linkName);
+		Action<string> flag = n => saveopts.surveyPellaRa = true;
+		Host.OnSceneLoaded += flag;
+		mainTitle t;
+		try { t = Appear(true); } finally { Host.OnSceneLoaded -= flag; }
 		t.quitta();
 		Assert.True(Host.QuitRequested);
 		Assert.Equal(new[] { "survey-link" }, Host.OpenedUrls);

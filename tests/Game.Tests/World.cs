@@ -41,9 +41,10 @@ public static class World
 		Scene.RegisterAll();
 	}
 
-	// A new game for profile "Test" from the resources: the loader scene, then frames until the first game scene
-	// (GameState's startscena) has loaded.
-	public static void NewGame(bool keepData = false)
+	// A new game for profile "Test" from the resources: the loader scene (dress finishes the GUI as the loader scene
+	// holds it, before gC and the loader start), then frames until the first game scene (GameState's startscena) has
+	// loaded.
+	public static void NewGame(Action<gC> dress = null, bool keepData = false)
 	{
 		Fresh(keepData);
 		// What the title leaves behind: its music manager, the translations and the profile.
@@ -51,8 +52,14 @@ public static class World
 		babel.Traduzione = new CML(string.Empty);
 		babel.Traduzione.LoadFile("indicelingue", false);
 		saveopts.user = "Test";
-		Host.LoadSceneNow("loader");
-		Host.RunUntil(() => sC.started && Application.loadedLevelName != "loader", 10f);
+		Action<string> hook = n => { if (n == "loader" && dress != null) dress(gC.gControl); };
+		Host.OnSceneLoaded += hook;
+		try
+		{
+			Host.LoadSceneNow("loader");
+			Host.RunUntil(() => sC.started && Application.loadedLevelName != "loader", 10f);
+		}
+		finally { Host.OnSceneLoaded -= hook; }
 		// The loader reads the language from the profile's prefs, which the title writes.
 		sC.sysLang = "English";
 	}
@@ -82,22 +89,38 @@ public static class World
 		});
 	}
 
-	// A scene object: sprite, box collider and ente, with its GameState node (value 1 unless given).
-	public static ente Ente(Transform plane, string id, dt.tp tipo, float x, float y, int order = 1, Action<ente> setup = null)
+	// A tappable piece: a sprite at a sorting order with a collider (a box unless given; size is a box's side, a circle's
+	// diameter) carrying T, whose references pre sets. Woken, it is made Scene.Make's way (blanks, then setup); else it
+	// stays bare and asleep, for the caller to dress and wake with the scene's other objects.
+	public static T Piece<T>(Transform parent, string name, float x, float y, Action<T> setup = null, Action<T> pre = null, float size = 1f, Type col = null, int order = 5, bool wake = true) where T : Component
 	{
-		if (UDEA.GameKeys.GetFirstNodeOfType(id) == null) UDEA.GameKeys.Seti(id, 1, "value");
-		GameObject go = Scene.Sprite(id, plane);
+		GameObject go = Scene.Sprite(name, parent);
 		go.SetActive(false);
 		go.transform.localPosition = new Vector3(x, y, 0);
 		go.GetComponent<SpriteRenderer>().sortingOrder = order;
-		go.AddComponent<BoxCollider2D>();
-		ente en = Scene.Make<ente>(id, null, e =>
+		Component c = go.AddComponent(col ?? typeof(BoxCollider2D));
+		if (c is BoxCollider2D) ((BoxCollider2D)c).size = Vector2.one * size;
+		if (c is CircleCollider2D) ((CircleCollider2D)c).radius = size / 2f;
+		if (!wake)
+		{
+			T bare = go.AddComponent<T>();
+			if (pre != null) pre(bare);
+			return bare;
+		}
+		T made = Scene.Make<T>(name, null, setup, go, pre);
+		go.SetActive(true);
+		return made;
+	}
+
+	// A scene object: a piece carrying ente, with its GameState node (value 1 unless given).
+	public static ente Ente(Transform plane, string id, dt.tp tipo, float x, float y, int order = 1, Action<ente> setup = null, float size = 1f, Type col = null)
+	{
+		if (V(id) == string.Empty) UDEA.GameKeys.Seti(id, 1, "value");
+		return Piece<ente>(plane, id, x, y, e =>
 		{
 			e.tipo = tipo;
 			if (setup != null) setup(e);
-		}, go, e => e.id = id);
-		go.SetActive(true);
-		return en;
+		}, e => e.id = id, size, col, order);
 	}
 
 	// A node of the game state from "field=value" pairs.
@@ -108,6 +131,37 @@ public static class World
 			int i = f.IndexOf('=');
 			UDEA.GameKeys.Set(key, f.Substring(i + 1), f.Substring(0, i));
 		}
+	}
+
+	// A key's field (value unless given), as a number or as text.
+	public static int K(string key, string field = "value") { return UDEA.GameKeys.Valuei(key, field); }
+	public static string V(string key, string field = "value") { return UDEA.GameKeys.Value(key, field); }
+
+	// A node's fields from "field=value" pairs.
+	public static cmlData Fill(cmlData n, params string[] fields)
+	{
+		foreach (string f in fields) { int i = f.IndexOf('='); n.Set(f.Substring(0, i), f.Substring(i + 1)); }
+		return n;
+	}
+
+	// "tunnel": the 3D transit scene with its own camera (the Camera named "newCamera", swaying with fineTunnel) and a
+	// light coloured by luceTunnel.
+	public static void Tunnel()
+	{
+		Host.RegisterScene("tunnel", 40, () =>
+		{
+			GameObject cam = new GameObject("newCamera");
+			cam.SetActive(false);
+			Camera c = cam.AddComponent<Camera>();
+			cam.AddComponent<AudioListener>();
+			Scene.Make<fineTunnel>("newCamera", null, f => f.nuova = c, cam);
+			cam.SetActive(true);
+			GameObject luce = new GameObject("luce");
+			luce.SetActive(false);
+			luce.AddComponent<Light>();
+			Scene.Make<luceTunnel>("luce", null, null, luce);
+			luce.SetActive(true);
+		});
 	}
 
 	public static string Save(string suffix) { return Path.Combine(Application.persistentDataPath, saveopts.user + suffix); }
