@@ -151,6 +151,9 @@ public class pesiRotella : MonoBehaviour {
 	}
 	
 	public void popUpOutBegin () {
+		if (trn == null) {
+			return;
+		}
 		lockme();
 	}
 	
@@ -262,6 +265,8 @@ public class pesiRotella : MonoBehaviour {
 	}
 	
 	void lockme () {
+		
+		StopAllCoroutines();
 		
 		rgdBodies.ForEach( obj => {
 						obj.isKinematic = true;

@@ -442,6 +442,10 @@ public class MinigameTests1 : IDisposable
 		Assert.Equal(10f, w.rgdBodies[3].mass);
 		Assert.False(w.rgdBodies[3].isKinematic);
 		Assert.Equal(1, Key("pesi_ok"));
+		// Back once solved: closing the close-up leaves the scale Start never set up alone.
+		World.Enter("Mini_Test2", plane => { board = new GameObject("board").transform; board.parent = plane; w = Scales(board); });
+		Broadcast("popUpOutBegin");
+		Assert.Equal(8, w.hngBodies.Count);
 	}
 
 	[Fact]
