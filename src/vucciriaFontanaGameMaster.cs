@@ -54,7 +54,8 @@ public class vucciriaFontanaGameMaster : MonoBehaviour {
 		for (ix = 0; ix < elementi.Length; ix++) {
 			contatore = 1;
 			for (jx = 1; jx < elementi[ix].Length; jx++) {
-				if (elementi[ix][jx].stato != elementi[ix][jx-1].stato) {
+				// A null slot (id with no child) breaks the run like a switch of another state.
+				if (elementi[ix][jx] == null || elementi[ix][jx-1] == null || elementi[ix][jx].stato != elementi[ix][jx-1].stato) {
 					contatore = 1;
 				} else {
 					contatore = contatore + 1;

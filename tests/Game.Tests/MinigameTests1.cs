@@ -575,7 +575,7 @@ public class MinigameTests1 : IDisposable
 	{
 		vucciriaFontanaGamePuls[] s = Play(b =>
 		{
-			vucciriaFontanaGameMaster m = Master<vucciriaFontanaGameMaster>(b, x => { x.token = "fontana_ok"; x.linee = new[] { "sw0, sw1,sw2 sw3" }; });
+			vucciriaFontanaGameMaster m = Master<vucciriaFontanaGameMaster>(b, x => { x.token = "fontana_ok"; x.linee = new[] { "sw0, sw1,sw2 sw3", "sw1 sw9 sw2" }; });
 			return Enumerable.Range(0, 4).Select(i => World.Piece<vucciriaFontanaGamePuls>(m.transform, "sw" + i, i - 1, 0, null, x => { x.master = m; x.id = x.name; })).ToArray();
 		});
 		Tap(s[0]);
