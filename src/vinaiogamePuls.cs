@@ -352,6 +352,7 @@ public class vinaiogamePuls : MonoBehaviour {
 	/// </summary>
 	public void skipGame() {
 		StopAllCoroutines();
+		notap = true;
 		disableAllSpine();
 		part.Stop();
 		flussoLine.enabled = false;

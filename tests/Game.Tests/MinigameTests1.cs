@@ -394,6 +394,8 @@ public class MinigameTests1 : IDisposable
 		Tap(skip, 1f);
 		Assert.Equal(1, Key("vino_ok"));
 		Assert.InRange(v.livello.localPosition.y, 0.9f, 1f);
+		Pour(v, 1);
+		Assert.InRange(v.livello.localPosition.y, 0.9f, 1f);
 	}
 
 	// ---- M7 scales ----
