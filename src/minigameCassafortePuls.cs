@@ -129,6 +129,8 @@ public class minigameCassafortePuls : MonoBehaviour {
 			
 			// are we hitting something?
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.StartPosition), Vector2.zero);
+			if(hit.Length == 0)
+				hitMe = null;
 			if(hit.Length > 0)
 			{
 				// With several colliders under the finger, the one with the highest renderer
@@ -168,9 +170,9 @@ public class minigameCassafortePuls : MonoBehaviour {
 				{
 					if(!master.suonoLoop.isPlaying)
 						master.suonoLoop.slPlay(0.9f, 1.1f);
-					else
-						master.suonoLoop.slStop();
 				}
+				else
+					master.suonoLoop.slStop();
 				
 				movePos = offset + sC.cameraMain.ScreenToWorldPoint(gesture.Position);
 				// The handle moves along one axis only; the other coordinate stays at its start

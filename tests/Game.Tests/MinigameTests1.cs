@@ -215,6 +215,8 @@ public class MinigameTests1 : IDisposable
 		minigameCassafortePuls d = Play(Safe, () => GK.Seti("cassaforte_pronta", 1));
 		Dial(d, 2);
 		Assert.True(d.statoStep[0].activeSelf);
+		Drag(d.transform.position + Vector3.up * 1.5f, d.transform.position + new Vector3(2f, 1.5f, 0f), 1f); // empty space: no entry
+		Assert.False(d.statoStep[1].activeSelf);
 		Dial(d, 3);
 		Dial(d, 2);
 		Assert.Equal(1, Key("cassaforte_ok"));
