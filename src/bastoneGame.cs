@@ -116,6 +116,7 @@ public class bastoneGame : MonoBehaviour {
 	private void resetPos() {
 		SYLADOR.GameKeys.Seti("bastone_scatto_0", 1);
 		SYLADOR.GameKeys.Seti("bastone_scatto_1", 0);
+		SYLADOR.GameKeys.Seti("bastone_scatto_2", 0);
 		slAudio.slPlay(scattoBadSound);
 	}
 	

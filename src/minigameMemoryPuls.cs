@@ -110,6 +110,8 @@ public class minigameMemoryPuls : MonoBehaviour {
         rende.color = rende.color.ZeroAlpha();
         master.removeMe(this);
         if (perMe != null) perMe.forceStatus(true);
+        StopCoroutine("doShow");
+        StopCoroutine("doHide");
         StartCoroutine("doTake");
     }
 

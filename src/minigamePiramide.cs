@@ -133,6 +133,7 @@ public class minigamePiramide : MonoBehaviour {
     }
 
     public void resetGame() {
+        noCheck = true;
         StartCoroutine("goHome");
     }
 
