@@ -35,9 +35,8 @@ public class gestureMinigameReset : MonoBehaviour {
 		// A zero-direction raycast collects every collider under the tap; the one with the highest
 		// sortingOrder wins, so only the visually topmost object counts.
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
-		if(hit.Length > 0) {
-			hitter = hit[0];
-		}
+		if(hit.Length == 0) return;
+		hitter = hit[0];
 		foreach(RaycastHit2D h in hit) {
 			if(h.collider.renderer.sortingOrder > hitter.collider.renderer.sortingOrder){
 				hitter = h;

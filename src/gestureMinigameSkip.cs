@@ -37,9 +37,8 @@ public class gestureMinigameSkip : MonoBehaviour {
 		// The tap hits the collider with the highest sortingOrder under the point, so buttons
 		// drawn beneath other sprites ignore it.
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
-		if(hit.Length > 0) {
-			hitter = hit[0];
-		}
+		if(hit.Length == 0) return;
+		hitter = hit[0];
 		foreach(RaycastHit2D h in hit) {
 			if(h.collider.renderer.sortingOrder > hitter.collider.renderer.sortingOrder){
 				hitter = h;

@@ -37,9 +37,8 @@ public class gestureSimpleMinigameSkip : MonoBehaviour {
 		// Picks the hit collider with the highest sortingOrder so only the topmost sprite reacts
 		// to the tap.
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
-		if(hit.Length > 0) {
-			hitter = hit[0];
-		}
+		if(hit.Length == 0) return;
+		hitter = hit[0];
 		foreach(RaycastHit2D h in hit) {
 			if(h.collider.renderer.sortingOrder > hitter.collider.renderer.sortingOrder){
 				hitter = h;

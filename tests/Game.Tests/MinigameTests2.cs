@@ -305,6 +305,10 @@ public class MinigameTests2
 	public void M15_a_wrong_sequence_and_the_reset_start_over_and_skip_completes()
 	{
 		Specchio sp = BuildSpecchio();
+		// A tap between the buttons, on nothing, is ignored.
+		Host.TapWorld(Vector3.Lerp(sp.reset.transform.position, sp.skip.transform.position, 0.5f));
+		Run(0.2f);
+		Assert.Empty(Host.Errors);
 		// A symbol not on show counts for nothing.
 		Assert.True(Host.RunUntil(() => sp.game.seqSimboli[0].getFloat() >= 1f, 6f));
 		Draw(Zeta);
@@ -330,12 +334,19 @@ public class MinigameTests2
 		World.NewGame();
 		Keys("capricorno_pronto", 1, "minigame_capricorno_completo", 0);
 		ente door = null;
+		gestureSimpleMinigameSkip skip = null;
 		World.Enter("Capricorno_Test", plane =>
 		{
 			GameObject dito, go = Drawing(CloseUp(plane, "clup_capricorno", out door).transform, "capricorno", out dito);
 			Activate(Add<gestureSimpleMinigame>(go, m => { m.gameToken = "minigame_capricorno_completo"; m.setupToken = "capricorno_pronto"; m.nomeSimbolo = "acqua"; m.dito = dito; }));
+			skip = World.Piece<gestureSimpleMinigameSkip>(go.transform, "skip", 0.3f, -0.3f, size: 0.08f, order: 110, wake: false);
+			Activate(skip);
 		});
 		Open(door);
+		// A tap beside the skip, on nothing, is ignored.
+		Host.TapWorld(Vector3.Lerp(skip.transform.position, door.transform.position, 0.5f));
+		Run(0.2f);
+		Assert.Empty(Host.Errors);
 		Draw(Triangolo);
 		Is(0, "minigame_capricorno_completo");
 		Draw(Zeta);
