@@ -33,7 +33,7 @@ public class noteDispatcher : MonoBehaviour {
 	Animation anima;
 	AudioSource suono;
 	bool complete;
-	List<dt.nota> gSeq;
+	List<dt.nota> gSeq = new List<dt.nota>();
 	dt.nota lastNote;
 	int playCounter;
 	int idx;

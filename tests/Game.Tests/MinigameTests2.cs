@@ -637,6 +637,8 @@ public class MinigameTests2
 	public void M20_repeating_both_melodies_completes_the_organ_and_a_wrong_note_replays()
 	{
 		Melodia m = BuildMelodia();
+		// A clip's note before the first melody is set up (a clip that plays on its own) is heard.
+		m.d.esegui(dt.nota.mi1);
 		Open(m.door);
 		Is(1, "organo_skip_attivo");
 		Assert.True(Host.RunUntil(() => m.anim.IsPlaying("seq_0"), 3f));
