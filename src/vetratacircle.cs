@@ -104,7 +104,7 @@ public class vetratacircle : MonoBehaviour {
 		// The ring's key is set to 1 only when the angle matches solution, and reset to 0
 		// otherwise, so moving away from the solution undoes it.
 		if (id != string.Empty) {
-			if (Mathf.Approximately(trn.eulerAngles.z, solution)) {
+			if (Mathf.Abs(Mathf.DeltaAngle(trn.eulerAngles.z, solution)) < 0.01f) {
 				SYLADOR.GameKeys.Seti(id, 1);
 				yield break;
 			}

@@ -583,6 +583,11 @@ public class MinigameTests2
 		TapRing(r[0], -0.15f);
 		Is(1, "cerchio_esterno");
 		Is(1, "cerchio_interno");
+		// A solution given a full turn on is the same angle.
+		r[0].solution += 360f;
+		TapRing(r[0], 0.15f);
+		TapRing(r[0], -0.15f);
+		Is(1, "cerchio_esterno");
 		// Off again; the skip works once the rings are in.
 		TapRing(r[0], 0.15f);
 		World.Tap(skip);
