@@ -36,10 +36,10 @@ public class wpWalker : MonoBehaviour {
 	
 	private void Start () {
 		accendiSemafori();
+		trn = transform;
 		if (SYLADOR.GameKeys.Valuei("minigame_altare_completato") == 0) {
 			sC.cameraMain.GetComponent<DragRecognizer>().OnGesture += OnDrag;
 			gC.gControl.AbbandonaScena += OnLeaveScene;
-			trn = transform;
 			master = trn.parent.GetComponent<wpMaster>();
 			myinst = trn.GetInstanceID();
 			// Snapping to the nearest node also sets waypath.curNode, which calcNode steps from.
@@ -197,6 +197,7 @@ public class wpWalker : MonoBehaviour {
 			dragFingerIndex = fingerIndex.Index;
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.StartPosition), Vector2.zero);
 			if(hit.Length <= 0){
+				hitMe = null;
 				return;
 			}
 			hitter = hit [0];

@@ -467,10 +467,10 @@ public class MinigameTests2
 
 	// Four symbols on paths into the altar (a trigger tagged "minigameSpecial" at the centre); the fourth path is
 	// one node longer, so from the start its symbol arrives a second late.
-	static Altare BuildAltare()
+	static Altare BuildAltare(int completato = 0)
 	{
 		World.NewGame();
-		GK.Seti("minigame_altare_completato", 0);
+		GK.Seti("minigame_altare_completato", completato);
 		Altare a = new Altare();
 		World.Enter("Altare_Test", plane =>
 		{
@@ -543,6 +543,14 @@ public class MinigameTests2
 		World.Tap(a.skip);
 		Is(1, "minigame_altare_completato");
 		Assert.Equal(4, Node(a.w[3]));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void M18_the_completed_altar_opens_with_its_symbols_at_their_start()
+	{
+		Altare a = BuildAltare(1);
+		Assert.Equal(0, Node(a.w[3]));
 		Assert.Empty(Host.Errors);
 	}
 
