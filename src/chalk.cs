@@ -126,12 +126,12 @@ public class chalk : MonoBehaviour {
 			}
 
 			if (pixelUV.x + gW / 2 > tex.width) {
-				pW = tex.width - (int)pixelUV.x;
+				pW = tex.width - outx;
 			} else {
 				pW = gW;
 			}
 			if (pixelUV.y + gH / 2 > tex.height) {
-				pH = tex.height - (int)pixelUV.y;
+				pH = tex.height - outy;
 			} else {
 				pH = gH;
 			}
@@ -142,7 +142,7 @@ public class chalk : MonoBehaviour {
 			for(i = 0; i<actualpnt.Length; i++){
 				// Brush colour is added to what is already there, so repeated strokes keep
 				// brightening the same pixels.
-				actualpnt[i] = brush[i] + painted[i];
+				actualpnt[i] = brush[i / pW * gW + i % pW] + painted[i];
 			}
 
 			tex.SetPixels(outx,outy,pW,pH,actualpnt);

@@ -173,12 +173,12 @@ public class effettoSolvente : MonoBehaviour {
                     // Near the upper edges the patch is cut to the remaining texels so GetPixels
                     // stays inside the texture.
                     if (pixelUV.x + geW / 2 > tex.width)
-                        paW = tex.width - (int)pixelUV.x;
+                        paW = tex.width - outx;
                     else
-                        paW = geH;
+                        paW = geW;
 
                     if (pixelUV.y + geH / 2 > tex.height)
-                        paH = tex.height - (int)pixelUV.y;
+                        paH = tex.height - outy;
                     else
                         paH = geH;
 
@@ -187,7 +187,7 @@ public class effettoSolvente : MonoBehaviour {
 
                     // Colours add, so repeated strokes brighten toward white.
                     for (i = 0; i < actualpnt.Length; i++) {
-                        actualpnt[i] = brush[i] + painted[i];
+                        actualpnt[i] = brush[i / paW * geW + i % paW] + painted[i];
                     }
 
                     tex.SetPixels(outx, outy, paW, paH, actualpnt);

@@ -91,6 +91,7 @@ public class sagrato_carboncino : MonoBehaviour
 		
 		// A new mask is made on every start and filled black, which means nothing is uncovered
 		// yet.
+		if(texture){Destroy(texture);}
 		texture = new Texture2D (resx, resy);
 		
 		renderer.material.SetTexture("_DissolveTex",texture);
@@ -195,6 +196,7 @@ public class sagrato_carboncino : MonoBehaviour
 									tex.SetPixel (x, y, Color.black); // this is the colour that will be showing, not the _Color like in the rest of the changes
 								}
 							}
+							tex.Apply();
 						}
 						attivo=4;
 					}
@@ -221,10 +223,10 @@ public class sagrato_carboncino : MonoBehaviour
 			if(outx<0) {outx=0;}
 			if(outy<0) {outy=0;}
 			
-			// Near the upper edges the patch is cut down to what remains of the texture. The brush
-			// buffer is indexed with the smaller patch's width, so brush pixels shift.
-			if(pixelUV.x+geW/2>tex.width) {paW=tex.width-(int)pixelUV.x;} else {paW=geH;}
-			if(pixelUV.y+geH/2>tex.height) {paH=tex.height-(int)pixelUV.y;} else {paH=geH;}
+			// Near the upper edges the patch is cut down to what remains of the texture, and only
+			// the matching part of the brush is added.
+			if(pixelUV.x+geW/2>tex.width) {paW=tex.width-outx;} else {paW=geW;}
+			if(pixelUV.y+geH/2>tex.height) {paH=tex.height-outy;} else {paH=geH;}
 			
 			painted = tex.GetPixels(outx,outy,paW,paH);
 			
@@ -235,7 +237,7 @@ public class sagrato_carboncino : MonoBehaviour
 					for(i=0;i<actualpnt.Length;i++){
 						// Colours are added without clamping, so pixels that are rubbed again
 						// become brighter than 1.
-						actualpnt[i]=brush[i]+painted[i];
+						actualpnt[i]=brush[i/paW*geW+i%paW]+painted[i];
 					}
 			}else{
 				return;

@@ -789,7 +789,7 @@ public class MinigameTests2
 
 	// ---- M22 sponge and chalk reveal ----
 
-	static effettoSolvente BuildArazzo(string scene, out ente pezzo, out chalk lavagna)
+	static effettoSolvente BuildArazzo(string scene, out ente pezzo, out chalk lavagna, int brushW = 32)
 	{
 		ente p = null;
 		chalk l = null;
@@ -799,7 +799,7 @@ public class MinigameTests2
 			p = World.Ente(plane, "pezzo_arazzo", dt.tp.ITEMTAKE, 0.3f, 0.3f, 5, size: 0.08f);
 			eff = Add<effettoSolvente>(Quad(plane, "arazzo", -0.1f, 0.1f, 0.2f), e =>
 			{
-				e.token = "arazzo_pulito"; e.itemSpugna = "spugna"; e.limite = 50f; e.gesso = new Texture2D(32, 32);
+				e.token = "arazzo_pulito"; e.itemSpugna = "spugna"; e.limite = 50f; e.gesso = new Texture2D(brushW, 32);
 				e.entePezzoArazzo = p; e.entePezzoArazzoTipo = dt.tp.ITEMTAKE;
 			});
 			l = Add<chalk>(Quad(plane, "lavagna", 0.3f, -0.1f, 0.1f), c => { c.gesso = new Texture2D(32, 32); c.limite = 50f; });
@@ -838,6 +838,19 @@ public class MinigameTests2
 		// The chalk board uncovers under a bare finger.
 		Host.Drag(0, Array.ConvertAll(Grid(lavagna.transform, 4), Scr));
 		Assert.Equal(Color.white, Mask(lavagna).GetPixel(63, 63));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void M22_a_sponge_narrower_than_tall_rubs_the_tapestry_clean()
+	{
+		World.NewGame();
+		GK.Seti("arazzo_pulito", 0);
+		ente pezzo;
+		chalk lavagna;
+		effettoSolvente eff = BuildArazzo("Arazzo_Test", out pezzo, out lavagna, 16);
+		DragItem(Hold("spugna", 0), Grid(eff.transform, 4));
+		Is(1, "arazzo_pulito");
 		Assert.Empty(Host.Errors);
 	}
 
