@@ -476,12 +476,16 @@ public class gestureMinigame : MonoBehaviour {
 				if(ditoLine!=null)
 				{
 					// The trail lasts the drag time plus the extra persistence; at 0.7 s or less
-					// the trail is destroyed at once.
+					// the trail is destroyed at once, a longer one once it has faded.
 					ditoLine.time=Time.time-lineTime+tempoAggiuntivoPersistenzaDito;
 
 					if(ditoLine.time <=0.7f)
 					{
 						Destroy(ditoTrn.gameObject);
+					}
+					else
+					{
+						Destroy(ditoTrn.gameObject,ditoLine.time);
 					}
 				}
 

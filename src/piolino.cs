@@ -91,7 +91,7 @@ public class piolino : MonoBehaviour {
 			
 			// Swaps the carrier's front and back contents and mirrors its sprite horizontally to
 			// show the flip.
-			if (portatore != string.Empty || contenuto != string.Empty || contenutob != string.Empty) {
+			if (portatore != string.Empty && contenuto != string.Empty && contenutob != string.Empty) {
 				GameKeys.Set(portatore, contenuto, "crdb");
 				GameKeys.Set(portatore, contenutob, "crd");
 				
