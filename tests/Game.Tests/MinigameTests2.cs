@@ -305,6 +305,10 @@ public class MinigameTests2
 	public void M15_a_wrong_sequence_and_the_reset_start_over_and_skip_completes()
 	{
 		Specchio sp = BuildSpecchio();
+		// A tap between the buttons, on nothing, is ignored.
+		Host.TapWorld(Vector3.Lerp(sp.reset.transform.position, sp.skip.transform.position, 0.5f));
+		Run(0.2f);
+		Assert.Empty(Host.Errors);
 		// A symbol not on show counts for nothing.
 		Assert.True(Host.RunUntil(() => sp.game.seqSimboli[0].getFloat() >= 1f, 6f));
 		Draw(Zeta);
@@ -330,12 +334,19 @@ public class MinigameTests2
 		World.NewGame();
 		Keys("capricorno_pronto", 1, "minigame_capricorno_completo", 0);
 		ente door = null;
+		gestureSimpleMinigameSkip skip = null;
 		World.Enter("Capricorno_Test", plane =>
 		{
 			GameObject dito, go = Drawing(CloseUp(plane, "clup_capricorno", out door).transform, "capricorno", out dito);
 			Activate(Add<gestureSimpleMinigame>(go, m => { m.gameToken = "minigame_capricorno_completo"; m.setupToken = "capricorno_pronto"; m.nomeSimbolo = "acqua"; m.dito = dito; }));
+			skip = World.Piece<gestureSimpleMinigameSkip>(go.transform, "skip", 0.3f, -0.3f, size: 0.08f, order: 110, wake: false);
+			Activate(skip);
 		});
 		Open(door);
+		// A tap beside the skip, on nothing, is ignored.
+		Host.TapWorld(Vector3.Lerp(skip.transform.position, door.transform.position, 0.5f));
+		Run(0.2f);
+		Assert.Empty(Host.Errors);
 		Draw(Triangolo);
 		Is(0, "minigame_capricorno_completo");
 		Draw(Zeta);
@@ -456,10 +467,10 @@ public class MinigameTests2
 
 	// Four symbols on paths into the altar (a trigger tagged "minigameSpecial" at the centre); the fourth path is
 	// one node longer, so from the start its symbol arrives a second late.
-	static Altare BuildAltare()
+	static Altare BuildAltare(int completato = 0)
 	{
 		World.NewGame();
-		GK.Seti("minigame_altare_completato", 0);
+		GK.Seti("minigame_altare_completato", completato);
 		Altare a = new Altare();
 		World.Enter("Altare_Test", plane =>
 		{
@@ -535,6 +546,14 @@ public class MinigameTests2
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void M18_the_completed_altar_opens_with_its_symbols_at_their_start()
+	{
+		Altare a = BuildAltare(1);
+		Assert.Equal(0, Node(a.w[3]));
+		Assert.Empty(Host.Errors);
+	}
+
 	// ---- M19 stained-glass rings ----
 
 	// Taps the outer ring dx plane units right (or left) of its centre, beyond the inner ring.
@@ -572,6 +591,11 @@ public class MinigameTests2
 		TapRing(r[0], -0.15f);
 		Is(1, "cerchio_esterno");
 		Is(1, "cerchio_interno");
+		// A solution given a full turn on is the same angle.
+		r[0].solution += 360f;
+		TapRing(r[0], 0.15f);
+		TapRing(r[0], -0.15f);
+		Is(1, "cerchio_esterno");
 		// Off again; the skip works once the rings are in.
 		TapRing(r[0], 0.15f);
 		World.Tap(skip);
@@ -626,6 +650,8 @@ public class MinigameTests2
 	public void M20_repeating_both_melodies_completes_the_organ_and_a_wrong_note_replays()
 	{
 		Melodia m = BuildMelodia();
+		// A clip's note before the first melody is set up (a clip that plays on its own) is heard.
+		m.d.esegui(dt.nota.mi1);
 		Open(m.door);
 		Is(1, "organo_skip_attivo");
 		Assert.True(Host.RunUntil(() => m.anim.IsPlaying("seq_0"), 3f));
@@ -763,7 +789,7 @@ public class MinigameTests2
 
 	// ---- M22 sponge and chalk reveal ----
 
-	static effettoSolvente BuildArazzo(string scene, out ente pezzo, out chalk lavagna)
+	static effettoSolvente BuildArazzo(string scene, out ente pezzo, out chalk lavagna, int brushW = 32)
 	{
 		ente p = null;
 		chalk l = null;
@@ -773,7 +799,7 @@ public class MinigameTests2
 			p = World.Ente(plane, "pezzo_arazzo", dt.tp.ITEMTAKE, 0.3f, 0.3f, 5, size: 0.08f);
 			eff = Add<effettoSolvente>(Quad(plane, "arazzo", -0.1f, 0.1f, 0.2f), e =>
 			{
-				e.token = "arazzo_pulito"; e.itemSpugna = "spugna"; e.limite = 50f; e.gesso = new Texture2D(32, 32);
+				e.token = "arazzo_pulito"; e.itemSpugna = "spugna"; e.limite = 50f; e.gesso = new Texture2D(brushW, 32);
 				e.entePezzoArazzo = p; e.entePezzoArazzoTipo = dt.tp.ITEMTAKE;
 			});
 			l = Add<chalk>(Quad(plane, "lavagna", 0.3f, -0.1f, 0.1f), c => { c.gesso = new Texture2D(32, 32); c.limite = 50f; });
@@ -812,6 +838,19 @@ public class MinigameTests2
 		// The chalk board uncovers under a bare finger.
 		Host.Drag(0, Array.ConvertAll(Grid(lavagna.transform, 4), Scr));
 		Assert.Equal(Color.white, Mask(lavagna).GetPixel(63, 63));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void M22_a_sponge_narrower_than_tall_rubs_the_tapestry_clean()
+	{
+		World.NewGame();
+		GK.Seti("arazzo_pulito", 0);
+		ente pezzo;
+		chalk lavagna;
+		effettoSolvente eff = BuildArazzo("Arazzo_Test", out pezzo, out lavagna, 16);
+		DragItem(Hold("spugna", 0), Grid(eff.transform, 4));
+		Is(1, "arazzo_pulito");
 		Assert.Empty(Host.Errors);
 	}
 
