@@ -1,6 +1,7 @@
 using SYLADOR;
 using UnityEngine;
 using System.Linq;
+using System.Globalization;
 
 public class aK : MonoBehaviour {
 
@@ -123,6 +124,10 @@ public class aK : MonoBehaviour {
 			if (allCompleted == false)
 				return false;
 
+			// un comando che non ha tre parole fa fallire l'action prima che ne sia eseguito alcuno
+			if (action.String ("act") != string.Empty && action.String ("act").Split(new char[]{','}).Any(c => c.Trim().Split(new char[]{' '}).Length != 3))
+				throw new ActionPerformError (action.String("id"));
+
 			// cambio stato dell'action, perchè per buona regola non dovrebbe essere richiamata prima di conclusa
 			Actions [action.ID].Set ("sts", "busy");
 
@@ -139,18 +144,18 @@ public class aK : MonoBehaviour {
 
 						switch(bits[0]) {
 						case "+":
-							GameKeys.Add(bits[1],float.Parse(bits[2]),"value");
+							GameKeys.Add(bits[1],float.Parse(bits[2],CultureInfo.InvariantCulture),"value");
 							break;
 						case "-":
-							GameKeys.Subtract(bits[1],float.Parse(bits[2]),"value");
+							GameKeys.Subtract(bits[1],float.Parse(bits[2],CultureInfo.InvariantCulture),"value");
 							break;
 						case "=":
-							GameKeys.Setf(bits[1], float.Parse(bits[2]),"value");
+							GameKeys.Setf(bits[1], float.Parse(bits[2],CultureInfo.InvariantCulture),"value");
 							break;
 						case "sound":
 							foreach(ente e in sC.enti) {
 								if(e.id==bits[1] && e.entSound!=null) {
-									e.preparePlaySound(float.Parse(bits[2]));
+									e.preparePlaySound(float.Parse(bits[2],CultureInfo.InvariantCulture));
 								}
 							}
 							break;
@@ -158,7 +163,7 @@ public class aK : MonoBehaviour {
 							switch(bits[1]) {
 							case "last":
 								if (sC.lastSelection!=null && sC.lastSelection is ente){
-									(sC.lastSelection as ente).externalCloseLastCloseUp(float.Parse(bits[2]));
+									(sC.lastSelection as ente).externalCloseLastCloseUp(float.Parse(bits[2],CultureInfo.InvariantCulture));
 								}
 								break;
 							}
@@ -216,7 +221,7 @@ public class aK : MonoBehaviour {
 							break;
 
 						case "snotify":
-							gC.gControl.ttx.showTextDelay(babel.trd( bits[2]),float.Parse(bits[1]));
+							gC.gControl.ttx.showTextDelay(babel.trd( bits[2]),float.Parse(bits[1],CultureInfo.InvariantCulture));
 							break;
 						case "snotifytut":
 							gC.gControl.ttx.showText(babel.trd(bits[1]),"helpback");
@@ -241,10 +246,10 @@ public class aK : MonoBehaviour {
 						case "zoom":
 							switch(bits[1]) {
 							case "min":
-								sC.screenController.setMinZoomDelayed(float.Parse(bits[2]));
+								sC.screenController.setMinZoomDelayed(float.Parse(bits[2],CultureInfo.InvariantCulture));
 								break;
 							case "max":
-								sC.screenController.setMaxZoomDelayed(float.Parse(bits[2]));
+								sC.screenController.setMaxZoomDelayed(float.Parse(bits[2],CultureInfo.InvariantCulture));
 								break;
 							case "auto":
 								if(bits[2]!="out") {
@@ -271,7 +276,7 @@ public class aK : MonoBehaviour {
 								string[] doPar = bits[2].Trim().Split(new char[]{'@',' '},System.StringSplitOptions.RemoveEmptyEntries);
 								if(doPar.Length==2) {
 									float delInsecondi = -1f;
-									delInsecondi = float.Parse(doPar[1]);
+									delInsecondi = float.Parse(doPar[1],CultureInfo.InvariantCulture);
 									// float.Parse never gives -1 for a valid number other than -1
 									// itself, so only an explicit -1 becomes 0.
 									if(delInsecondi == -1f) delInsecondi = 0f;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using static UDEA;
+using System.Globalization;
 
 public class luceTunnel : MonoBehaviour {
 
@@ -16,9 +17,9 @@ public class luceTunnel : MonoBehaviour {
 			if (valore.Length == 3)
 			{
 				Color col = new Color(0,0,0,1);
-				col.r = float.Parse(valore[0]);
-				col.g = float.Parse(valore[1]);
-				col.b = float.Parse(valore[2]);
+				col.r = float.Parse(valore[0],CultureInfo.InvariantCulture);
+				col.g = float.Parse(valore[1],CultureInfo.InvariantCulture);
+				col.b = float.Parse(valore[2],CultureInfo.InvariantCulture);
 				luce.color = col;
 			}
 			else 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -373,6 +374,16 @@ public class GameTests
 		UDEA.GameKeys.Seti("chiave_girata", 1);
 		Assert.Equal("complete", r.String("sts"));
 		Assert.Equal(1, World.K("porta_aperta"));
+		// Values are written with a dot, whatever the device's locale.
+		CultureInfo locale = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+		try
+		{
+			Rule("r3", "sts=open", "rqr=bilancia", "act== peso 0.5");
+			UDEA.GameKeys.Seti("bilancia", 1);
+			Assert.Equal(0.5f, UDEA.GameKeys.Valuef("peso"));
+		}
+		finally { CultureInfo.CurrentCulture = locale; }
 		Assert.Empty(Host.Errors);
 	}
 
@@ -447,6 +458,24 @@ public class GameTests
 		Assert.True(Reach("Fiume_Test"));
 		Assert.True(sC.cameraMain.enabled);
 		Assert.Contains(UnityEngine.Cloud.Analytics.UnityAnalytics.Events, e => e.Key == "Tunnel3DSkip");
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void S32_the_tunnel_light_takes_its_stored_colour_on_a_comma_locale_too()
+	{
+		CultureInfo locale = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+		try
+		{
+			World.NewGame();
+			World.Tunnel();
+			World.Node("tunneldest", "value=Fiume_Test", "tnl_Fiume_Test=(0.5,0.25,1)");
+			Application.LoadLevel("tunnel");
+			Host.RunSeconds(0.5f);
+			Assert.Equal(new Color(0.5f, 0.25f, 1f, 1f), UnityEngine.Object.FindObjectOfType<Light>().color);
+		}
+		finally { CultureInfo.CurrentCulture = locale; }
 		Assert.Empty(Host.Errors);
 	}
 
@@ -609,13 +638,14 @@ public class GameTests
 		World.Enter("Scrittoio_Test");
 		Assert.Contains(G.invScrl.GetComponentsInChildren<slot>(), sl => sl.id == "fogli");
 		cmlData noReq = Rule("n", "sts=locked", "act== x 1");
-		cmlData bad = Rule("b", "sts=open", "rqr=inchiostro", "act== y");
+		cmlData bad = Rule("b", "sts=open", "rqr=inchiostro", "act== w 1,= y");
 		cmlData two = Rule("t", "sts=locked", "stp=inchiostro=2", "rqr=inchiostro", "act== z 1");
 		UDEA.GameKeys.Seti("inchiostro", 1);
 		Assert.Equal("open", noReq.String("sts"));
-		Assert.Equal("busy", bad.String("sts"));
+		Assert.Equal("open", bad.String("sts"));
 		Assert.Equal("locked", two.String("sts"));
 		Assert.Equal(0, World.K("x"));
+		Assert.Equal(0, World.K("w"));
 		UDEA.GameKeys.Seti("fogli", -1, "usi");
 		Host.Frame();
 		Assert.Equal(0, World.K("fogli"));
