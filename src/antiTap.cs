@@ -98,7 +98,8 @@ public class antiTap : MonoBehaviour {
 
         // cerco la transform visibile con hit maggiore
 
-		if(hit.Length>0) hitter = hit[0];
+		if(hit.Length == 0) return;
+		hitter = hit[0];
         foreach(RaycastHit2D ht in hit) {
 			// The hit with the highest sortingOrder is the one on top; it assumes each collider
 			// has a renderer.

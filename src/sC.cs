@@ -507,7 +507,13 @@ public class sC : MonoBehaviour {
 				inputPos=-scrToWptn(gesture.Position)*(1f/(scenaBase.localScale.x-maxscale));
 				oldInputPos=scenaBase.position+inputPos*(currentSceneScale-scenaScale);
 				gC.gControl.ttx.goAway();
+				// enteInDrag is cleared 0.1 s later rather than now so the tap recognised on the
+				// same release is still blocked by OnTap.
+				CancelInvoke("dragEnd");
+				Invoke("dragEnd",0.1f);
+				dragFingerIndex = -1;
 				if (!UDEA.GameKeys.isStringEmpty("carrier", "value")){
+					previousSelection=currentSelection;
 					hit=Physics2D.RaycastAll(scrToWptn(gesture.Position)+toccoOff+iconaOff*(currentSlot!=null?1:currentSceneScaleFactor)+iconaPivotOff*(currentSlot!=null?1:currentSceneScaleFactor), Vector2.zero);
 					if (hit.Length<=0){currentSlotBack();return;}
 					// Bubble sort of the drop hits by ascending sortingOrder, so the last element
@@ -535,7 +541,6 @@ public class sC : MonoBehaviour {
 						}
 					}
 					
-					previousSelection=currentSelection;
 					currentSelection=hitter.transform.GetComponent<ente>();
 					// Only these target types accept a drop; any other hit, or no ente, returns
 					// the item and the slot.
@@ -552,11 +557,6 @@ public class sC : MonoBehaviour {
 				}else{
 					currentSlotBack();
 				}
-				// enteInDrag is cleared 0.1 s later rather than now so the tap recognised on the
-				// same release is still blocked by OnTap.
-				CancelInvoke("dragEnd");
-				Invoke("dragEnd",0.1f);
-				dragFingerIndex = -1;
 			}
 		}
 	}

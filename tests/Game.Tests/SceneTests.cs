@@ -172,6 +172,13 @@ public class SceneTests
 			pezzo = World.Ente(p, "pezzo", dt.tp.NA, -3, 0, 2, e => e.draggable = true);
 			scatola = World.Ente(p, "scatola", dt.tp.guiPack, 3, 0);
 		});
+		// Let go where only the piece itself is under it: it goes home, can be carried again and taps count again.
+		Vector3 casa = pezzo.transform.localPosition;
+		Host.Drag(0, Screen(pezzo.transform.position), Screen(new Vector3(-3f, -4f, 0f)));
+		Host.RunSeconds(0.5f);
+		Assert.Equal("", World.V("carrier"));
+		Assert.Equal(casa, pezzo.transform.localPosition);
+		Assert.False(sC.enteInDrag);
 		Host.Drag(0, Screen(pezzo.transform.position), Screen(Vector3.zero), DropOn(scatola));
 		Host.RunSeconds(0.5f);
 		Assert.Equal("up", World.V("scatola_contained"));
@@ -375,6 +382,8 @@ public class SceneTests
 			Scene.Make<antiTap>("terra", null, a => a.durataPenale = 1f, terra);
 			terra.SetActive(true);
 		});
+		// A tap on nothing, first or after taps on the ground, is no tap on the ground.
+		Host.TapWorld(new Vector3(6f, 6f, 0f));
 		World.Tap(terra.transform);
 		World.Tap(terra.transform);
 		Assert.Equal(0, World.K("noinput"));
@@ -384,6 +393,10 @@ public class SceneTests
 		Host.RunSeconds(1.2f);
 		Assert.Equal(0, World.K("noinput"));
 		Assert.False(sC.noInput);
+		World.Tap(terra.transform);
+		World.Tap(terra.transform);
+		Host.TapWorld(new Vector3(6f, 6f, 0f));
+		Assert.Equal(0, World.K("noinput"));
 		Assert.Empty(Host.Errors);
 	}
 
