@@ -748,8 +748,8 @@ public class ente : MonoBehaviour {
 					}
 
 					// A "left" direction mirrors the carried item horizontally, once only, if it
-					// is not already flipped.
-					if (istdir.Contains("left")) {
+					// is not already flipped and the container is free to take it.
+					if (istdir.Contains("left") && SYLADOR.GameKeys.isStringEmpty(id+"_contained","value")) {
 						if (carried.transform.localScale.x>0) {
 							carried.transform.localScale=new Vector3(carried.transform.localScale.x*-1,carried.transform.localScale.y,carried.transform.localScale.z);
 						}
