@@ -33,7 +33,6 @@ public class carrozzaMover : MonoBehaviour {
 			clearTweens();
 			// Once unlocked: straightens the tilt and gives one last bump.
 			LeanTween.rotateZ(me, 0, durataScossone * 0.25f);
-			// cancelAll stops every LeanTween tween in the scene, not only this object's.
 			LeanTween.moveLocalY(me, scossoneYMin, durataScossone).setEase(LeanTweenType.punch).setOnComplete(clearTweens);
 		} else {
 			ruota();
@@ -49,7 +48,7 @@ public class carrozzaMover : MonoBehaviour {
 	}
 	
 	private void clearTweens() {
-		LeanTween.cancelAll();
+		LeanTween.cancel(me);
 	}
 
 	public void OnKeyEventHappened(object source, SYLADOREvent e) {

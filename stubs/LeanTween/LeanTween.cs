@@ -90,6 +90,12 @@ public static class LeanTween
 		tweens.Clear();
 	}
 
+	// Stops the tweens of one object without completing them.
+	public static void cancel(GameObject gameObject)
+	{
+		tweens.RemoveAll(d => d.target == gameObject);
+	}
+
 	static LTDescr Add(UnityEngine.Object target, float time, Func<Action<float>> begin)
 	{
 		if (runner == null)

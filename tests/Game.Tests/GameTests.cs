@@ -384,6 +384,15 @@ public class GameTests
 			Assert.Equal(0.5f, UDEA.GameKeys.Valuef("peso"));
 		}
 		finally { CultureInfo.CurrentCulture = locale; }
+		// A carriage whose token unlocks settles; the other keeps swaying.
+		World.Piece<carrozzaMover>(null, "carrozza_a", 0, 0, m => m.tokenControllo = "carrozza_a_ferma");
+		carrozzaMover b = World.Piece<carrozzaMover>(null, "carrozza_b", 3, 0, m => m.tokenControllo = "carrozza_b_ferma");
+		Host.RunSeconds(0.5f);
+		UDEA.GameKeys.Seti("carrozza_a_ferma", 1);
+		Host.RunSeconds(3f);
+		float z = b.transform.localEulerAngles.z;
+		Host.RunSeconds(2f);
+		Assert.NotEqual(z, b.transform.localEulerAngles.z);
 		Assert.Empty(Host.Errors);
 	}
 
