@@ -34,6 +34,7 @@ public class mappamondoPushRuota : MonoBehaviour
 		if(master.minigameNotComplete() && !noclick && !gC.overlayOps && !sC.noInput && !gC.guiOps) {
 			// raytrek
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
+			if(hit.Length == 0) return;
 			// quale ha l'order in layer maggiore?
 			hitter = hit[0];
 			// Among all colliders under the tap, the one with the highest sortingOrder wins. On a

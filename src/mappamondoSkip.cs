@@ -36,6 +36,7 @@ public class mappamondoSkip : MonoBehaviour
 		if(!noclick && !gC.overlayOps && !sC.noInput && !gC.guiOps && !sC.noMiniSkip) {
 			// raytrek
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
+			if(hit.Length == 0) return;
 			// quale ha l'order in layer maggiore?
 			hitter = hit[0];
 			for (int i=0; i<hit.Length; i++) {

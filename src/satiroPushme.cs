@@ -57,6 +57,7 @@ public class satiroPushme : MonoBehaviour
 					}
 				}
 			}
+			else{orgPos=SYLADOR.GameKeys.Valuei("satiroorgpos_"+id,"value");}
 			
 			
 			myinst=transform.GetInstanceID();
@@ -74,17 +75,16 @@ public class satiroPushme : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Acts only when no stored start exists. The old orgPos is saved before the one for val is
-	/// looked up, so the stored key can lag one step behind.
+	/// Acts only when no stored start exists. The position of val becomes orgPos and is stored.
 	/// </summary>
 	public void assegnaOrgPos(string val){
 		if(SYLADOR.GameKeys.GetFirstNodeOfTypei("satiroorgpos_"+id)==-1){
-			SYLADOR.GameKeys.Seti("satiroorgpos_"+id, orgPos, "value");
 			for (int i=0;i<elems.Count;i++){
 				if(elems[i].id==val){
 					orgPos=i;
 				}
 			}
+			SYLADOR.GameKeys.Seti("satiroorgpos_"+id, orgPos, "value");
 		}
 	}
 	

@@ -34,8 +34,8 @@ public class satiroReset : MonoBehaviour
 			if(nomore || gC.overlayOps || gC.guiOps || sC.noInput){return;}
 			
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
-			// With no hit, hitter keeps its value from the previous tap.
-			if(hit.Length>0){hitter=hit[0];}
+			if(hit.Length==0){return;}
+			hitter=hit[0];
 			
 			foreach (RaycastHit2D h in hit){
 				if(h.collider.renderer.sortingOrder > hitter.collider.renderer.sortingOrder){

@@ -91,6 +91,7 @@ public class sokobanElem : MonoBehaviour {
 			// The pick uses StartPosition so the block under the first touch is chosen even if the
 			// finger has already moved.
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.StartPosition), Vector2.zero);
+			hitMe = null;
 			if (hit.Length <= 0)
 				return;
 			hitter = hit[0];

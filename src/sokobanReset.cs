@@ -33,17 +33,15 @@ public class sokobanReset : MonoBehaviour {
 
 		// Every tap in the scene reaches every button, so all global input locks are checked
 		// before any raycast.
-		if (master.completo || nomore || !master.enabled || gC.overlayOps || gC.guiOps || sC.noInput)
+		if (master.completo || master.noclick || nomore || !master.enabled || gC.overlayOps || gC.guiOps || sC.noInput)
 			return;
 
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
 		
-		if (hit.Length>0)
-		{
-			// Without a hit, hitter keeps the previous tap's value; the topmost sprite by
-			// sortingOrder wins, ties go to the earlier hit.
-			hitter = hit[0];
-		}
+		if (hit.Length == 0)
+			return;
+		// The topmost sprite by sortingOrder wins, ties go to the earlier hit.
+		hitter = hit[0];
 		foreach (RaycastHit2D hitINFO in hit)
 		{
 			if (hitINFO.collider.renderer.sortingOrder > hitter.collider.renderer.sortingOrder)

@@ -37,10 +37,9 @@ public class tunnelCheckSkip : MonoBehaviour {
 
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
 		
-		if (hit.Length>0)
-		{
-			hitter = hit[0];
-		}
+		if (hit.Length == 0)
+			return;
+		hitter = hit[0];
 		foreach (RaycastHit2D hitINFO in hit)
 		{
 			if (hitINFO.collider.renderer.sortingOrder > hitter.collider.renderer.sortingOrder)

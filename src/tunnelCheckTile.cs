@@ -158,9 +158,9 @@ public class tunnelCheckTile : MonoBehaviour
 	{
 		lista.ForEach (delegate (tilez obj) 
 		               {
-				// A tile counts as placed only at a rounded angle of 0 and within 0.1 units of its
-				// own spot; 360 rounds to... would not count, so rotation must land on 0.
-				arot=Mathf.RoundToInt(obj.ent.transform.localEulerAngles.z);
+				// A tile counts as placed only at a rounded angle of 0 (360 counts as 0) and within
+				// 0.1 units of its own spot.
+				arot=Mathf.RoundToInt(obj.ent.transform.localEulerAngles.z)%360;
 				dpos=Vector3.Distance(obj.ent.transform.localPosition, obj.pos);
             if (arot == 0 && dpos < 0.1f)
 				{

@@ -112,6 +112,8 @@ public class MinigameTests1 : IDisposable
 		sokobanElem[] k = Play(Sokoban);
 		Drag(k[1].transform.position, k[1].transform.position + Vector3.up * 1.75f);
 		Assert.Equal(2.1f, k[1].transform.localPosition.y, 3);
+		Drag(board.TransformPoint(new Vector3(2, -2, 0)), board.TransformPoint(new Vector3(2, -3, 0)));
+		Assert.Equal(2.1f, k[1].transform.localPosition.y, 3);
 		Drag(k[0].transform.position, k[0].transform.position + Vector3.right * 7f);
 		Assert.Equal(1, Key("blocchi_ok"));
 		Assert.Equal(5.6f, X(k[0]), 3);
@@ -126,6 +128,10 @@ public class MinigameTests1 : IDisposable
 		Assert.Equal(0, Key("blocchi_ok"));
 		Tap(reset);
 		Assert.Equal(-2.8f, X(k[0]), 3);
+		Drag(k[0].transform.position, k[0].transform.position + Vector3.right * 7f);
+		Host.TapWorld(board.TransformPoint(new Vector3(2, -2, 0)));
+		Host.RunSeconds(0.5f);
+		Assert.Equal(-1.4f, X(k[0]), 3);
 	}
 
 	[Fact]
@@ -326,6 +332,7 @@ public class MinigameTests1 : IDisposable
 	public void M5_a_wrong_route_releases_the_markers_reset_releases_them_and_skip_completes()
 	{
 		mappamondoPushme[] p = Play(Globe);
+		Host.TapWorld(board.TransformPoint(new Vector3(0, 2, 0)));
 		Tap(p[0]); Tap(p[2]);
 		Assert.Equal(1, Key("londra"));
 		Tap(p[1]);
@@ -536,6 +543,9 @@ public class MinigameTests1 : IDisposable
 		Tap(skip);
 		Assert.Equal(0, Key("cortile_ok"));
 		GK.Seti("mattonellacortileinserita", 1);
+		Host.TapWorld(board.TransformPoint(new Vector3(0, -2, 0)));
+		Host.RunSeconds(1.5f);
+		Assert.Equal(0, Key("cortile_ok"));
 		Tap(skip, 1.5f);
 		Assert.Equal(1, Key("cortile_ok"));
 		for (int i = 0; i < 3; i++) Assert.Equal(new Vector2(i - 1, 0), new Vector2(X(t[i]), t[i].transform.localEulerAngles.z));
@@ -642,6 +652,15 @@ public class MinigameTests1 : IDisposable
 		Assert.Equal(new[] { 2, 1 }, Dials());
 		Tap(d[1]);
 		Assert.Equal(new[] { 1, 2 }, Dials());
+		Tap(d[0]);
+		Tap(reset, 1f);
+		Assert.Equal(new[] { 1, 2 }, Dials());
+		Tap(d[0]);
+		Host.TapWorld(board.TransformPoint(new Vector3(0, -2, 0)));
+		Host.RunSeconds(1f);
+		Assert.Equal(new[] { 2, 1 }, Dials());
+		// A second visit: reset turns the dials to the start stored on the first.
+		World.Enter("Mini_Test2", plane => { board = new GameObject("board").transform; board.parent = plane; d = Satyrs(board); board.localScale = Vector3.one * 0.075f; });
 		Tap(d[0]);
 		Tap(reset, 1f);
 		Assert.Equal(new[] { 1, 2 }, Dials());
