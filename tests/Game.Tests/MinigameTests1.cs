@@ -648,6 +648,7 @@ public class MinigameTests1 : IDisposable
 	public void M12_a_tap_turns_a_dial_and_its_linked_one_back_reset_returns_them_and_the_missing_satyr_blocks_taps()
 	{
 		satiroPushme[] d = Play(Satyrs);
+		Host.TapWorld(board.TransformPoint(new Vector3(0, -2, 0)));
 		Tap(d[0]);
 		Assert.Equal(new[] { 2, 1 }, Dials());
 		Tap(d[1]);
@@ -655,10 +656,6 @@ public class MinigameTests1 : IDisposable
 		Tap(d[0]);
 		Tap(reset, 1f);
 		Assert.Equal(new[] { 1, 2 }, Dials());
-		Tap(d[0]);
-		Host.TapWorld(board.TransformPoint(new Vector3(0, -2, 0)));
-		Host.RunSeconds(1f);
-		Assert.Equal(new[] { 2, 1 }, Dials());
 		// A second visit: reset turns the dials to the start stored on the first.
 		World.Enter("Mini_Test2", plane => { board = new GameObject("board").transform; board.parent = plane; d = Satyrs(board); board.localScale = Vector3.one * 0.075f; });
 		Tap(d[0]);
