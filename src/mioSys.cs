@@ -340,7 +340,7 @@ public class mioSys : MonoBehaviour
 		// append the user for file contact list
 		string filePath = Path.Combine (dirPath, fileName);
 		StreamWriter sw = new StreamWriter(File.Open(filePath, FileMode.Append));
-		sw.WriteLine(this.newSetUserEmail+ " : " + this.newSetUserPassword);
+		sw.WriteLine(this.newSetUserEmail);
 		sw.Close();
 	}
 	

@@ -342,6 +342,7 @@ public class TitleTests
 			mioSys ops = Operator("anna@mail.it", "pw");
 			ops.OnRegistrationRequested();
 			Assert.Equal("0", Status("anna@mail.it"));
+			Assert.Equal("anna@mail.it", File.ReadAllText(Path.Combine("_GestioneUtenti", "ListaUtenti.txt")).Trim());
 			Type(t, "Anna");
 			WriteSaves("Anna", "old");
 			t.OpenReportPanel();
