@@ -158,7 +158,7 @@ public class mioSys : MonoBehaviour
 				string filepath_Combiner = Path.Combine (filepath_Upload, pname + combinerlistFilename);
 				string[] dir = Directory.GetFiles(filepath_Upload);
 				Debug.Log(dir.Length);
-				if (dir.Length < 3) {
+				if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) {
 						
 					outMessage.text = "La cartella \"" + filepath_Upload + "\" non contiene i tre file, non posso inviare.";
 					
@@ -212,7 +212,7 @@ public class mioSys : MonoBehaviour
 				
 				string[] dir = Directory.GetFiles(filepath_Offline);
 				Debug.Log(dir.Length);
-				if (dir.Length < 3) {
+				if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) {
 				
 					outMessage.text = "La cartella \"" + filepath_Offline + "\" non contiene i tre file.\nOperazione Annullata!";
 					return;
@@ -267,7 +267,7 @@ public class mioSys : MonoBehaviour
 		
 		string[] dir = Directory.GetFiles(filepath_Offline);
 		
-		if (dir.Length < 3) 
+		if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) 
 		{
 			outMessage.text = "La cartella \"" + filepath_Offline + "\" non contiene i tre file.\nOperazione Annullata!";
 			return;
