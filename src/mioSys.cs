@@ -281,7 +281,7 @@ public class mioSys : MonoBehaviour
 		PlayerPrefs.SetString(pname + "_actionlist", CurrentLastActions);
 		PlayerPrefs.SetString(pname + "_combinerlist", CurrentCombinators);
 		
-		outMessage.text = filepath_Offline + "\nSalvataggio su PlayerPrefs di " + this.newSetUserEmail +  " -> "+ accountInfo.customInfo.pname + " effettuato.";
+		outMessage.text = filepath_Offline + "\nSalvataggio su PlayerPrefs di " + this.newSetUserEmail +  " -> "+ pname + " effettuato.";
 	}
 	
 	
