@@ -20,11 +20,13 @@ public class canvasGroupFader : MonoBehaviour {
 	public void getIn() {
 		// Brought to the front of its siblings so it draws above the others.
 		meT.SetAsLastSibling();
+		StopCoroutine("doGet");
 		if (doFade) StartCoroutine("doGet", 1f);
 		else directGo(true);
 	}
 	
 	public void getOut() {
+		StopCoroutine("doGet");
 		if (doFade) StartCoroutine("doGet", 0);
 		else directGo(false);
 	}

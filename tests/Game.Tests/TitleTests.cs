@@ -245,6 +245,13 @@ public class TitleTests
 		Assert.True(t.skipMinisToggle.isOn);
 		Assert.Equal(15f, t.sparkTimeSlider.value);
 		Assert.False(File.Exists(saveme.GetPath() + "Anna_prefs" + saveopts.myex));
+		CanvasGroup panel = t.reportPanel.GetComponent<CanvasGroup>();
+		t.reportPanel.getIn();
+		Host.Frame();
+		t.reportPanel.getOut();	// closed while it still fades in
+		Host.RunSeconds(0.5f);
+		Assert.Equal(0f, panel.alpha);
+		Assert.False(panel.interactable);
 	}
 
 	[Fact]
