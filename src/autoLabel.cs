@@ -28,6 +28,7 @@ public class autoLabel : MonoBehaviour {
 	
 	public void setOff() {
 		if (gameObject.activeInHierarchy) {
+			StopCoroutine("doFade");
 			StartCoroutine("doFade", 0);
 		}
 	}
@@ -53,6 +54,7 @@ public class autoLabel : MonoBehaviour {
 			label.Opacity = 0;
 			label.IsVisible = true;
 		}
+		StopCoroutine("doFade");
 		StartCoroutine("doFade", 1f);
 	}
 	
