@@ -71,7 +71,8 @@ public class HelpManager : MonoBehaviour {
 
     public static cmlData GetHintAsCML() {
         FindCurrentHint();
-        // Uses id as an index into Elements; s_hCurrentHint is the hint the last GetHint found.
+        s_hCurrentHint = s_hCurrentHints.FirstOrDefault();
+        // Uses id as an index into Elements; s_hCurrentHint is the hint just found.
         return s_lHints.Elements[s_hCurrentHint.id];
     }
 	

@@ -318,6 +318,16 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void S12_rules_the_current_hint_reads_back_as_its_node()
+	{
+		World.NewGame();
+		World.Node("vaso_rotto", "value=0");
+		World.Fill(HelpManager.Hints.AddNode("Hint"), "hId=0", "value=open", "loc=Stanza_S12", "rqr=vaso_rotto=0");
+		World.Enter("Stanza_S12");
+		Assert.Equal("Stanza_S12", HelpManager.GetHintAsCML().String("loc"));
+	}
+
+	[Fact]
 	public void S13_the_hint_button_comes_back_after_the_cooldown_and_a_hint_elsewhere_teleports()
 	{
 		World.NewGame();
