@@ -139,17 +139,19 @@ public class inGameMode : MonoBehaviour {
 	}	
 	
 	/// <summary>
-	/// Writes the edited values into the custom slot 3 whatever tab is selected, then stores the
-	/// selected difficulty and applies it game-wide. The difficulty is written last, after the
+	/// Writes the edited values into the custom slot 3 when the custom tab is selected, then stores
+	/// the selected difficulty and applies it game-wide. The difficulty is written last, after the
 	/// custom values, so that the reapply reads a complete slot.
 	/// </summary>
 	private void registraDati(){
-		SYLADOR.GameKeys.Seti("difficulty", cool, "helpcooldown_3");
-		SYLADOR.GameKeys.Seti("difficulty", sugge, "suggetempo_3");
-		SYLADOR.GameKeys.Seti("difficulty", skip, "skipminis_3");
-		SYLADOR.GameKeys.Seti("difficulty", tap, "antitap_3");
-		SYLADOR.GameKeys.Seti("difficulty", map, "mapaid_3");
-		SYLADOR.GameKeys.Seti("difficulty", comb, "cmbaid_3");
+		if (diff == 3) {
+			SYLADOR.GameKeys.Seti("difficulty", cool, "helpcooldown_3");
+			SYLADOR.GameKeys.Seti("difficulty", sugge, "suggetempo_3");
+			SYLADOR.GameKeys.Seti("difficulty", skip, "skipminis_3");
+			SYLADOR.GameKeys.Seti("difficulty", tap, "antitap_3");
+			SYLADOR.GameKeys.Seti("difficulty", map, "mapaid_3");
+			SYLADOR.GameKeys.Seti("difficulty", comb, "cmbaid_3");
+		}
 		SYLADOR.GameKeys.Seti("difficulty", diff, "value");
 		gC.gControl.reSetDifficultyEverywhere();
 	}

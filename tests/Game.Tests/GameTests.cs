@@ -527,6 +527,9 @@ public class GameTests
 		Assert.True(Host.Click(G.gameModeBtn));
 		Assert.Equal("10", m.helpCoolDownValueLbl.Text);
 		Assert.Equal(0, m.tabSelezionato.SelectedIndex);
+		UDEA.GameKeys.Seti("difficulty", 42, "helpcooldown_3");	// the player's own custom cooldown
+		Assert.True(Host.Click(m.okBtn));
+		Assert.Equal(42, World.K("difficulty", "helpcooldown_3"));
 	}
 
 	[Fact]
