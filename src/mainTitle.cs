@@ -333,7 +333,7 @@ public class mainTitle : MonoBehaviour
             saveme.LoadFile(saveopts.userList, saveopts.isSavemeEncrypted);
             saveopts.user = saveme.GetData<string>("attuser", 0);
             // RemoveEmptyEntries drops the empty piece a stored empty list would leave behind.
-            saveopts.listaUtenti = saveme.GetData<string>("listuser", 0).Split(new char[]{',',' '},StringSplitOptions.RemoveEmptyEntries).ToList();
+            saveopts.listaUtenti = saveme.GetData<string>("listuser", 0).Split(new char[]{','},StringSplitOptions.RemoveEmptyEntries).ToList();
             saveme.ClearAll();
             refreshUsers();
         }
@@ -442,7 +442,7 @@ public class mainTitle : MonoBehaviour
         {
             saveme.LoadFile(saveopts.userList, saveopts.isSavemeEncrypted);
             saveopts.user = saveme.GetData<string>("attuser", 0);
-            saveopts.listaUtenti = saveme.GetData<string>("listuser", 0).Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            saveopts.listaUtenti = saveme.GetData<string>("listuser", 0).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             saveme.ClearAll();
             
             string filepath = Path.Combine(Application.persistentDataPath, saveopts.user);
@@ -624,8 +624,8 @@ public class mainTitle : MonoBehaviour
     {
         saveme.ClearAll();
         saveme.AddData<string>(saveopts.user, "attuser", 0);
-        // Names are joined with commas and split on commas and spaces when read, so a name with a
-        // space or comma comes back as several profiles.
+        // Names are joined with commas and split on commas when read, so a name with a comma comes
+        // back as several profiles.
         saveme.AddData<string>(string.Join(",", saveopts.listaUtenti.ToArray()), "listuser", 0);
         saveme.SaveFile(saveopts.userList, saveopts.isSavemeEncrypted);
     }

@@ -138,6 +138,9 @@ public class TitleTests
 		Assert.Equal("Bruno", Saved("users", "listuser"));
 		Assert.Equal(1, t.toggleParent.childCount);
 		Assert.True(Profile(t, "Bruno").isOn);
+		Type(t, "Anna Maria");
+		Appear(true);	// the next run reads the list back
+		Assert.Equal(new[] { "Bruno", "Anna Maria" }, saveopts.listaUtenti);
 	}
 
 	[Fact]
