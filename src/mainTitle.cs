@@ -900,6 +900,7 @@ public class mainTitle : MonoBehaviour
         }
         else
         {
+            saveme.DeleteFile(saveopts.userList);
             inputPlayerPanel.getIn();
         }
     }
