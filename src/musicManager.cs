@@ -20,10 +20,10 @@ public class musicManager : MonoBehaviour
          public int beat; //ogni quant if frame accade il beat
          public void calculate()
          {
-             // Example: a 120 s clip at 44100 Hz has 5,292,000 samples; with bpm 120 that gives
-             // 44100, and with misura 4 the result is 176400. The cast to int comes before the
+             // Example: a minute at 44100 Hz has 2,646,000 samples; with bpm 120 that gives
+             // 22050, and with misura 4 the result is 88200. The cast to int comes before the
              // multiplication, so the fraction is dropped first.
-             beat = (int)((clip.length * clip.frequency) / bpm ) * misura;    
+             beat = (int)((60 * clip.frequency) / bpm ) * misura;    
          }
     } 
 

@@ -384,10 +384,16 @@ public class GameTests
 		musicManager mm = sC.mM;
 		AudioSource[] src = mm.GetComponents<AudioSource>();
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
+		// Tracks last minutes; at 120 bpm in 4 a bar is 2 s, whatever the track's length.
+		foreach (musicManager.brani b in mm.clips) b.clip.length = 120f;
+		AudioSource first = src.First(a => a.isPlaying);
+		Assert.True(Host.RunUntil(() => first.time % 2f < 0.1f, 3f));
 		Rule("m1", "sts=open", "rqr=campana", "act=mscore fadeto 2");
 		UDEA.GameKeys.Seti("campana", 1);
 		Assert.Equal(2, World.K("currentmusic"));
-		Host.RunSeconds(1.5f);
+		Host.RunSeconds(1f);
+		Assert.DoesNotContain(src, a => a.isPlaying && a.clip == mm.clips[2].clip);	// the bar is not over
+		Host.RunSeconds(2.5f);
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[2].clip);
 		Assert.DoesNotContain(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
 		mm.mGetinNow(3, true);
@@ -637,8 +643,9 @@ public class GameTests
 		Rule("c", "sts=open", "rqr=indizio", "act=mscore clue 3");
 		Rule("p", "sts=open", "rqr=silenzio", "act=mscore pause x");
 		Rule("r", "sts=open", "rqr=ripresa", "act=mscore replay x");
+		foreach (musicManager.brani b in mm.clips) b.clip.length = 120f;
 		UDEA.GameKeys.Seti("indizio", 1);
-		Host.RunSeconds(0.5f);
+		Host.RunSeconds(2.5f);
 		Assert.Equal(mm.clips[3].clip, src[src.Length - 1].clip);
 		Assert.Equal(0, World.K("currentmusic"));
 		UDEA.GameKeys.Seti("silenzio", 1);
