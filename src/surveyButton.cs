@@ -15,7 +15,7 @@ public class surveyButton : MonoBehaviour {
 	public void OnTap (TapGesture gesture) 
 	{
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
-		// hit[0] assumes the tap landed on some collider; an empty tap throws here.
+		if(hit.Length == 0) return;
 		hitter = hit[0];
 		foreach (RaycastHit2D hitINFO in hit)
 		{

@@ -57,6 +57,7 @@ public class surveyCycler : MonoBehaviour {
 		if (noclick) return;
 
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
+		if(hit.Length == 0) return;
 		hitter = hit[0];
 		foreach (RaycastHit2D hitINFO in hit)
 		{

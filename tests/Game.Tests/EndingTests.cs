@@ -127,6 +127,7 @@ public class EndingTests
 		Assert.False(GameObject.Find("UI Root/panel_sx").GetComponent<dfPanel>().IsVisible);
 		Assert.False(GameObject.Find("UI Root/Panel_centro").GetComponent<dfPanel>().IsEnabled);
 		Assert.Equal(2, UnityAnalytics.Events.Count(e => e.Key == "SurveyEnd"));
+		Host.TapWorld(new Vector3(0f, 5f, 0f));	// empty space
 		World.Tap(cycler.elementi[2]);
 		Assert.False(Host.QuitRequested);
 		World.Tap(button);
