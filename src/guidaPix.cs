@@ -72,11 +72,12 @@ public class guidaPix : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Stops both tweens and snaps the button back to the original size and position.
+	/// Stops both tweens and snaps the button back to the original size and position, enabled.
 	/// </summary>
 	public void quickReset() {
 		sizetween.Stop();
 		postween.Stop();
+		bottone.Enable();
 		postween.StartValue = posStart;
 		postween.EndValue = posEnd;
 		sizetween.StartValue = sizeStart;

@@ -237,6 +237,11 @@ public class GameTests
 		Assert.Equal("Climb the stairs to reach the loft.", G.guidaContent.Text);
 		Assert.Equal("2/2", G.guidaPag.Text);
 		Assert.Equal(new[] { "guida/scale", "guida/soffitta" }, G.spriteScreensGuida.Select(p => p.GetComponentInChildren<dfTextureSprite>().Texture.name));
+		dfButton pix = G.spriteScreensGuida[0].GetComponent<dfButton>();
+		Assert.True(Host.Click(pix));
+		G.jumpGuida(1);	// the page is shown again while the picture zooms
+		Host.RunSeconds(1.5f);
+		Assert.True(pix.IsEnabled);
 		Assert.True(Host.Click(G.guideCloseBtn));
 		Host.RunSeconds(1.5f);
 		Assert.False(gC.overlayOps);
