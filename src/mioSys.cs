@@ -158,7 +158,7 @@ public class mioSys : MonoBehaviour
 				string filepath_Combiner = Path.Combine (filepath_Upload, pname + combinerlistFilename);
 				string[] dir = Directory.GetFiles(filepath_Upload);
 				Debug.Log(dir.Length);
-				if (dir.Length < 3) {
+				if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) {
 						
 					outMessage.text = "La cartella \"" + filepath_Upload + "\" non contiene i tre file, non posso inviare.";
 					
@@ -212,7 +212,7 @@ public class mioSys : MonoBehaviour
 				
 				string[] dir = Directory.GetFiles(filepath_Offline);
 				Debug.Log(dir.Length);
-				if (dir.Length < 3) {
+				if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) {
 				
 					outMessage.text = "La cartella \"" + filepath_Offline + "\" non contiene i tre file.\nOperazione Annullata!";
 					return;
@@ -267,7 +267,7 @@ public class mioSys : MonoBehaviour
 		
 		string[] dir = Directory.GetFiles(filepath_Offline);
 		
-		if (dir.Length < 3) 
+		if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) 
 		{
 			outMessage.text = "La cartella \"" + filepath_Offline + "\" non contiene i tre file.\nOperazione Annullata!";
 			return;
@@ -281,7 +281,7 @@ public class mioSys : MonoBehaviour
 		PlayerPrefs.SetString(pname + "_actionlist", CurrentLastActions);
 		PlayerPrefs.SetString(pname + "_combinerlist", CurrentCombinators);
 		
-		outMessage.text = filepath_Offline + "\nSalvataggio su PlayerPrefs di " + this.newSetUserEmail +  " -> "+ accountInfo.customInfo.pname + " effettuato.";
+		outMessage.text = filepath_Offline + "\nSalvataggio su PlayerPrefs di " + this.newSetUserEmail +  " -> "+ pname + " effettuato.";
 	}
 	
 	
@@ -340,7 +340,7 @@ public class mioSys : MonoBehaviour
 		// append the user for file contact list
 		string filePath = Path.Combine (dirPath, fileName);
 		StreamWriter sw = new StreamWriter(File.Open(filePath, FileMode.Append));
-		sw.WriteLine(this.newSetUserEmail+ " : " + this.newSetUserPassword);
+		sw.WriteLine(this.newSetUserEmail);
 		sw.Close();
 	}
 	

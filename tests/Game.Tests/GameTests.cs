@@ -238,6 +238,11 @@ public class GameTests
 		Assert.Equal("Climb the stairs to reach the loft.", G.guidaContent.Text);
 		Assert.Equal("2/2", G.guidaPag.Text);
 		Assert.Equal(new[] { "guida/scale", "guida/soffitta" }, G.spriteScreensGuida.Select(p => p.GetComponentInChildren<dfTextureSprite>().Texture.name));
+		dfButton pix = G.spriteScreensGuida[0].GetComponent<dfButton>();
+		Assert.True(Host.Click(pix));
+		G.jumpGuida(1);	// the page is shown again while the picture zooms
+		Host.RunSeconds(1.5f);
+		Assert.True(pix.IsEnabled);
 		Assert.True(Host.Click(G.guideCloseBtn));
 		Host.RunSeconds(1.5f);
 		Assert.False(gC.overlayOps);
@@ -404,10 +409,16 @@ public class GameTests
 		musicManager mm = sC.mM;
 		AudioSource[] src = mm.GetComponents<AudioSource>();
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
+		// Tracks last minutes; at 120 bpm in 4 a bar is 2 s, whatever the track's length.
+		foreach (musicManager.brani b in mm.clips) b.clip.length = 120f;
+		AudioSource first = src.First(a => a.isPlaying);
+		Assert.True(Host.RunUntil(() => first.time % 2f < 0.1f, 3f));
 		Rule("m1", "sts=open", "rqr=campana", "act=mscore fadeto 2");
 		UDEA.GameKeys.Seti("campana", 1);
 		Assert.Equal(2, World.K("currentmusic"));
-		Host.RunSeconds(1.5f);
+		Host.RunSeconds(1f);
+		Assert.DoesNotContain(src, a => a.isPlaying && a.clip == mm.clips[2].clip);	// the bar is not over
+		Host.RunSeconds(2.5f);
 		Assert.Contains(src, a => a.isPlaying && a.clip == mm.clips[2].clip);
 		Assert.DoesNotContain(src, a => a.isPlaying && a.clip == mm.clips[0].clip);
 		mm.mGetinNow(3, true);
@@ -565,6 +576,9 @@ public class GameTests
 		Assert.True(Host.Click(G.gameModeBtn));
 		Assert.Equal("10", m.helpCoolDownValueLbl.Text);
 		Assert.Equal(0, m.tabSelezionato.SelectedIndex);
+		UDEA.GameKeys.Seti("difficulty", 42, "helpcooldown_3");	// the player's own custom cooldown
+		Assert.True(Host.Click(m.okBtn));
+		Assert.Equal(42, World.K("difficulty", "helpcooldown_3"));
 	}
 
 	[Fact]
@@ -673,8 +687,9 @@ public class GameTests
 		Rule("c", "sts=open", "rqr=indizio", "act=mscore clue 3");
 		Rule("p", "sts=open", "rqr=silenzio", "act=mscore pause x");
 		Rule("r", "sts=open", "rqr=ripresa", "act=mscore replay x");
+		foreach (musicManager.brani b in mm.clips) b.clip.length = 120f;
 		UDEA.GameKeys.Seti("indizio", 1);
-		Host.RunSeconds(0.5f);
+		Host.RunSeconds(2.5f);
 		Assert.Equal(mm.clips[3].clip, src[src.Length - 1].clip);
 		Assert.Equal(0, World.K("currentmusic"));
 		UDEA.GameKeys.Seti("silenzio", 1);

@@ -138,6 +138,9 @@ public class TitleTests
 		Assert.Equal("Bruno", Saved("users", "listuser"));
 		Assert.Equal(1, t.toggleParent.childCount);
 		Assert.True(Profile(t, "Bruno").isOn);
+		Type(t, "Anna Maria");
+		Appear(true);	// the next run reads the list back
+		Assert.Equal(new[] { "Bruno", "Anna Maria" }, saveopts.listaUtenti);
 	}
 
 	[Fact]
@@ -245,6 +248,13 @@ public class TitleTests
 		Assert.True(t.skipMinisToggle.isOn);
 		Assert.Equal(15f, t.sparkTimeSlider.value);
 		Assert.False(File.Exists(saveme.GetPath() + "Anna_prefs" + saveopts.myex));
+		CanvasGroup panel = t.reportPanel.GetComponent<CanvasGroup>();
+		t.reportPanel.getIn();
+		Host.Frame();
+		t.reportPanel.getOut();	// closed while it still fades in
+		Host.RunSeconds(0.5f);
+		Assert.Equal(0f, panel.alpha);
+		Assert.False(panel.interactable);
 	}
 
 	[Fact]
@@ -342,6 +352,7 @@ public class TitleTests
 			mioSys ops = Operator("anna@mail.it", "pw");
 			ops.OnRegistrationRequested();
 			Assert.Equal("0", Status("anna@mail.it"));
+			Assert.Equal("anna@mail.it", File.ReadAllText(Path.Combine("_GestioneUtenti", "ListaUtenti.txt")).Trim());
 			Type(t, "Anna");
 			WriteSaves("Anna", "old");
 			t.OpenReportPanel();
