@@ -310,6 +310,7 @@ public class TitleTests
 	static void InDataFolder(Action run)
 	{
 		string cwd = Directory.GetCurrentDirectory();
+		World.Fresh();
 		Directory.SetCurrentDirectory(World.Data);
 		try { run(); }
 		finally { Directory.SetCurrentDirectory(cwd); }
@@ -348,7 +349,7 @@ public class TitleTests
 	{
 		InDataFolder(() =>
 		{
-			mainTitle t = Appear();
+			mainTitle t = Appear(true);
 			mioSys ops = Operator("anna@mail.it", "pw");
 			ops.OnRegistrationRequested();
 			Assert.Equal("0", Status("anna@mail.it"));
@@ -390,7 +391,7 @@ public class TitleTests
 	{
 		InDataFolder(() =>
 		{
-			mainTitle t = Appear();
+			mainTitle t = Appear(true);
 			Operator("bruno@mail.it", "pw").OnRegistrationRequested();
 			Type(t, "Bruno");
 			t.OpenReportPanel();
