@@ -129,8 +129,7 @@ public class minigameCassafortePuls : MonoBehaviour {
 			
 			// are we hitting something?
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.StartPosition), Vector2.zero);
-			if(hit.Length == 0)
-				hitMe = null;
+			hitMe = null;
 			if(hit.Length > 0)
 			{
 				// With several colliders under the finger, the one with the highest renderer

@@ -265,8 +265,6 @@ public class mioSys : MonoBehaviour
 			return;
 		}
 		
-		string[] dir = Directory.GetFiles(filepath_Offline);
-		
 		if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) 
 		{
 			outMessage.text = "La cartella \"" + filepath_Offline + "\" non contiene i tre file.\nOperazione Annullata!";
