@@ -363,6 +363,15 @@ public class GameTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// Runs under an Italian device's locale, whose decimal separator is a comma.
+	static void Italian(Action run)
+	{
+		CultureInfo locale = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+		try { run(); }
+		finally { CultureInfo.CurrentCulture = locale; }
+	}
+
 	// A rule of the ActionList.
 	static cmlData Rule(string id, params string[] fields) { return World.Fill(aK.Actions.AddNode("action"), fields.Concat(new[] { "id=" + id }).ToArray()); }
 
@@ -380,15 +389,12 @@ public class GameTests
 		Assert.Equal("complete", r.String("sts"));
 		Assert.Equal(1, World.K("porta_aperta"));
 		// Values are written with a dot, whatever the device's locale.
-		CultureInfo locale = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
-		try
+		Italian(() =>
 		{
 			Rule("r3", "sts=open", "rqr=bilancia", "act== peso 0.5");
 			UDEA.GameKeys.Seti("bilancia", 1);
 			Assert.Equal(0.5f, UDEA.GameKeys.Valuef("peso"));
-		}
-		finally { CultureInfo.CurrentCulture = locale; }
+		});
 		// A carriage whose token unlocks settles; the other keeps swaying.
 		World.Piece<carrozzaMover>(null, "carrozza_a", 0, 0, m => m.tokenControllo = "carrozza_a_ferma");
 		carrozzaMover b = World.Piece<carrozzaMover>(null, "carrozza_b", 3, 0, m => m.tokenControllo = "carrozza_b_ferma");
@@ -484,9 +490,7 @@ public class GameTests
 	[Fact]
 	public void S32_the_tunnel_light_takes_its_stored_colour_on_a_comma_locale_too()
 	{
-		CultureInfo locale = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
-		try
+		Italian(() =>
 		{
 			World.NewGame();
 			World.Tunnel();
@@ -494,8 +498,7 @@ public class GameTests
 			Application.LoadLevel("tunnel");
 			Host.RunSeconds(0.5f);
 			Assert.Equal(new Color(0.5f, 0.25f, 1f, 1f), UnityEngine.Object.FindObjectOfType<Light>().color);
-		}
-		finally { CultureInfo.CurrentCulture = locale; }
+		});
 		Assert.Empty(Host.Errors);
 	}
 

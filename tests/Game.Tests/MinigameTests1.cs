@@ -20,8 +20,14 @@ public class MinigameTests1 : IDisposable
 	{
 		World.NewGame();
 		if (keys != null) keys();
+		return Visit("Mini_Test", build);
+	}
+
+	// The scene holding the minigame, entered under that name (another name for a second visit).
+	T Visit<T>(string scene, Func<Transform, T> build)
+	{
 		T game = default(T);
-		World.Enter("Mini_Test", plane =>
+		World.Enter(scene, plane =>
 		{
 			board = new GameObject("board").transform;
 			board.parent = plane;
@@ -454,7 +460,7 @@ public class MinigameTests1 : IDisposable
 		Assert.False(w.rgdBodies[3].isKinematic);
 		Assert.Equal(1, Key("pesi_ok"));
 		// Back once solved: closing the close-up leaves the scale Start never set up alone.
-		World.Enter("Mini_Test2", plane => { board = new GameObject("board").transform; board.parent = plane; w = Scales(board); });
+		w = Visit("Mini_Test2", Scales);
 		Broadcast("popUpOutBegin");
 		Assert.Equal(8, w.hngBodies.Count);
 	}
@@ -665,7 +671,7 @@ public class MinigameTests1 : IDisposable
 		Tap(reset, 1f);
 		Assert.Equal(new[] { 1, 2 }, Dials());
 		// A second visit: reset turns the dials to the start stored on the first.
-		World.Enter("Mini_Test2", plane => { board = new GameObject("board").transform; board.parent = plane; d = Satyrs(board); board.localScale = Vector3.one * 0.075f; });
+		d = Visit("Mini_Test2", Satyrs);
 		Tap(d[0]);
 		Tap(reset, 1f);
 		Assert.Equal(new[] { 1, 2 }, Dials());
