@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// In-scene jobs S17..S32 (jobs.md §2.B): the GUI of gC (task list, map, clock, back, menu, options, difficulty,
+// In-scene jobs S17..S32: the GUI of gC (task list, map, clock, back, menu, options, difficulty,
 // tutorial, guide, captions), saving, the data rules, music, overlays and the 3D tunnel. Then the rules they rest on.
 public class GameTests
 {

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// In-scene jobs S2..S16 (jobs.md §2.B), each entered as the player does: a tap, a drag, a pinch, a GUI click,
+// In-scene jobs S2..S16, each entered as the player does: a tap, a drag, a pinch, a GUI click,
 // a timer. Then the rules they rest on.
 public class SceneTests
 {
