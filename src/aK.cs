@@ -57,13 +57,13 @@ public class aK : MonoBehaviour {
 		if (rqrString != string.Empty) {
 			
 			string[] posts = rqrString.Split(new char[]{','});
-			foreach( string qrtRit in posts ) {
+			foreach( string req in posts ) {
 				// se non è specificato il valore allora imposto a 1
-				string ball = (qrtRit.IndexOf("=")<0 ? qrtRit + "=1" : qrtRit);
-				string[] bll = ball.Split(new char[]{'='});
-				string key = bll[0].Trim();
+				string pair = (req.IndexOf("=")<0 ? req + "=1" : req);
+				string[] parts = pair.Split(new char[]{'='});
+				string key = parts[0].Trim();
 				int value = -1;
-				int.TryParse(bll[1].Trim(),out value);
+				int.TryParse(parts[1].Trim(),out value);
 				// A value that does not parse becomes 0, because TryParse writes 0 on failure.
 				if (value == -1)
 					value=0;
@@ -104,13 +104,13 @@ public class aK : MonoBehaviour {
 			if (rqrString != string.Empty) {
 
 				string[] posts = rqrString.Split(new char[]{','});
-				foreach( string qrtRit in posts ) {
+				foreach( string req in posts ) {
 					// se non è specificato il valore allora imposto a 1
-					string ball = (qrtRit.IndexOf("=")<0 ? qrtRit + "=1" : qrtRit);
-					string[] bll = ball.Split(new char[]{'='});
-					string key = bll[0].Trim();
+					string pair = (req.IndexOf("=")<0 ? req + "=1" : req);
+					string[] parts = pair.Split(new char[]{'='});
+					string key = parts[0].Trim();
 					int value = -1;
-					int.TryParse(bll[1].Trim(),out value);
+					int.TryParse(parts[1].Trim(),out value);
 					if (value == -1)
 						value=0;
 
@@ -135,9 +135,9 @@ public class aK : MonoBehaviour {
 			if (actString != string.Empty) {
 
 				string[] posts = actString.Split(new char[]{','});
-				foreach( string qrtRit in posts ) {
+				foreach( string cmd in posts ) {
 					// (settare valori con lo spazio, altrimenti il valore viene fallaciato)
-					string[] bits = qrtRit.Trim().Split(new char[]{' '});
+					string[] bits = cmd.Trim().Split(new char[]{' '});
 					if( bits.Length != 3 ) {
 						throw new ActionPerformError (action.String("id"));
 					} else {
@@ -163,7 +163,7 @@ public class aK : MonoBehaviour {
 							switch(bits[1]) {
 							case "last":
 								if (sC.lastSelection!=null && sC.lastSelection is ente){
-									(sC.lastSelection as ente).externalCloseLastCloseUp(float.Parse(bits[2],CultureInfo.InvariantCulture));
+									sC.lastSelection.externalCloseLastCloseUp(float.Parse(bits[2],CultureInfo.InvariantCulture));
 								}
 								break;
 							}

@@ -75,7 +75,7 @@ public class sC : MonoBehaviour {
 	private float estensioneScena;
 	private float destinationSceneScale;
 	private float zoomReq=0;
-	private float tempoTemp;
+	private float dragStartTime;
 	private float tempoTempCalc;
 	
 	private bool inPan=false;
@@ -240,7 +240,7 @@ public class sC : MonoBehaviour {
 			}
 		}
 		if (tutoOpen){
-			tutorBlock tb=hitter.transform.GetComponent<tutorBlock>() as tutorBlock;
+			tutorBlock tb=hitter.transform.GetComponent<tutorBlock>();
 			if (tb==null){
 				gC.gControl.hideTutoBox();
 			}else{
@@ -367,7 +367,7 @@ public class sC : MonoBehaviour {
 		StopCoroutine("pinchIn");
 	}
 	
-	IEnumerator pinchOut(float speedda=4f){
+	IEnumerator pinchOut(float speed=4f){
 		inZoom=true;
 		float startScale=currentSceneScale;
 		oldInputPos=scenaBase.position;
@@ -380,7 +380,7 @@ public class sC : MonoBehaviour {
 			scenaBase.position = new Vector3(clampX(scenaBase.position.x),clampY(scenaBase.position.y), scenaBase.position.z);
 			yield return new WaitForEndOfFrame();
 			// At speed 4 the zoom-out takes about 0.25 s, at 1.5 about 0.67 s.
-			t+=Time.deltaTime*speedda;
+			t+=Time.deltaTime*speed;
 		}
 		currentSceneScale=scenaScale;
 		currentSceneScaleFactor = currentSceneScale;
@@ -418,7 +418,7 @@ public class sC : MonoBehaviour {
 				// only when it is empty, so only one item is carried at a time.
 				if (currentSelection.draggable && UDEA.GameKeys.isStringEmpty("carrier", "value")){
 					
-					tempoTemp=Time.fixedTime;
+					dragStartTime=Time.fixedTime;
 					UDEA.GameKeys.Set("carrier",currentSelection.id, "value");
 					// Order 500 lifts the dragged item above the scene's other renderers during
 					// the drag.
@@ -581,8 +581,6 @@ public class sC : MonoBehaviour {
 	}
 
 	private void OnKeyEventHappened(object source, UDEAEvent e){
-		cmlData cml2=source as cmlData;
-		
 		if (enti!=null && enti.Length>0){
 			foreach(ente entev in enti){ 
 				if (entev!=null){
@@ -695,24 +693,24 @@ public class sC : MonoBehaviour {
 		if (acts!=string.Empty){
 			string[] acti=acts.Split(new char[]{','});
 			foreach(string act in acti){
-				string[] ator=act.Trim().Split(new char[]{' '});
+				string[] bits=act.Trim().Split(new char[]{' '});
 				// Each action is "op key amount" separated by commas; a malformed entry stops all
 				// remaining actions.
-				if(ator.Length!=3){return;}
-				switch (ator[0]){
+				if(bits.Length!=3){return;}
+				switch (bits[0]){
 					case "+":
-						UDEA.GameKeys.Add(ator[1],float.Parse(ator[2]),"value");
+						UDEA.GameKeys.Add(bits[1],float.Parse(bits[2]),"value");
 						break;
 					case "-":
-						UDEA.GameKeys.Subtract(ator[1],float.Parse(ator[2]),"value");
+						UDEA.GameKeys.Subtract(bits[1],float.Parse(bits[2]),"value");
 						break;
 					case "=":
-						UDEA.GameKeys.Setf(ator[1],float.Parse(ator[2]),"value");
+						UDEA.GameKeys.Setf(bits[1],float.Parse(bits[2]),"value");
 						break;
 					case "sound":
 						foreach(ente en in enti){
-							if (en.id==ator[1] && en.entSound!=null){
-								en.preparePlaySound(float.Parse(ator[2]));
+							if (en.id==bits[1] && en.entSound!=null){
+								en.preparePlaySound(float.Parse(bits[2]));
 								// Plays only the first matching ente's sound and then stops
 								// processing any later actions.
 								return;
