@@ -148,11 +148,11 @@ public class Hint {
         int nZOrd = -1;
         foreach (FromToSparkle v in fromToSparkling) {
             slot sSlot = null, dSlot = null;
-            ente entdSlt = null;
+            ente dEnte = null;
             // If several objects share the id, the last match wins.
             foreach (ente e in sC.enti) { 
                 if (e.id == v.to) {
-                    entdSlt = e;
+                    dEnte = e;
                 }
             }	
             
@@ -182,13 +182,13 @@ public class Hint {
                 if (dSlot != null) {
                     gC.gControl.helpCooldownStart();
                     ente.standOutFromTo(sSlot, dSlot);
-                } else if (entdSlt != null && GameKeys.Valuei(entdSlt.id, "value") != 0) {
+                } else if (dEnte != null && GameKeys.Valuei(dEnte.id, "value") != 0) {
                     gC.gControl.helpCooldownStart();
                     // A single pair still scrolls, but only when its target is in the scene.
                     if ( fromToSparkling.Count == 1 ) { // se è uno da ancLare non mi serve lo scroll
                         gC.gControl.invScrollToPos(sSlot.me.ZOrder + 1);
                     }
-                    ente.standOutFromTo(sSlot, entdSlt);
+                    ente.standOutFromTo(sSlot, dEnte);
                 } else if (v.to == "combiner") {
                     gC.gControl.helpCooldownStart();
                     ente.standOutFromToCombiner(sSlot);
@@ -219,15 +219,15 @@ public class Hint {
     /// destination.
     /// </summary>
     public void SparkleGates(string locazione) {
-        bool isInInventory = false;
+        bool gateInScene = false;
         bool shortRoute = false;
         foreach (string gate in gates) {
             foreach (ente e in sC.enti) {
                 if (e.id == gate) {
                     e.standOut();
-                    // Despite its name, this flag is set when a gate object is found in the
-                    // current scene.
-                    isInInventory = true;
+                    // Set when a gate object is found in the current scene: no back-button
+                    // fallback is needed then.
+                    gateInScene = true;
                     if ((shortRoute==false) &&(GameKeys.Value(gate,"dest")==locazione))
                         shortRoute=true;
 
@@ -240,7 +240,7 @@ public class Hint {
 
         // No gate in the scene: the back button is shown and the level's day or night destination
         // decides whether this is a short route.
-        if (isInInventory == false) {
+        if (gateInScene == false) {
             gC.gControl.backButtonShowHelp();
             if ( shortRoute == false ) {
 

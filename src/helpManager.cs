@@ -28,8 +28,8 @@ public class HelpManager : MonoBehaviour {
 	public static void SyncHint(){
 		// An empty list is rebuilt from hints marked open; if none are open, nothing changes.
 		if(s_hCurrentHints.Count == 0){
-			List <cmlData> a = s_lHints.DataWithField("value", "open", true);
-			foreach (cmlData obj in a) {
+			List <cmlData> nodes = s_lHints.DataWithField("value", "open", true);
+			foreach (cmlData obj in nodes) {
 				s_hCurrentHints.Add(new Hint(obj));
 			}
 			if(s_hCurrentHints.Count == 0){
@@ -43,17 +43,17 @@ public class HelpManager : MonoBehaviour {
 		// closed hints with its unlockHintbyID open. This may chain over several steps in one
 		// call.
 		while(s_hCurrentHints [0].RequirementsSatisfied()) {
-			int tempId = s_hCurrentHints [0].unlockHintbyID;
+			int nextId = s_hCurrentHints [0].unlockHintbyID;
 			foreach (Hint obj in s_hCurrentHints) {
 				obj.SetStatus(Hint.Status.complete);
 			}
 			s_hCurrentHints.Clear();
-			List<cmlData> a = s_lHints.DataWithField("hId", tempId.ToString(),true);
-			foreach (cmlData obj in a) {
+			List<cmlData> nodes = s_lHints.DataWithField("hId", nextId.ToString(),true);
+			foreach (cmlData obj in nodes) {
 				if(obj.String("value") == "close"){
-					Hint sTemp = new Hint(obj);
-					sTemp.SetStatus(Hint.Status.open);
-					s_hCurrentHints.Add(sTemp);
+					Hint hint = new Hint(obj);
+					hint.SetStatus(Hint.Status.open);
+					s_hCurrentHints.Add(hint);
 				}
 			}
 			if(s_hCurrentHints.Count == 0){
@@ -78,8 +78,8 @@ public class HelpManager : MonoBehaviour {
 	
     private static void FindCurrentHint(bool silente = false) {
 		if(s_hCurrentHints.Count == 0){
-			List <cmlData> a = s_lHints.DataWithField("value", "open", true);
-			foreach (cmlData obj in a) {
+			List <cmlData> nodes = s_lHints.DataWithField("value", "open", true);
+			foreach (cmlData obj in nodes) {
 				s_hCurrentHints.Add(new Hint(obj));
 			}
 			if(s_hCurrentHints.Count == 0){
@@ -90,17 +90,17 @@ public class HelpManager : MonoBehaviour {
 			return;
 		}
 		while(s_hCurrentHints [0].RequirementsSatisfied()) {
-			int tempId = s_hCurrentHints [0].unlockHintbyID;
+			int nextId = s_hCurrentHints [0].unlockHintbyID;
 			foreach (Hint obj in s_hCurrentHints) {
 				obj.SetStatus(Hint.Status.complete);
 			}
 			s_hCurrentHints.Clear();
-			List<cmlData> a = s_lHints.DataWithField("hId", tempId.ToString(),true);
-			foreach (cmlData obj in a) {
+			List<cmlData> nodes = s_lHints.DataWithField("hId", nextId.ToString(),true);
+			foreach (cmlData obj in nodes) {
 				if(obj.String("value") == "close"){
-					Hint sTemp = new Hint(obj);
-					sTemp.SetStatus(Hint.Status.open);
-					s_hCurrentHints.Add(sTemp);
+					Hint hint = new Hint(obj);
+					hint.SetStatus(Hint.Status.open);
+					s_hCurrentHints.Add(hint);
 				}
 			}
 			if(s_hCurrentHints.Count == 0){

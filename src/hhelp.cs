@@ -43,10 +43,10 @@ public class hhelp {
     /// Either end may be left null; the result is equal to the two-argument constructor.
     /// </summary>
     public static hhelp Create(ente from = null, ente to = null) {
-        hhelp realthing = new hhelp();
-        realthing.From = from;
-        realthing.To = to;
-        return realthing;
+        hhelp h = new hhelp();
+        h.From = from;
+        h.To = to;
+        return h;
     }
     #endregion
 }
