@@ -49,7 +49,7 @@ public class ente : MonoBehaviour {
 	[HideInInspector]
 	public Transform	trn;
 
-	private	string		syladorVal;
+	private	string		clupDest;
 	private Color		colore;
 	private float		alphaVal;
 
@@ -938,9 +938,9 @@ public class ente : MonoBehaviour {
 
 		case dt.tp.OBJCOMB: {
 
-				syladorVal=SYLADOR.GameKeys.Value(id,"dest");
+				clupDest=SYLADOR.GameKeys.Value(id,"dest");
 
-				if (string.IsNullOrEmpty(syladorVal)) {
+				if (string.IsNullOrEmpty(clupDest)) {
 					return;
 				}
 
@@ -949,7 +949,7 @@ public class ente : MonoBehaviour {
 				}						
 
 				foreach (ente myEnte in sC.enti) {
-					if (myEnte.id==syladorVal) {
+					if (myEnte.id==clupDest) {
 						sC.actLayer=myEnte.rende.sortingLayerID;
 						sC.lastSelection=myEnte;
 

@@ -355,11 +355,11 @@ public class gC : MonoBehaviour
 		setBackButton(true);
     }
     //gestione mappa	
-    elementiMappe = ((Component)panMap).gameObject.GetComponentsInChildren<mapElem>().ToList();
+    elementiMappe = panMap.gameObject.GetComponentsInChildren<mapElem>().ToList();
 	elementiMappe.Sort((x,y) => x.id.CompareTo(y.id));
-	elementiArea = ((Component)panMap).gameObject.GetComponentsInChildren<mapArea>().ToList();
-	elementiPannelliDetail = ((Component)panMap).gameObject.GetComponentsInChildren<mapPanel>().ToList();	
-	elementiJumpButton = ((Component)panMap).gameObject.GetComponentsInChildren<mapButton>().ToList();
+	elementiArea = panMap.gameObject.GetComponentsInChildren<mapArea>().ToList();
+	elementiPannelliDetail = panMap.gameObject.GetComponentsInChildren<mapPanel>().ToList();	
+	elementiJumpButton = panMap.gameObject.GetComponentsInChildren<mapButton>().ToList();
 	cmlData diffskill = UDEA.GameKeys.GetFirstNodeOfType("difficulty");
 	// The cooldown key is chosen by the current difficulty value, for example helpcooldown_2. A
 	// value of zero or less means hints are off, and the button stays disabled.
@@ -484,10 +484,10 @@ public class gC : MonoBehaviour
     if (level == "tunnel") {
 		hPanel.gameObject.SetActive(false);
 		panCentro.gameObject.SetActive(true);
-		UnityEngine.AudioListener aaa = GameObject.Find("newCamera").GetComponent<AudioListener>();
+		UnityEngine.AudioListener tunnelListener = GameObject.Find("newCamera").GetComponent<AudioListener>();
 		sC.cameraMain.enabled = false;
 		sC.audioListener.enabled = false;
-		aaa.enabled = true;
+		tunnelListener.enabled = true;
 		sC.occluder.enabled = false;
 		utilizationSet(false);
 		saveData();
@@ -1253,7 +1253,7 @@ public class gC : MonoBehaviour
 			childSprite.renderer.sortingOrder = tempTutorData.layOrd;
 		}
 		//box e tutto, deve esserci il tag con il nome dell'id nel caso si disattivi
-		((Component)tutorBox).gameObject.SetActive(true);
+		tutorBox.gameObject.SetActive(true);
 		tutorBox.getIn(tempTutorData.boxPos, newBlock, tempTutorData.msg, tempTutorData.actOut, tempTutorData.datatype, tempTutorData.miniGameIcons);
 		//aggiungo frecce
 		if(basefreccia != null && basefreccia.Length > 0) {
@@ -1425,7 +1425,7 @@ public class gC : MonoBehaviour
 		combRefresh();
 		cmbGlow.Play();
 		AudioSourceExtensions.slPlay(combDoneSound);
-		itemTake(null, Input.mousePosition, ((Component)sC.cameraMain).GetComponent<sC>().scenaBase.position, id);
+		itemTake(null, Input.mousePosition, sC.cameraMain.GetComponent<sC>().scenaBase.position, id);
 		cmbGo();
 	}
 	//bottone back
@@ -1632,12 +1632,12 @@ public class gC : MonoBehaviour
 	showTaskEvent (nome, false);
 	refreshTaskNotes();
   }
-	private void showTaskEvent( string nome, bool cosa) {
+	private void showTaskEvent( string nome, bool added) {
 		cmlData temp = UDEA.GameKeys.GetFirstNodeOfType(nome);
 		taskNotTxt = babel.trd(temp.String("desc"));
-		taskNotMode = cosa;
+		taskNotMode = added;
 		float delay = temp.Float("dly");
-		if(!cosa) {
+		if(!added) {
 			if(temp.String("dlyo") != string.Empty) {
 				delay = temp.Float("dlyo");
 			}
@@ -2059,38 +2059,38 @@ public class gC : MonoBehaviour
       }
     }else{
       List<hhelp> allhhelps = new List<hhelp>();
-      ente[] allentsOrMany = new ente[2];
+      ente[] fromTo = new ente[2];
       
       // "hlp" lists entries as a>b pairs, hinting at a move from a to b when both are active, or
       // as a single id. Commas and spaces separate the entries.
       string[] helpchunks = UDEA.GameKeys.Value(level, "hlp").Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
       foreach (string s in helpchunks) {
-        string[] onoff = s.Split(new char[] { '>', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        if (onoff.Length == 2) {
-          if (UDEA.GameKeys.Valuei(onoff[0], "value") == 1 && UDEA.GameKeys.Valuei(onoff[1], "value") == 1) {
+        string[] ids = s.Split(new char[] { '>', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (ids.Length == 2) {
+          if (UDEA.GameKeys.Valuei(ids[0], "value") == 1 && UDEA.GameKeys.Valuei(ids[1], "value") == 1) {
             foreach (ente e in sC.enti) {
-              if (e.id == onoff[0]) {
-                allentsOrMany[0] = e;
+              if (e.id == ids[0]) {
+                fromTo[0] = e;
                 break;
               }
             }
             foreach (ente e in sC.enti) {
-              if (e.id == onoff[1]) {
-                allentsOrMany[1] = e;
+              if (e.id == ids[1]) {
+                fromTo[1] = e;
                 break;
               }
             }
-            allhhelps.Add(hhelp.Create(allentsOrMany[0], allentsOrMany[1]));
+            allhhelps.Add(hhelp.Create(fromTo[0], fromTo[1]));
           }
-        }else if (onoff.Length == 1) {//solo ente
-			if (UDEA.GameKeys.Valuei(onoff[0], "value") == 1) {
+        }else if (ids.Length == 1) {//solo ente
+			if (UDEA.GameKeys.Valuei(ids[0], "value") == 1) {
 				foreach (ente e in sC.enti) {
-					if (e.id == onoff[0]) {
-						allentsOrMany[0] = e;
+					if (e.id == ids[0]) {
+						fromTo[0] = e;
 						break;
 					}
 				}
-				allhhelps.Add(hhelp.Create(allentsOrMany[0], null));
+				allhhelps.Add(hhelp.Create(fromTo[0], null));
 			}
         }
       }
@@ -2101,13 +2101,13 @@ public class gC : MonoBehaviour
       }
       // Picks one candidate at random. When there are none, active question marks are tried next.
       // When those fail too, the back button blinks instead.
-      int assc = UnityEngine.Random.Range(0, allhhelps.Count);
+      int pick = UnityEngine.Random.Range(0, allhhelps.Count);
       if (allhhelps.Count > 0){
         helpCooldownStart();
-        if (allhhelps[assc].To != null) {
-          ente.standOutFromTo(allhhelps[assc].From, allhhelps[assc].To);
+        if (allhhelps[pick].To != null) {
+          ente.standOutFromTo(allhhelps[pick].From, allhhelps[pick].To);
         }else {
-          allhhelps[assc].From.standOut();
+          allhhelps[pick].From.standOut();
         }
       }else{
         allhhelps.Clear();
@@ -2116,20 +2116,20 @@ public class gC : MonoBehaviour
             allhhelps.Add(hhelp.Create(e, null));
           }
         }
-        assc = UnityEngine.Random.Range(0, allhhelps.Count);
+        pick = UnityEngine.Random.Range(0, allhhelps.Count);
         if (allhhelps.Count > 0){
           helpCooldownStart();
-          if (allhhelps[assc].To != null) {
-            ente.standOutFromTo(allhhelps[assc].From, allhhelps[assc].To);
+          if (allhhelps[pick].To != null) {
+            ente.standOutFromTo(allhhelps[pick].From, allhhelps[pick].To);
           }else {
-            allhhelps[assc].From.standOut();
+            allhhelps[pick].From.standOut();
           }
         }else{
 		  backButtonShowHelp();
         }
       }
       allhhelps = null;
-      allentsOrMany = null;
+      fromTo = null;
       helpchunks = null;      
       int param = 1;
       UnityAnalytics.CustomEvent("HelpHOAsk", new Dictionary<string, object> {
@@ -2560,13 +2560,13 @@ public class gC : MonoBehaviour
   public void hitemtake(ente ente, Vector2 scrPos){
     string dest = UDEA.GameKeys.Value(ente.id, "dest");
     UDEA.GameKeys.Add(dest, 1, "value");
-    int stscontr =  UDEA.GameKeys.Valuei(dest, "max");
-    int stscontv = UDEA.GameKeys.Valuei(dest, "value");
+    int vmax =  UDEA.GameKeys.Valuei(dest, "max");
+    int vatt = UDEA.GameKeys.Valuei(dest, "value");
     for(int i = 0; i < hKeys.Length; i++){
       if(hKeys[i] == dest){
         Vector3 hctrlPos = hList[i].GetManager().RenderCamera.ScreenToWorldPoint(scrPos);
         Vector3 trgtPos = hList[i].transform.position;
-        pTravel.travel(hctrlPos, trgtPos, this, dest, stscontv, stscontr, hList[i]);
+        pTravel.travel(hctrlPos, trgtPos, this, dest, vatt, vmax, hList[i]);
         break;
       }
     }
