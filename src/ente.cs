@@ -64,7 +64,7 @@ public class ente : MonoBehaviour {
 
 	private List<ente>		listaEnti;
 
-	private ente 		specialEnte;
+	private ente 		swapPartner;
 	private ParticleSystem	indiMe;
 	private Vector3		vision;
 
@@ -567,7 +567,7 @@ public class ente : MonoBehaviour {
 							// their new homes.
 							SYLADOR.GameKeys.Set(id,SYLADOR.GameKeys.Value(myEnte.id,"opos"),"opos");
 							SYLADOR.GameKeys.Set(myEnte.id,trn.localPosition.ToString("f10"),"opos");
-							specialEnte=myEnte;
+							swapPartner=myEnte;
 							// Order 499 keeps this piece above others while it moves. doPosBack
 							// restores the stored "olay" order.
 							rende.sortingOrder=499;
@@ -1230,9 +1230,9 @@ public class ente : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 
 			// Restores the partner from a swap to its stored order once this piece is home.
-			if (specialEnte!=null) {
-				specialEnte.rende.sortingOrder=SYLADOR.GameKeys.Valuei(specialEnte.id,"olay");
-				specialEnte=null;
+			if (swapPartner!=null) {
+				swapPartner.rende.sortingOrder=SYLADOR.GameKeys.Valuei(swapPartner.id,"olay");
+				swapPartner=null;
 			}
 
 			if (tipo == dt.tp.SWAP_ROTA_ROT) {

@@ -793,19 +793,19 @@ public class gC : MonoBehaviour
 	if(op){
 		sC.noInput = false;
 		invbtn.Enable();
-		int tcmbsl = 0;
+		int filledSlots = 0;
 		for (int i = 0; i < combSlots.Length; i++){
 			if(combSlots[i].droppedSlot != null)
-			  tcmbsl++;
+			  filledSlots++;
 		}
 		// The combine action needs at least two items placed. Any placed item locks the inventory
 		// toggle until the combiner is cleared.
-		if(tcmbsl >= 2){
+		if(filledSlots >= 2){
 		cmbactbtn.Enable();
 		}else{
 		cmbbtn.Enable();
 		}
-		if(tcmbsl >= 1){
+		if(filledSlots >= 1){
 			invbtn.Disable();
 		}else{
 			invbtn.Enable();
@@ -1072,7 +1072,7 @@ public class gC : MonoBehaviour
 		sceneNextHelp = string.Empty;
 		HelpManager.GetHint(true);
 		//dscr bottone - prendo il dato
-		string tempStr = mapaccess.Find(obj => obj.data_type == level).String("dscrscn");			
+		string dscrScena = mapaccess.Find(obj => obj.data_type == level).String("dscrscn");			
 			
 		//tutti i panel fuori
 		elementiPannelliDetail.ForEach(obj => obj.quickOut()); // resetta tutti i panel	
@@ -1081,7 +1081,7 @@ public class gC : MonoBehaviour
 		//reset area
 		elementiArea.ForEach(obj => obj.resetta());
 		//bottoni navigazione
-		elementiJumpButton.ForEach(obj => obj.setDefaults(level, tempStr));
+		elementiJumpButton.ForEach(obj => obj.setDefaults(level, dscrScena));
 		// j is not reset between elements. This relies on mapaccess and elementiMappe both being
 		// sorted by id, so matching walks both lists once.
 		int j = 0;
@@ -3007,10 +3007,10 @@ private void savemeSetup() {
 	}
 	public void crackScreen (Vector2 position, float durata) {
 		Vector3 spawnpoint = crackSprite.GetManager().WorldPointToGUI(sC.cameraMain.ScreenToWorldPoint(position));
-		Vector2 buffvec = sC.cameraMain.ScreenToViewportPoint(position);
+		Vector2 viewportPos = sC.cameraMain.ScreenToViewportPoint(position);
 		// Pans the crack sound by horizontal screen position, from -1 at the left edge to 1 at the
 		// right.
-		float crackpan = (buffvec.x - 0.5f) * 2f;
+		float crackpan = (viewportPos.x - 0.5f) * 2f;
 		// Shifts by half the scaled size so that the crack is centred on the touch.
 		spawnpoint.x -= crackSprite.Width * 0.5f * crackSprite.transform.localScale.x;
 		spawnpoint.y -= crackSprite.Height * 0.5f * crackSprite.transform.localScale.y;		
