@@ -53,11 +53,11 @@ public class antiTap : MonoBehaviour {
 		// Handlers are removed before being added again, so calling this twice never registers
 		// them twice.
 		if (desired_Count != -1) {
-			((GestureRecognizerTS<TapGesture>)sC.cameraMain.GetComponent<TapRecognizer> ()).OnGesture -= OnTap;
+			sC.cameraMain.GetComponent<TapRecognizer> ().OnGesture -= OnTap;
 			GameKeys.OnKeyEvent-=OnKeyEventHappened;
 			gC.gControl.AbbandonaScena-= OnLeaveScene;
 			
-			((GestureRecognizerTS<TapGesture>)sC.cameraMain.GetComponent<TapRecognizer> ()).OnGesture += OnTap;
+			sC.cameraMain.GetComponent<TapRecognizer> ().OnGesture += OnTap;
 			gC.gControl.AbbandonaScena+= OnLeaveScene;
 			GameKeys.OnKeyEvent+=OnKeyEventHappened;
 			
@@ -94,7 +94,7 @@ public class antiTap : MonoBehaviour {
 			return;
 
         // Vector2.zero as the direction returns every collider under the tap point.
-        hit = 	Physics2D.RaycastAll((Vector2)sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
+        hit = 	Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
 
         // cerco la transform visibile con hit maggiore
 
@@ -142,7 +142,7 @@ public class antiTap : MonoBehaviour {
 		unsubscribe();
 
 		gC.gControl.antiTapScript = null;
-		((GestureRecognizerTS<TapGesture>)sC.cameraMain.GetComponent<TapRecognizer> ()).OnGesture -= OnTap;
+		sC.cameraMain.GetComponent<TapRecognizer> ().OnGesture -= OnTap;
 		GameKeys.OnKeyEvent-=OnKeyEventHappened;
 		gC.gControl.AbbandonaScena-= OnLeaveScene;
 

@@ -22,7 +22,7 @@ public class carrozzaMover : MonoBehaviour {
 		// Does nothing if the token is already set on load.
 		if (SYLADOR.GameKeys.Valuei(tokenControllo, "value") == 0) {
 			CMLGameKeys.OnKeyEvent += OnKeyEventHappened;
-			gC.gControl.AbbandonaScena += new gC.GuiControllerEventHandler(OnLeaveScene);
+			gC.gControl.AbbandonaScena += OnLeaveScene;
 			tokenSbloccato = false;
 			ruota();
 		}
@@ -57,12 +57,12 @@ public class carrozzaMover : MonoBehaviour {
 		if (me.data_type == tokenControllo && me.Int("value") == 1) {
 			tokenSbloccato = true;
 			CMLGameKeys.OnKeyEvent -= OnKeyEventHappened;
-			gC.gControl.AbbandonaScena -= new gC.GuiControllerEventHandler(OnLeaveScene);
+			gC.gControl.AbbandonaScena -= OnLeaveScene;
 		}
 	}
 	
 	public void OnLeaveScene(object source, SYLADOREvent e) {
 		CMLGameKeys.OnKeyEvent -= OnKeyEventHappened;
-		gC.gControl.AbbandonaScena -= new gC.GuiControllerEventHandler(OnLeaveScene);
+		gC.gControl.AbbandonaScena -= OnLeaveScene;
 	}
 }

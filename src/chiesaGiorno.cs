@@ -15,7 +15,7 @@ public class chiesaGiorno : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		gC.gControl.AbbandonaScena += new gC.GuiControllerEventHandler(OnLeaveScene);
+		gC.gControl.AbbandonaScena += OnLeaveScene;
 	}
 	
 	/// <summary>
@@ -31,6 +31,6 @@ public class chiesaGiorno : MonoBehaviour {
 		} else {
 			sC.mM.mContinue();
 		}
-		gC.gControl.AbbandonaScena -= new gC.GuiControllerEventHandler(OnLeaveScene);
+		gC.gControl.AbbandonaScena -= OnLeaveScene;
 	}
 }

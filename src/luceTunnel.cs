@@ -10,7 +10,7 @@ public class luceTunnel : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		luce = GetComponent<Light>();
-		val = GameKeys.Value("tunneldest",("tnl_" + GameKeys.Value("tunneldest","value")));
+		val = GameKeys.Value("tunneldest","tnl_" + GameKeys.Value("tunneldest","value"));
 		if (val != "" && val.Length > 2)
 		{
 			valore = val.Substring(1,val.Length-2).Split(',');

@@ -14,26 +14,26 @@ public class suggeRandom : MonoBehaviour {
 	public void setup (cmlData dato) {
 		// Hint interval is read from the key "suggetempo_" plus the difficulty value; zero or less
 		// leaves the timer frozen.
-		newDurata = dato.Float (("suggetempo_" + dato.String("value")));
+		newDurata = dato.Float ("suggetempo_" + dato.String("value"));
 		durata = newDurata;
 		GetComponent<FingerDownDetector> ().OnFingerDown += OnFingerDown;
 	}
 
 	public void reSetDifficulty (cmlData dato) {
-		newDurata = dato.Float (("suggetempo_" + dato.String("value")));
+		newDurata = dato.Float ("suggetempo_" + dato.String("value"));
 		string lvlName = Application.loadedLevelName;
 		freeze = true;
 		durata = newDurata;
 		tempo = Time.time;
 		// Loading and transition scenes never run the hint timer.
-		if ((lvlName == "zero" ||
+		if (lvlName == "zero" ||
 			lvlName == "preloader" ||
 			lvlName == "loader" ||
 			lvlName == "tunnel" ||
 			lvlName == "testa" ||
 			lvlName == "coda" ||
 			lvlName == "vuota" ||
-			lvlName == "loadmain"))
+			lvlName == "loadmain")
 			return;
 		if (durata > 0) {
 			freeze = false;
@@ -44,14 +44,14 @@ public class suggeRandom : MonoBehaviour {
 	void OnLevelWasLoaded () {
 		string lvlName = Application.loadedLevelName;
 		freeze = true;
-		if ((lvlName == "zero" ||
+		if (lvlName == "zero" ||
 			lvlName == "preloader" ||
 			lvlName == "loader" ||
 			lvlName == "tunnel" ||
 			lvlName == "testa" ||
 			lvlName == "coda" ||
 			lvlName == "vuota" ||
-			lvlName == "loadmain"))
+			lvlName == "loadmain")
 			return;
 		if (durata > 0) {
 			tempo = Time.time;
