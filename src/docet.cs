@@ -8,7 +8,6 @@ using System.Collections.Generic;
 public class docet : MonoBehaviour {
 
 	private static CML _tutorlist;
-	private static Dictionary<string, int> nq;
 
 	public static CML Tutorlist {
 		get {

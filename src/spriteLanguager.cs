@@ -15,8 +15,6 @@ public class spriteLanguager : MonoBehaviour
     private int idx;
     private int len;
 
-    private static Dictionary<string, int> ou;
-
     //non metto su awake perchè su awake non ha avuto ancora tempo di caricare syslang dal file
     void Start()
     {
