@@ -43,13 +43,13 @@ public class babel : MonoBehaviour {
         cmlData data = Traduzione.GetFirstNodeOfType(codice);
 
         if (data != null ) {
-            string lng = data.String(sC.sysLang);
+            string testo = data.String(sC.sysLang);
 
             // traduco in default se  non è disponibile la traduzione in lingua di sistema
-            if(lng == string.Empty)
-                lng =  data.String(sC.defaultLang);
+            if(testo == string.Empty)
+                testo =  data.String(sC.defaultLang);
 
-            return lng;
+            return testo;
         }            
         else 
             return string.Empty;

@@ -52,9 +52,9 @@ public class carrozzaMover : MonoBehaviour {
 	}
 
 	public void OnKeyEventHappened(object source, SYLADOREvent e) {
-		cmlData me = source as cmlData;
+		cmlData dato = source as cmlData;
 		// Handlers are dropped on unlock, so later key changes are ignored.
-		if (me.data_type == tokenControllo && me.Int("value") == 1) {
+		if (dato.data_type == tokenControllo && dato.Int("value") == 1) {
 			tokenSbloccato = true;
 			CMLGameKeys.OnKeyEvent -= OnKeyEventHappened;
 			gC.gControl.AbbandonaScena -= OnLeaveScene;

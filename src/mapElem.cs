@@ -51,14 +51,14 @@ public class mapElem : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// tit holds 0 when the scene is clean, 1 when it has tasks and 2 when it is the next suggested
-	/// scene. yousub is 1 when it is the current scene. The values go up to the area.
+	/// situazione holds 0 when the scene is clean, 1 when it has tasks and 2 when it is the next suggested
+	/// scene. posizione is 1 when it is the current scene. The values go up to the area.
 	/// </summary>
 	public void setupMe(cmlData dato, string levelName){
-		int tit = 1;
-		int yousub = 1;
+		int situazione = 1;
+		int posizione = 1;
 		if(id != levelName){
-			yousub = 0;
+			posizione = 0;
 			seiQui.Disable();
 			seiQui.Hide();
 			seiQui.gameObject.SetActive(false);
@@ -68,7 +68,7 @@ public class mapElem : MonoBehaviour {
 			seiQui.Show();
 		}
 		if(dato.Int("pulita") == 1){
-			tit = 0;
+			situazione = 0;
 			coseDaFare.Disable();
 			coseDaFare.Hide();
 			coseDaFare.gameObject.SetActive(false);
@@ -77,7 +77,7 @@ public class mapElem : MonoBehaviour {
 			coseDaFare.Show();
 			coseDaFare.gameObject.SetActive(true);
 			if(id == gC.sceneNextHelp){ 
-				tit = 2;
+				situazione = 2;
 				coseDaFare.SpriteName = prossimo;
 			}else{
 				coseDaFare.SpriteName = normale;
@@ -88,15 +88,15 @@ public class mapElem : MonoBehaviour {
 			coseDaFare.Hide();
 			coseDaFare.gameObject.SetActive(false);
 		}
-		spegniiTappo();
+		spegniTappo();
 		descrScena = dato.String("dscrscn");
 		// A clean scene that is not the current one and has never been visited leaves its area
 		// unchanged, so the area stays covered.
-		if(tit == 0 && yousub == 0  && dato.Int("visitata") == 0) {return;}
-		quartiere.aggiungi(tit, yousub);
+		if(situazione == 0 && posizione == 0  && dato.Int("visitata") == 0) {return;}
+		quartiere.aggiungi(situazione, posizione);
 	}
 	
-	void spegniiTappo(){
+	void spegniTappo(){
 		if(!tappoOn){return;}
 		tappoOn=false;
 		tappo.Disable();

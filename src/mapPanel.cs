@@ -15,20 +15,20 @@ public class mapPanel : MonoBehaviour {
 		fadeTween = GetComponent<dfTweenFloat>();
 		jumpButton = GetComponentInChildren<mapButton>();
 		padreNotify = transform.parent.GetComponent<mapNotify>();
-		dfButton temp = null;
+		dfButton jumpBtn = null;
 		buttons = GetComponentsInChildren<dfButton>().ToList();
 		foreach(dfButton obj in buttons){
 			if(obj.name == "backBtn"){
 				backButton = obj;
 			}else if(obj.name == "jumpBtn"){
-				temp = obj;
+				jumpBtn = obj;
 			}
 		}
 		// After this, buttons holds only the map element buttons, which the highlight loop relies
 		// on.
 		buttons.Remove(backButton);
-		buttons.Remove(temp);
-		temp = null;
+		buttons.Remove(jumpBtn);
+		jumpBtn = null;
 		
 		if(fadeTween != null){
 			fadeTween.TweenCompleted += OnEndFade;

@@ -69,15 +69,15 @@ public class multiTokenCheckEvent : MonoBehaviour
     
     public void OnKeyEventHappened(object source, UDEAEvent e) 
     {  
-        cmlData myConfig = source as cmlData;
+        cmlData dato = source as cmlData;
         // Events for tokens outside the list are ignored.
-        if(!nomiToken.Contains(myConfig.data_type)) return;
+        if(!nomiToken.Contains(dato.data_type)) return;
         // With duplicate names, only the first entry's field and value are tested here.
-        int posterga = nomiToken.IndexOf(myConfig.data_type);
+        int indice = nomiToken.IndexOf(dato.data_type);
         // The value is read from the event's data rather than from GameKeys.
-        if(myConfig.Int(campiToken[posterga])==valoriAttesiToken[posterga])
+        if(dato.Int(campiToken[indice])==valoriAttesiToken[indice])
         {
-            if(checkTokens(myConfig.data_type))
+            if(checkTokens(dato.data_type))
             {  
                 settaToken();  
             }

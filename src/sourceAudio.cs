@@ -28,7 +28,7 @@ public class sourceAudio : MonoBehaviour {
 	void OnEnable(){
 		// Levels 0, 1 and 12 play at once; every other level waits for sC.started.
 		if (loadedLevel <= 1 || loadedLevel == 12)
-			doPLay ();
+			doPlay ();
 		else {
 			if (canEnable && autoPlay){
 				canEnable = false;
@@ -46,7 +46,7 @@ public class sourceAudio : MonoBehaviour {
 		CancelInvoke ();
 		noMore = true;
 		if (gameObject.activeInHierarchy)
-			doPLay ();
+			doPlay ();
 		else
 			noMore = false;
 	}
@@ -58,7 +58,7 @@ public class sourceAudio : MonoBehaviour {
 		doStop ();
 	}
 
-	void doPLay(){
+	void doPlay(){
 		idx = 0;
 		while (idx < me.Length) {
 			me[idx].slPlay(mixVolumes[idx]);

@@ -39,15 +39,15 @@ public class standOutP : MonoBehaviour
 		ResetFromTo ();
 	}
 
-	void setRenderLayer (int id, int id2)
+	void setRenderLayer (int sortingLayerID, int layer)
 	{
-		me.renderer.sortingLayerID = id;
+		me.renderer.sortingLayerID = sortingLayerID;
 		me.renderer.sortingOrder = 999;
-		me.gameObject.layer = id2;
+		me.gameObject.layer = layer;
 		foreach (ParticleSystem part in children) {
-			part.renderer.sortingLayerID = id;
+			part.renderer.sortingLayerID = sortingLayerID;
 			part.renderer.sortingOrder = 999;
-			part.gameObject.layer = id2;
+			part.gameObject.layer = layer;
 		}
 	}
 

@@ -77,7 +77,7 @@ public class textMe : MonoBehaviour
 		speakerSource.clip = speakerClip; 
 	}
 	
-	public void showTextDelay (string val, float tt)
+	public void showTextDelay (string val, float ritardo)
 	{
 		CancelInvoke ();
 		if (isDown ()) {
@@ -86,7 +86,7 @@ public class textMe : MonoBehaviour
 		} else {
 			me.BringToFront ();
 			assegna (val, "invback_faded");
-			Invoke ("onlyShow", tt);
+			Invoke ("onlyShow", ritardo);
 		}
 	}
 	
@@ -144,7 +144,7 @@ public class textMe : MonoBehaviour
 		}
 		// Uses the last code from setCode, so setCode must come before showText for the matching
 		// voice.
-		speakerClip = Resources.Load<AudioClip> (setLang (speakCode));
+		speakerClip = Resources.Load<AudioClip> (percorsoVoce (speakCode));
 		speakerSource.clip = speakerClip; 
 	}
 	
@@ -153,7 +153,7 @@ public class textMe : MonoBehaviour
 		speakCode = val;
 	}
 	
-	string setLang (string val)
+	string percorsoVoce (string val)
 	{
 		// Voice clips always load in English, whatever sC.sysLang is.
 		string lingua = "English";
