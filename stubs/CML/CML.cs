@@ -88,13 +88,13 @@ public class CML : IEnumerable<cmlData>, IDisposable {
 	/// <summary>
 	/// The nodes whose field equals value, in list order; an empty list, never null.
 	/// includeZero: whether nodes whose "value" field is a number equal to 0 are included.
-	/// Decided from the callers: every true caller needs such nodes (src/gC.cs:537 lists a scene's
-	/// hidden-object items found or not, shown "value/max" with not found = 0; src/gC.cs:2917
+	/// Decided from the callers: every true caller needs such nodes (gC.OnLevelWasLoaded lists a scene's
+	/// hidden-object items found or not, shown "value/max" with not found = 0; gC.checkLimbo
 	/// collects limbo items, whose value is 0 until checkLimbo sets it to 1; helpManager's
 	/// "value"/"hId" searches hold text values, unaffected). The false callers want only live
-	/// nodes: src/loader.cs:139 turns each result into an inventory slot (owned items: value 1;
-	/// never-taken or used-up items: 0), src/gC.cs:1069 takes the visited scenes, whose nodes have
-	/// no numeric "value" and so all stay (the current scene's node, dereferenced at :1076, is
+	/// nodes: loader.check turns each result into an inventory slot (owned items: value 1;
+	/// never-taken or used-up items: 0), gC.OnRealMapButton takes the visited scenes, whose nodes have
+	/// no numeric "value" and so all stay (the current scene's node, which it dereferences, is
 	/// always there). A missing or non-numeric "value" never excludes a node.
 	/// </summary>
 	public List<cmlData> DataWithField(string field, string value, bool includeZero = true) {
@@ -171,7 +171,7 @@ public class CML : IEnumerable<cmlData>, IDisposable {
 	/// <summary>
 	/// Values and types are written as they are; only a line break inside one (which the game never
 	/// stores) is written as the two characters \n, the game's own line-break mark in texts
-	/// (src/gC.cs:1658), and so reads back as that mark.
+	/// (gC.refreshTaskNotes), and so reads back as that mark.
 	/// </summary>
 	internal static string Escape(string s) {
 		if (string.IsNullOrEmpty(s)) return string.Empty;
