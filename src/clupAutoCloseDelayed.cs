@@ -7,7 +7,7 @@ public class clupAutoCloseDelayed : MonoBehaviour {
 
         public float ritardo = 1f;
 
-        // Use this for initialization
+        // Schedules the close; sent when the close-up opens.
         public void popUpIn() {
             Invoke("esegui",ritardo);		
         }
