@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Minigames M13 to M25 (shared/jobs.md §2.C), built as their scenes hold them and played through their entry points.
+// Minigames M13 to M25, built as their scenes hold them and played through their entry points.
 public class MinigameTests2
 {
 	static CMLGameKeys GK { get { return UDEA.GameKeys; } }
