@@ -14,8 +14,8 @@ public class animus_master : MonoBehaviour
 	private List<string> lettereTemp = new List<string>();
 	private List<int> seq = new List<int>();
 	private List<int> seqTemp = new List<int>();
-	private string strA = "lettera_";
-	private string strB = "_grafica";
+	private string prefisso = "lettera_";
+	private string suffisso = "_grafica";
 	public AudioSource suonoScattoBig;
 	public AudioSource suonoScattoSmall;
 	private int idx;
@@ -31,11 +31,11 @@ public class animus_master : MonoBehaviour
 			elenco.Add("partenza_grafica");
 			// Loop stops before 'Z' and skips 'J' and 'W', so the ring is "partenza_grafica" plus
 			// 22 letters, 23 entries in all.
-			for (idx=(int)'A'; idx<(int)'Z'; idx++) {
-				if (idx != (int)'J' && idx != (int)'W') {
+			for (idx='A'; idx<'Z'; idx++) {
+				if (idx != 'J' && idx != 'W') {
 					ltr = (char)idx;
-					elenco.Add(strA + ltr + strB);
-					SYLADOR.GameKeys.Seti(strA + ltr + strB, 0);
+					elenco.Add(prefisso + ltr + suffisso);
+					SYLADOR.GameKeys.Seti(prefisso + ltr + suffisso, 0);
 				}
 			}
 			// Sign of each entry gives the required direction and its value the step count; the
