@@ -120,10 +120,10 @@ public class fightPuls : MonoBehaviour
 		// so the topmost sprite gets the tap.
 		if(hit.Length>0)hitter=hit[0];
 		else return;
-		foreach(RaycastHit2D hit in hit)
+		foreach(RaycastHit2D h in hit)
 		{
-			if(hit.collider.renderer.sortingOrder>hitter.collider.renderer.sortingOrder)
-				hitter=hit;
+			if(h.collider.renderer.sortingOrder>hitter.collider.renderer.sortingOrder)
+				hitter=h;
 		}
 
 		hitMe=hitter.transform.GetComponent<fightPuls>();	
