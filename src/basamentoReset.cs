@@ -27,14 +27,13 @@ public class basamentoReset : MonoBehaviour {
 		faseB = false;
 		
 		if (SYLADOR.GameKeys.Valuei("minigame_basamento_completato", "value") == 0) {
-			string tempo = string.Empty;
+			string containedName = string.Empty;
 			// Clears contents left over from a previous visit so tiles and areas start empty.
 			foreach (ente tile in tiles) {
-				tempo = string.Empty;
-				tempo = SYLADOR.GameKeys.Value(tile.id, "cont");
-				if (tempo != string.Empty) {
-					SYLADOR.GameKeys.Set(tempo, string.Empty);
-					SYLADOR.GameKeys.Set(tempo, string.Empty, "bring");
+				containedName = SYLADOR.GameKeys.Value(tile.id, "cont");
+				if (containedName != string.Empty) {
+					SYLADOR.GameKeys.Set(containedName, string.Empty);
+					SYLADOR.GameKeys.Set(containedName, string.Empty, "bring");
 					SYLADOR.GameKeys.Set(tile.id, string.Empty, "cont");
 				}
 			}
