@@ -62,7 +62,7 @@ public class sagrato_00 : MonoBehaviour {
 		
 		int find = -1;
 		
-		Sprite toFind = blankAppunto;
+		Sprite daMostrare = blankAppunto;
 		
 		// "bianca" clears the slot; otherwise the second part of val must match a sprite name.
 		if (val != "bianca") {
@@ -78,14 +78,14 @@ public class sagrato_00 : MonoBehaviour {
 			}
 			
 			if (find != -1) {
-				toFind = spriteAppunto[find];
+				daMostrare = spriteAppunto[find];
 			}
 		}
 		
 		// When no sprite matches, -1 is stored and the blank sprite is shown.
 		GameKeys.Seti("basamappunti_" + itemn, find, "sprt");
 		
-		basAppunto[itemn].sprite = toFind;
+		basAppunto[itemn].sprite = daMostrare;
 		
 	}
 }

@@ -210,13 +210,11 @@ public class sagrato_01 : MonoBehaviour
 	/// several match, the last one wins.
 	/// </summary>
 	public Texture2D setTex(string t){
-		Texture2D tt=m.bassoPic[0];
-		bool again=true;
-		foreach (Texture2D ttt in m.bassoPic){
-			if(ttt.name==t){tt=ttt;}
-			again=false;
+		Texture2D scelta=m.bassoPic[0];
+		foreach (Texture2D pic in m.bassoPic){
+			if(pic.name==t){scelta=pic;}
 		}
-		return tt;
+		return scelta;
 	}
 	
 	/// <summary>
@@ -224,8 +222,8 @@ public class sagrato_01 : MonoBehaviour
 	/// returned. An icon without '_' throws here.
 	/// </summary>
 	public string texName(string name){
-		string temp=SYLADOR.GameKeys.Value(name,"icon");
-		string[] pack = temp.Split('_');
+		string icon=SYLADOR.GameKeys.Value(name,"icon");
+		string[] pack = icon.Split('_');
 		return pack[1].Trim();
 	}
 	
