@@ -93,7 +93,7 @@ public class pelem : MonoBehaviour {
 		if (!isStarter && !isDeriv) {
 			// Turns the pipe to point from its parent toward itself, so it grows out of the
 			// parent's end.
-			trn.localEulerAngles = alter(padre.trn.position).eulerAngles;
+			trn.localEulerAngles = rotazioneVerso(padre.trn.position).eulerAngles;
 		}
 		// Each fill takes the next counter value, e.g. with inc 0.1 the third filled pipe has
 		// walked 0.3; the parent stores it in childWalk to find its active child later.
@@ -233,7 +233,7 @@ public class pelem : MonoBehaviour {
 								rende.sprite = pelemM.switchDirection;
 								// The 180 degree offset makes the switch sprite face the chosen
 								// branch.
-								trn.localEulerAngles = alter(linked[canal].trn.position).eulerAngles - new Vector3(0f, 0f, 180f);
+								trn.localEulerAngles = rotazioneVerso(linked[canal].trn.position).eulerAngles - new Vector3(0f, 0f, 180f);
 								linked[canal].Fill(this);
 								break;
 							}
@@ -243,7 +243,7 @@ public class pelem : MonoBehaviour {
 						canal++;
 						if (canal >= linked.Count) canal = 0;
 						rende.sprite = pelemM.switchDirection;
-						trn.localEulerAngles = alter(linked[canal].trn.position).eulerAngles - new Vector3(0f, 0f, 180f);
+						trn.localEulerAngles = rotazioneVerso(linked[canal].trn.position).eulerAngles - new Vector3(0f, 0f, 180f);
 					}
 				}
 				pelemM.pelMaster.consentiPelTap();
@@ -255,10 +255,10 @@ public class pelem : MonoBehaviour {
 		noclick = false;
 	}
 
-	Quaternion alter (Vector3 val) {
+	Quaternion rotazioneVerso (Vector3 val) {
 		Vector3 diff = val - trn.position;
-		float retVal = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
-		return Quaternion.AngleAxis(retVal, Vector3.forward);
+		float angolo = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
+		return Quaternion.AngleAxis(angolo, Vector3.forward);
 	}
 
 	public void OnLeaveScene(object source, SYLADOREvent e) {

@@ -42,9 +42,9 @@ public class pelemSkip : MonoBehaviour {
 			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 			int param_skp = 1;
 			string evtName = "MiniTubi";
-			System.Collections.Generic.Dictionary<string, object> evtParManager = new System.Collections.Generic.Dictionary<string, object>();
-			evtParManager.Add("par", param_skp);
-			UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent(evtName, evtParManager);
+			System.Collections.Generic.Dictionary<string, object> evtParams = new System.Collections.Generic.Dictionary<string, object>();
+			evtParams.Add("par", param_skp);
+			UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent(evtName, evtParams);
 			if (deFlate != null) deFlate.DeFill(true);
 			rende.enabled = true;
 			// Shows the pressed sprite for 0.1 s as tap feedback.
