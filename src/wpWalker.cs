@@ -16,7 +16,7 @@ public class wpWalker : MonoBehaviour {
 	
 	private Transform trn;
 	private float idx;
-	private float tempTempo;
+	private float inizioTratto;
 	private float diffTempo;
 	private Vector3 oldPos;
 	private int dragFingerIndex;
@@ -73,7 +73,7 @@ public class wpWalker : MonoBehaviour {
 		if(!altareSimboliUrto && moveDir != 0){
 			// Time is measured per segment; walking back (moveDir < 0) goes four times faster.
 			// With speed 1, a segment takes 1 s forward, 0.25 s back.
-			diffTempo = ((Time.fixedTime - tempTempo) * speed)*((moveDir < 0)?4f:1f);
+			diffTempo = ((Time.fixedTime - inizioTratto) * speed)*((moveDir < 0)?4f:1f);
 			if(diffTempo <= 1){
 				trn.position = Vector3.Lerp(startTrn.position, endTrn.position, diffTempo);
 			} else {
@@ -82,7 +82,7 @@ public class wpWalker : MonoBehaviour {
 				if(waypath.moreNode(moveDir)){
 					startTrn = waypath.wp[waypath.calcNode(0)];
 					endTrn = waypath.wp[waypath.calcNode(moveDir)];
-					tempTempo = Time.fixedTime;
+					inizioTratto = Time.fixedTime;
 				} else {
 					endRun(true);
 				}
@@ -109,7 +109,7 @@ public class wpWalker : MonoBehaviour {
 		mioMovimento.slPlay();
 		startTrn = waypath.findNearestNode(trn.position);
 		endTrn = waypath.wp[waypath.calcNode(wdir)];
-		tempTempo = Time.fixedTime;
+		inizioTratto = Time.fixedTime;
 		moveDir = wdir;
 	}
 	
@@ -190,11 +190,11 @@ public class wpWalker : MonoBehaviour {
 	public void OnDrag (DragGesture gesture) {
 		if(sC.noInput || noDrag || gC.overlayOps || sC.pinching || gC.guiOps) return;
 		//finger index = 0 per il primo dito
-		var fingerIndex = gesture.Fingers[0];
+		var finger = gesture.Fingers[0];
 		// The finger that starts on this walker is followed; other fingers are ignored until
 		// Ended.
 		if (gesture.Phase == ContinuousGesturePhase.Started) {
-			dragFingerIndex = fingerIndex.Index;
+			dragFingerIndex = finger.Index;
 			hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.StartPosition), Vector2.zero);
 			if(hit.Length <= 0){
 				hitMe = null;
@@ -212,7 +212,7 @@ public class wpWalker : MonoBehaviour {
 					sC.minigameDrag = true;
 				}
 			}
-		} else if (fingerIndex.Index == dragFingerIndex){
+		} else if (finger.Index == dragFingerIndex){
 			if (gesture.Phase == ContinuousGesturePhase.Updated) {
 				if(hitMe is wpWalker){
 					if(hitMe.transform.GetInstanceID() == myinst){
