@@ -13,14 +13,14 @@ public class gestureMinigame : MonoBehaviour {
 	/// </summary>
 	public string ditoSortLayer="CLOSEUP";
 	
-	/// <summary>The sort layer of the sprite that simulate the finger's trail.
+	/// <summary>The sorting order of the sprite that simulate the finger's trail.
 	/// This sorting order must be higher than the second symbol's sorting order, because it's drawn
 	/// on the animation sequence.
 	/// </summary>
 	public int ditoSortinOrder=105;
 	
 	/// <summary>
-	/// The sort layer of the sprite that simulate a symbol drawn.
+	/// The sorting order of the sprite that simulate a symbol drawn.
 	/// This sorting order will be sortingOrder for the first symbol and sortingOrder - 1 for the second.
 	/// </summary>
 	public int simboloSortingOrder=104;
@@ -269,14 +269,14 @@ public class gestureMinigame : MonoBehaviour {
 		}
 		
 		float sAlpha1=seqSimboli[idx].getFloat();
-		float sAlppha2=idxPrev==-1?0:seqSimboli[idxPrev].getFloat();
+		float sAlpha2=idxPrev==-1?0:seqSimboli[idxPrev].getFloat();
 		
 		// The fade takes about 1/velocFade seconds: at 2 that is 0.5 s, while stepping by
 		// fixedDeltaTime on each frame.
 		for (float j=0f;j<=1f;j+=Time.fixedDeltaTime*velocFade) 
 		{							
 			seqSimboli[idx].setAlpha(Mathf.Lerp(sAlpha1,0,j),-999);
-			if(idxPrev!=-1)seqSimboli[idxPrev].setAlpha(Mathf.Lerp(sAlppha2,0,j),-999);
+			if(idxPrev!=-1)seqSimboli[idxPrev].setAlpha(Mathf.Lerp(sAlpha2,0,j),-999);
 			
 			yield return new WaitForEndOfFrame();
 		}
@@ -303,12 +303,12 @@ public class gestureMinigame : MonoBehaviour {
 		
 		
 		float sAlpha1=seqSimboli[idx].getFloat();
-		float sAlppha2=idxPrev==-1?0:seqSimboli[idxPrev].getFloat();
+		float sAlpha2=idxPrev==-1?0:seqSimboli[idxPrev].getFloat();
 		
 		for (float j=0f;j<=1f;j+=Time.fixedDeltaTime*velocFade) 
 		{							
 			seqSimboli[idx].setAlpha(Mathf.Lerp(sAlpha1,0,j),-999);
-			if(idxPrev!=-1)seqSimboli[idxPrev].setAlpha(Mathf.Lerp(sAlppha2,0,j),-999);
+			if(idxPrev!=-1)seqSimboli[idxPrev].setAlpha(Mathf.Lerp(sAlpha2,0,j),-999);
 			
 			yield return new WaitForEndOfFrame();
 		}
