@@ -186,7 +186,7 @@ public class fightMaster : MonoBehaviour {
 
 	#region skip
 
-	/// Chiamato da fightCosmetics quando si clicca su skip
+	/// Chiamato da fightSkip quando si clicca su skip
 	public void skipGame() {
 		CancelInvoke ();
 		StopAllCoroutines ();

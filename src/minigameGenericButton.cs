@@ -82,7 +82,7 @@ public class minigameGenericButton : MonoBehaviour {
 		
 		
 		// Acts only while token is 0 and the optional tokenCheck condition holds.
-		if(hitMe is minigameGenericButton && hitMe.transform.GetInstanceID() == myinst && GameKeys.Valuei(token, "value") == 0 && ckeckTokenCheck())				// is me & this item is the same
+		if(hitMe is minigameGenericButton && hitMe.transform.GetInstanceID() == myinst && GameKeys.Valuei(token, "value") == 0 && checkTokenCheck())				// is me & this item is the same
 		{
 			nomore = true;
 			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
@@ -109,7 +109,7 @@ public class minigameGenericButton : MonoBehaviour {
 			nomore = false;
 	}
 	
-	bool ckeckTokenCheck()
+	bool checkTokenCheck()
 	{
 		// An empty tokenCheck means no precondition.
 		if(tokenCheck == string.Empty)
