@@ -95,9 +95,9 @@ public class piolino : MonoBehaviour {
 				GameKeys.Set(portatore, contenuto, "crdb");
 				GameKeys.Set(portatore, contenutob, "crd");
 				
-				foreach ( ente ente in sC.enti ) {
-					if (ente.id == portatore) {
-						ente.transform.localScale = new Vector3 (ente.transform.localScale.x * -1, ente.transform.localScale.y, ente.transform.localScale.z);
+				foreach ( ente ent in sC.enti ) {
+					if (ent.id == portatore) {
+						ent.transform.localScale = new Vector3 (ent.transform.localScale.x * -1, ent.transform.localScale.y, ent.transform.localScale.z);
 						break;
 					}
 				}
