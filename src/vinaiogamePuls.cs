@@ -127,7 +127,7 @@ public class vinaiogamePuls : MonoBehaviour {
 		if (gC.overlayOps || sC.noInput || gC.guiOps) return;
 		// Any non-Ended drag phase marks a drag, so the tap that fires at the end of a drag is
 		// swallowed by OnTap.
-		if ((gesture as ContinuousGesture).Phase != ContinuousGesturePhase.Ended) {
+		if (gesture.Phase != ContinuousGesturePhase.Ended) {
 			indrag = true;
 		} else {
 			indrag = false;
@@ -156,7 +156,7 @@ public class vinaiogamePuls : MonoBehaviour {
 				hitter = h;
 			}
 		}
-		hitMe = hitter.transform.GetComponent<vinaiogamePuls>() as vinaiogamePuls;
+		hitMe = hitter.transform.GetComponent<vinaiogamePuls>();
 		if (hitMe is vinaiogamePuls && (hitMe.transform.GetInstanceID() == myinst)) {
 			// A tap that would overflow the capacity empties the container instead of pouring.
 			if (percLivello + incr > cap) {

@@ -37,7 +37,7 @@ public class vinaiogameReset : MonoBehaviour {
 				hitter = h;
 			}
 		}
-		hitMe = hitter.transform.GetComponent<vinaiogameReset>() as vinaiogameReset;
+		hitMe = hitter.transform.GetComponent<vinaiogameReset>();
 		// The key is checked again so reset does nothing once the puzzle is solved.
 		if (hitMe is vinaiogameReset && (hitMe.transform.GetInstanceID() == myinst) && (SYLADOR.GameKeys.Valuei(master.token) == 0)) {
 			nomore = true;

@@ -38,7 +38,7 @@ public class vinaiogameSkip : MonoBehaviour {
 				hitter = h;
 			}
 		}
-		hitMe = hitter.transform.GetComponent<vinaiogameSkip>() as vinaiogameSkip;
+		hitMe = hitter.transform.GetComponent<vinaiogameSkip>();
 		if (hitMe is vinaiogameSkip && (hitMe.transform.GetInstanceID() == myinst) && (SYLADOR.GameKeys.Valuei(master.token) == 0)) {
 			nomore = true;
 			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
