@@ -72,8 +72,8 @@ public class minigamePiramide : MonoBehaviour {
     }
 
     private void OnKeyEventHappened(object source, SYLADOREvent e) {
-        cmlData vara = source as cmlData;
-        if (vara.data_type == tokenAttivatore && vara.Int("value") == valoreAttivatore) {
+        cmlData nodo = source as cmlData;
+        if (nodo.data_type == tokenAttivatore && nodo.Int("value") == valoreAttivatore) {
             turnOn();
         }
     }

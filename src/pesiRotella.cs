@@ -115,7 +115,7 @@ public class pesiRotella : MonoBehaviour {
 		// Drops any pending invoke so one unlock never triggers two checks.
 		CancelInvoke("checkSolution");
 		
-		bool sss = true;
+		bool risolto = true;
 		
 		// Solved when cup i sits in slot i for all but the last two cups; those two may be in
 		// either of the last two slots. With 5 cups, cups 0..2 need slots 0..2 and cups 3 and 4
@@ -125,21 +125,21 @@ public class pesiRotella : MonoBehaviour {
 			if(i < Calici.Count - 2) {
 				
 				if (GameKeys.Valuei(tk, "psz") != i) {
-					sss = false;
+					risolto = false;
 					break;
 				}
 			}
 			
 			else {
 				if (GameKeys.Valuei(tk, "psz") != (Calici.Count - 2) && GameKeys.Valuei(tk, "psz") != (Calici.Count - 1)) {
-					sss = false;
+					risolto = false;
 					break;
 				}
 			}
 			
 		}
 		
-		if (sss) {
+		if (risolto) {
 			gameCompletato();
 		}
 		

@@ -55,33 +55,33 @@ public class tunnelCheckTile : MonoBehaviour
 			
 			ente[] entiarr=GetComponentsInChildren <ente>();
 			
-			foreach (ente gino in entiarr)
+			foreach (ente elem in entiarr)
 			{
-				if (gino.tipo == dt.tp.rotaswap && gino.draggable && !escl.Contains(gino.id))
+				if (elem.tipo == dt.tp.rotaswap && elem.draggable && !escl.Contains(elem.id))
 				{
-					tilez marino = new tilez();
-					marino.ent=gino;
-					marino.pos=marino.ent.transform.localPosition;
+					tilez tile = new tilez();
+					tile.ent=elem;
+					tile.pos=tile.ent.transform.localPosition;
 					// The tile named tileMancante starts solved: it keeps its spot and rotation
 					// and is never unlocked by abilitaTiles.
-					if (marino.ent.id == tileMancante) {
-						marino.isStart = true;
+					if (tile.ent.id == tileMancante) {
+						tile.isStart = true;
 					}
 					else
 					{
-						marino.isStart=false;
+						tile.isStart=false;
 					}
 					
-					if (!marino.isStart)
+					if (!tile.isStart)
 					{
 						// Other tiles get a random quarter turn each, so the start can include
 						// some already upright.
-						marino.ent.transform.localEulerAngles=new Vector3(0,0,Mathf.RoundToInt(rndrot[UnityEngine.Random.Range(0, rndrot.Length)]));
-						rndpos.Add(marino.pos);
+						tile.ent.transform.localEulerAngles=new Vector3(0,0,rndrot[UnityEngine.Random.Range(0, rndrot.Length)]);
+						rndpos.Add(tile.pos);
 					}
-					lista.Add(marino);
-				} else if (gino.tipo == dt.tp.rotaswap && gino.draggable && escl.Contains(gino.id)) {
-					SYLADOR.GameKeys.Set(gino.id, string.Empty,"itr");
+					lista.Add(tile);
+				} else if (elem.tipo == dt.tp.rotaswap && elem.draggable && escl.Contains(elem.id)) {
+					SYLADOR.GameKeys.Set(elem.id, string.Empty,"itr");
 				}
 			}
 			
@@ -175,19 +175,18 @@ public class tunnelCheckTile : MonoBehaviour
 			);
 		
 		// Builds a status string of ids and flags that nothing else reads.
-		string gino=string.Empty;
+		string stato=string.Empty;
 		
 		lista.ForEach (delegate (tilez obj) 
 		               {
-				gino += obj.ent.id+" "+obj.placed+" ";
+				stato += obj.ent.id+" "+obj.placed+" ";
 				return;
 			}
 			);
 		
 		// Completion needs every tile placed, the start tile included.
 		if (lista.TrueForAll (delegate (tilez item) {
-			var tero = true;
-			return item.placed == tero;
+			return item.placed;
 		}))
 		{
 			SYLADOR.GameKeys.Set(tokenGameCompleto, "1", "value");
