@@ -51,9 +51,8 @@ public class mappamondoSkip : MonoBehaviour
 				gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 				rende.enabled = true;
 				// analytica :)
-				int par = 1;
-				// Sends a custom analytics event before completing. par is always 1.
-				UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent("MiniMappamondo", new Dictionary<string, object>{{"par", par}});
+				// Sends a custom analytics event before completing.
+				UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent("MiniMappamondo", new Dictionary<string, object>{{"par", 1}});
 				// gameCompletato sets the token, so later taps fail the token check.
 				master.gameCompletato();
 				Invoke ("callBack", 0.1f);

@@ -57,7 +57,7 @@ public class sokobanSkip : MonoBehaviour {
 					gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 					// Reports one skip of this puzzle to Unity Analytics before it is marked
 					// complete.
-					int pParameterInt=1; string pid = "MiniBlocks"; Dictionary<string, object> pParameters = new Dictionary<string, object>(); pParameters.Add ("par", pParameterInt); UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent (pid,pParameters);
+					UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent("MiniBlocks", new Dictionary<string, object>{{"par", 1}});
 					master.gameCompletato();
 					rende.enabled=true;
 					Invoke("clicked", 0.1f);

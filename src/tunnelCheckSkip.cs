@@ -61,7 +61,7 @@ public class tunnelCheckSkip : MonoBehaviour {
 					gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 
 					// Reports one skip of the tunnel puzzle to Unity Analytics.
-					int pParameterInt=1; string pid = "MiniTunnelTiles"; Dictionary<string, object> pParameters = new Dictionary<string, object>(); pParameters.Add ("par", pParameterInt); UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent (pid,pParameters);
+					UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent("MiniTunnelTiles", new Dictionary<string, object>{{"par", 1}});
 
 					master.skipGame();
 					rende.enabled=true;

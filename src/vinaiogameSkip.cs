@@ -42,11 +42,10 @@ public class vinaiogameSkip : MonoBehaviour {
 		if (hitMe is vinaiogameSkip && (hitMe.transform.GetInstanceID() == myinst) && (SYLADOR.GameKeys.Valuei(master.token) == 0)) {
 			nomore = true;
 			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
-			int value = 1;
 			// Logs the skip as an analytics event before the puzzle is completed.
 			UnityAnalytics.CustomEvent("MiniVinaio", new Dictionary<string, object>
 			{
-				{ "par", value },
+				{ "par", 1 },
 			});
 			master.skipGame();
 			rende.enabled = true;
