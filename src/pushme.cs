@@ -11,7 +11,7 @@ public class pushme : MonoBehaviour
     public string id;
     public bastoneGame manager;
     string taggo;
-    bool noclick;
+    bool canClick;
     RaycastHit2D hitter;
     RaycastHit2D[] hit;
     pushme hitMe;
@@ -20,7 +20,7 @@ public class pushme : MonoBehaviour
     {        
         clickpic.SetActive(false);        
         taggo = gameObject.tag;      
-        noclick = true;
+        canClick = true;
         // A handler is added on the shared recognizer and removed only in OnLeaveScene.
         sC.cameraMain.GetComponent<TapRecognizer>().OnGesture += OnTap;
         gC.gControl.AbbandonaScena += OnLeaveScene;
@@ -33,8 +33,8 @@ public class pushme : MonoBehaviour
 
         if(!manager.nomore)
         {
-            // noclick stays false for 0.1 s after a hit, so rapid taps count once.
-            if(noclick)
+            // canClick stays false for 0.1 s after a hit, so rapid taps count once.
+            if(canClick)
             {
                 //qui mi interessano anche i box collider 2d
                 hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position), Vector2.zero);
@@ -55,7 +55,7 @@ public class pushme : MonoBehaviour
                     // Comparing ids lets several objects share one id.
                     if(hitMe.id == id)
                     {                      
-                        noclick = false;
+                        canClick = false;
                         clickpic.SetActive(true);                                               
                         manager.addThis(id);                                              
                         suono.slPlay( );
@@ -69,7 +69,7 @@ public class pushme : MonoBehaviour
     void clickPickOff()
     {
         clickpic.SetActive(false);  
-        noclick = true; 
+        canClick = true; 
     }
 
     public void OnLeaveScene(object source, UDEAEvent e)

@@ -22,7 +22,7 @@ public class satiroPushme : MonoBehaviour
 	private int eleAtt;
 	private int orgPos;
 	
-	private bool noclick;
+	private bool canClick;
 	private RaycastHit2D hitter;
 	private RaycastHit2D[] hit;
 	
@@ -35,7 +35,7 @@ public class satiroPushme : MonoBehaviour
 	
 	// Use this for initialization
 	void Awake() {
-		noclick=false;
+		canClick=false;
 		colli=GetComponent<PolygonCollider2D>();
 		pers=GetComponent<persistentMe>();
 		}
@@ -64,7 +64,7 @@ public class satiroPushme : MonoBehaviour
 			sC.cameraMain.GetComponent<TapRecognizer>().OnGesture +=OnTap;
 			gC.gControl.AbbandonaScena+= OnLeaveScene;
 			
-			noclick=true;
+			canClick=true;
 			
 		}
 	}
@@ -90,7 +90,7 @@ public class satiroPushme : MonoBehaviour
 	
 	public void OnTap(TapGesture gesture){
 		
-		if(skipManager.gameComplete || !noclick || SYLADOR.GameKeys.Valuei("satiromancante_trigger","value")==1 || gC.overlayOps || sC.noInput  || gC.guiOps){return;}
+		if(skipManager.gameComplete || !canClick || SYLADOR.GameKeys.Valuei("satiromancante_trigger","value")==1 || gC.overlayOps || sC.noInput  || gC.guiOps){return;}
 		
 		hit = Physics2D.RaycastAll(sC.cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
 		if(hit.Length==0){return;}
@@ -106,7 +106,7 @@ public class satiroPushme : MonoBehaviour
 		
 		hitMe=hitter.transform.GetComponent<satiroPushme>();
 		if(hitMe is satiroPushme && hitMe.transform.GetInstanceID()==myinst){
-			noclick=false;
+			canClick=false;
 			Ruota();
 			// Taps are locked for 0.1 s. The linked dial turns 0.15 s later in the opposite
 			// direction.
@@ -116,7 +116,7 @@ public class satiroPushme : MonoBehaviour
 	}
 	
 	void clickPickOff(){
-		noclick=true;
+		canClick=true;
 	}
 	
 	void ruotaCollegato(){
