@@ -26,8 +26,8 @@ public class mappamondoMaster : MonoBehaviour
 	// robe di colletto
 	List<string> rotta = new List<string>();	// rotta build
 	List<mappamondoPushme> premuti = new List<mappamondoPushme>(); // premuti
-	List<mappamondoPushme> pulsanti = new List<mappamondoPushme>(); // rotta build
-	List<PolygonCollider2D> areaRuota = new List<PolygonCollider2D>(); // rotta build
+	List<mappamondoPushme> pulsanti = new List<mappamondoPushme>(); // every registered marker
+	List<PolygonCollider2D> areaRuota = new List<PolygonCollider2D>(); // page-turn areas
 	bool seqCorretta;
 	
 	/// <summary>

@@ -56,7 +56,7 @@ public class minigameMemorySkip : MonoBehaviour {
 			eventData.Add("par", 1);
 			UnityAnalytics.CustomEvent("MiniMemory", eventData);
 
-			// gameSkipped is set before complete() so the master can tell a skip from a win.
+			// complete() sets gameSkipped as well, so a skip and a win leave the same state.
 			master.gameSkipped = true;
 			master.complete(); // neccessaria per la modifica di progetto
 			rende.enabled = true;
