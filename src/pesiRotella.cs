@@ -339,7 +339,7 @@ public class pesiRotella : MonoBehaviour {
 			hngTemp.anchor = hngBodiesTemp[i].anchor;
 			hngTemp.connectedAnchor = hngBodiesTemp[i].connectedAnchor;
 			// Only the first three bodies get angle limits back; the weights swing freely.
-			hngTemp.useLimits = (i > 2 ? false : true);
+			hngTemp.useLimits = i <= 2;
 			hngTemp.limits = hngBodiesTemp[i].limits;
 			
 			hngBodies.Add(hngTemp);

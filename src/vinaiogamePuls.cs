@@ -171,7 +171,7 @@ public class vinaiogamePuls : MonoBehaviour {
 
 	void LateUpdate() {
 		if (riempiLine == null) return;
-		largRiempi = Mathf.Abs(Vector3.Distance(bordoLivelloSX.position, bordoLivelloDX.position));
+		largRiempi = Vector3.Distance(bordoLivelloSX.position, bordoLivelloDX.position);
 		riempiLine.SetWidth(largRiempi, largRiempi);
 	}
 	
