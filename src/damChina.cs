@@ -60,7 +60,7 @@ public class damChina : MonoBehaviour {
     /// Sets the new state before the fade so doCambia reads the target from iam.
     /// </summary>
     public void Cambia(bool cosa) {
-        AudioSourceExtensions.slPlay(master.suonoFlio, 0.9f, 1.1f);
+        master.suonoFlio.slPlay(0.9f, 1.1f);
         iam = cosa;
         StartCoroutine("doCambia");
     }

@@ -105,7 +105,7 @@ public class minigameMemoryPuls : MonoBehaviour {
         // Take disables the collider and clears the base sprite alpha before the animation, so the
         // tile can't be tapped again while it fades.
         taken = true;
-        AudioSourceExtensions.slPlay(master.take);
+        master.take.slPlay();
         colli.enabled = false;
         rende.color = rende.color.ZeroAlpha();
         master.removeMe(this);
@@ -142,7 +142,7 @@ public class minigameMemoryPuls : MonoBehaviour {
         // notap stays set until doShow finishes, so a second tap can't interrupt the reveal.
         notap = true;
         if (perMe != null) perMe.forceStatus(true);
-        AudioSourceExtensions.slPlay(master.show);
+        master.show.slPlay();
         // Stopping the opposite coroutine keeps two fades from fighting over the same alpha.
         StopCoroutine("doHide");
         StartCoroutine("doShow");
@@ -173,7 +173,7 @@ public class minigameMemoryPuls : MonoBehaviour {
         isShown = false;
         notap = true;
         if (perMe != null) perMe.forceStatus(false);
-        AudioSourceExtensions.slPlay(master.hide);
+        master.hide.slPlay();
         StopCoroutine("doShow");
         StartCoroutine("doHide", quick);
     }

@@ -48,7 +48,7 @@ public class minigameMemoryReset : MonoBehaviour {
 		if (hitMe is minigameMemoryReset && hitMe.transform.GetInstanceID() == myinst && SYLADOR.GameKeys.Valuei(master.token, "value") == 0) {
 			// nomore blocks repeated taps until clicked runs 0.1 seconds later.
 			nomore = true;
-			AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
+			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
             master.popped(); // neccessaria per la modifica di progetto
 			rende.enabled = true;
 			Invoke("clicked", 0.1f);

@@ -50,7 +50,7 @@ public class minigameMemorySkip : MonoBehaviour {
 			// nomore is never cleared here, unlike in the reset button, so the skip fires at most
 			// once per scene load.
 			nomore = true;
-			AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
+			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 
 			Dictionary<string, object> eventData = new Dictionary<string, object>();
 			eventData.Add("par", 1);

@@ -48,7 +48,7 @@ public class minigamePiramideReset : MonoBehaviour {
 		if (hitMe is minigamePiramideReset && hitMe.transform.GetInstanceID() == myinst && SYLADOR.GameKeys.Valuei(master.tokenCompletato, "value") != master.valoreCompletato) {
 			// nomore blocks repeated taps until clicked clears it 0.1 seconds later.
 			nomore = true;
-			AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
+			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 			// resetGame starts goHome, which moves every moved peg back and sets the move count to
 			// zero.
 			master.resetGame();

@@ -49,7 +49,7 @@ public class minigamePiramideSkip : MonoBehaviour {
 		if (hitMe is minigamePiramideSkip && hitMe.transform.GetInstanceID() == myinst && SYLADOR.GameKeys.Valuei(master.tokenCompletato, "value") != master.valoreCompletato) {
 			// nomore is never cleared, so the skip fires at most once per scene load.
 			nomore = true;
-			AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
+			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 
 			Dictionary<string, object> eventData = new Dictionary<string, object>();
 			eventData.Add("par", 1);
