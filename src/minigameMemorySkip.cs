@@ -50,13 +50,13 @@ public class minigameMemorySkip : MonoBehaviour {
 			// nomore is never cleared here, unlike in the reset button, so the skip fires at most
 			// once per scene load.
 			nomore = true;
-			AudioSourceExtensions.slPlay(gC.gControl.buttonSound, 0.9f, 1.1f);
+			gC.gControl.buttonSound.slPlay(0.9f, 1.1f);
 
 			Dictionary<string, object> eventData = new Dictionary<string, object>();
 			eventData.Add("par", 1);
 			UnityAnalytics.CustomEvent("MiniMemory", eventData);
 
-			// gameSkipped is set before complete() so the master can tell a skip from a win.
+			// complete() sets gameSkipped as well, so a skip and a win leave the same state.
 			master.gameSkipped = true;
 			master.complete(); // neccessaria per la modifica di progetto
 			rende.enabled = true;
