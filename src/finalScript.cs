@@ -22,7 +22,7 @@ public class finalScript : MonoBehaviour
 	private GameObject fingergest;
 
 	private sC scscript;
-	private eC ecscrpt;
+	private eC ecscript;
 	private suggeRandom suggescript;
 
 	private musicManager mmanager;
@@ -49,7 +49,7 @@ public class finalScript : MonoBehaviour
 	public void startVideo()
 	{
 		resetFirstPart();
-		mobileVideStart();
+		mobileVideoStart();
 	}
 	
 	#endregion
@@ -57,7 +57,7 @@ public class finalScript : MonoBehaviour
 	#region "Core methods"
 
 	//gestione filmato su cellullari
-	void mobileVideStart()
+	void mobileVideoStart()
 	{
 		objStndAlone.renderer.sortingLayerName="Default";
 		objStndAlone.renderer.sortingOrder=0;
@@ -97,7 +97,7 @@ public class finalScript : MonoBehaviour
 		occluder=GameObject.Find("occluder");
 		
 		scscript=sC.cameraMain.GetComponent<sC>();
-		ecscrpt=sC.cameraMain.GetComponent<eC>();
+		ecscript=sC.cameraMain.GetComponent<eC>();
 		suggescript=sC.cameraMain.GetComponent<suggeRandom>();
 		
 		//ottengo il riferimento al controller della musica di fondo
@@ -118,9 +118,9 @@ public class finalScript : MonoBehaviour
 			Destroy(scscript);
 		}
 		
-		if(ecscrpt!=null)
+		if(ecscript!=null)
 		{
-			Destroy(ecscrpt);
+			Destroy(ecscript);
 		}
 		
 		if(suggescript!=null)
@@ -139,7 +139,7 @@ public class finalScript : MonoBehaviour
 		HelpManager.Hints.Dispose();
 		CMB.Combiner.Dispose();
 		aK.Actions.Dispose();
-		((CML)UDEA.GameKeys).Dispose();
+		UDEA.GameKeys.Dispose();
 
 		babel.Traduzione=null;
 		HelpManager.Hints=null;

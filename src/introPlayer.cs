@@ -152,7 +152,7 @@ public class introPlayer : MonoBehaviour {
 	public void startVideo()
 	{
 		condition = 1;
-		mobileVideStart();
+		mobileVideoStart();
 	}
 	
 	public void stopVideo()
@@ -167,7 +167,7 @@ public class introPlayer : MonoBehaviour {
 	    objHandheld.SetActive(false);
 	}
 	
-	void mobileVideStart()
+	void mobileVideoStart()
 	{
 		stndAudio = objHandheld.GetComponent<AudioSource>();
 		stndAudio.volume = mManager.getMusicVolume();

@@ -4,7 +4,7 @@ public class mainmenuLoader : MonoBehaviour {
 	private GameObject interfaccia;
 	private GameObject occluder;
 	private sC scscript;
-	private eC ecscrpt;
+	private eC ecscript;
 	private suggeRandom suggescript;
 	private musicManager mmanager;
 
@@ -13,7 +13,7 @@ public class mainmenuLoader : MonoBehaviour {
 		interfaccia = GameObject.Find("UI Root");
 		occluder = GameObject.Find("occluder");
 		scscript = sC.cameraMain.GetComponent<sC>();
-		ecscrpt = sC.cameraMain.GetComponent<eC>();
+		ecscript = sC.cameraMain.GetComponent<eC>();
 		suggescript = sC.cameraMain.GetComponent<suggeRandom>();
 		mmanager = sC.mM;
 		if(interfaccia != null){
@@ -25,8 +25,8 @@ public class mainmenuLoader : MonoBehaviour {
 		if(scscript != null){
 			Destroy(scscript);
 		}
-		if(ecscrpt != null){
-			Destroy(ecscrpt);
+		if(ecscript != null){
+			Destroy(ecscript);
 		}
 		if(suggescript != null){
 			Destroy(suggescript);
