@@ -11,7 +11,7 @@ public class genericTitleButton : MonoBehaviour {
 		public bool autohide=true;
 
 		private RaycastHit2D hitter;
-		private RaycastHit2D[] hit;
+		private RaycastHit2D[] hits;
 		private genericTitleButton hitMe;
 		private int myinst;
 		private Camera cameraMain;
@@ -42,12 +42,12 @@ public class genericTitleButton : MonoBehaviour {
 		{
 			if(nomore || master.noclick)return;
 			
-			hit=Physics2D.RaycastAll(cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
-			if(hit.Length>0)hitter=hit[0];
+			hits=Physics2D.RaycastAll(cameraMain.ScreenToWorldPoint(gesture.Position),Vector2.zero);
+			if(hits.Length>0)hitter=hits[0];
 			else return;
 
 			// The topmost hit by sortingOrder decides which button was tapped.
-			foreach(RaycastHit2D hit in hit)
+			foreach(RaycastHit2D hit in hits)
 			{
 				if(hit.collider.renderer.sortingOrder>hitter.collider.renderer.sortingOrder)
 					hitter=hit;
