@@ -21,9 +21,9 @@ public class musicManager : MonoBehaviour
          public void calculate()
          {
              // Example: a minute at 44100 Hz has 2,646,000 samples; with bpm 120 that gives
-             // 22050, and with misura 4 the result is 88200. The cast to int comes before the
-             // multiplication, so the fraction is dropped first.
-             beat = (int)((60 * clip.frequency) / bpm ) * misura;    
+             // 22050, and with misura 4 the result is 88200. The integer division comes before
+             // the multiplication, so the fraction is dropped first.
+             beat = ((60 * clip.frequency) / bpm ) * misura;    
          }
     } 
 
