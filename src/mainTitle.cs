@@ -124,7 +124,7 @@ public class mainTitle : MonoBehaviour
     private float volumeMusica;
     private float volumeSfx;
     private float oldMusVal;
-    private float olsSfxVal;
+    private float oldSfxVal;
 
     private List<string> languages = new List<string>();
     private genericTitleButton lastSelection;
@@ -161,7 +161,7 @@ public class mainTitle : MonoBehaviour
     private MobileNativeDialog dialogPopUp;
     private MobileNativeRateUs ratePopUp;
     private int FBstatus = -1;
-    private string apdroidAppUrl = "market://details?id=ANDROID_PACKAGE_ID";
+    private string androidAppUrl = "market://details?id=ANDROID_PACKAGE_ID";
     private string appleId = "APPLE_APP_ID";
 
     private string userName;
@@ -171,10 +171,6 @@ public class mainTitle : MonoBehaviour
     #endregion variables
 
     #region function
-
-    public mainTitle()
-    {
-    }
 
     private void Awake()
     {
@@ -502,8 +498,7 @@ public class mainTitle : MonoBehaviour
         }
         else if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
         {
-            string savePath = string.Empty;
-            savePath = Application.persistentDataPath + "/" + saveopts.companyFolderName + "/" + saveopts.saveFolderName;
+            string savePath = Application.persistentDataPath + "/" + saveopts.companyFolderName + "/" + saveopts.saveFolderName;
             if (!Directory.Exists(savePath))
             {
                 Directory.CreateDirectory(savePath);
@@ -659,26 +654,26 @@ public class mainTitle : MonoBehaviour
 
     private string difficultyToName(int val)
     {
-        string tempo = "easy";
+        string nome = "easy";
         switch (val)
         {
             case 0:
-                tempo = "easy";
+                nome = "easy";
                 break;
 
             case 1:
-                tempo = "normal";
+                nome = "normal";
                 break;
 
             case 2:
-                tempo = "hard";
+                nome = "hard";
                 break;
 
             case 3:
-                tempo = "custom";
+                nome = "custom";
                 break;
         }
-        return tempo;
+        return nome;
     }
 
     /// <summary>
@@ -996,13 +991,13 @@ public class mainTitle : MonoBehaviour
         stopMod = true;
         oldLangPosition = langPosition;
         oldMusVal = volumeMusica;
-        olsSfxVal = volumeSfx;
+        oldSfxVal = volumeSfx;
         oldScreenToggleVal = screenToggleVal;
         oldCustomCursorVal = sC.doChangeCursor;
         // Sliders run 0 to 10 for volumes 0 to 1; the label shows the slider value times 10 as a
         // percentage, so 0.5 gives slider 5 and "50%".
         volumeSliderUI.value = oldMusVal * 10f;
-        sfxSliderUI.value = olsSfxVal * 10f;
+        sfxSliderUI.value = oldSfxVal * 10f;
         valMus.text = (volumeSliderUI.value * 10f).ToString(string.Empty) + "%";
         valSfx.text = (sfxSliderUI.value * 10f).ToString(string.Empty) + "%";
         refreshFlag();
@@ -1022,7 +1017,7 @@ public class mainTitle : MonoBehaviour
         sC.sysLang = languages[langPosition];
         refreshFlag();
         volumeMusica = oldMusVal;
-        volumeSfx = olsSfxVal;
+        volumeSfx = oldSfxVal;
         musicM.sfxVol = volumeSfx;
         musicM.setMusicVolume(volumeMusica);
         screenToggleVal = oldScreenToggleVal;
@@ -1247,7 +1242,7 @@ public class mainTitle : MonoBehaviour
         string no = babel.trd("l002091");
         ratePopUp = new MobileNativeRateUs(title, msg, yes, later, no);
         ratePopUp.SetAppleId(appleId);
-        ratePopUp.SetAndroidAppUrl(apdroidAppUrl);
+        ratePopUp.SetAndroidAppUrl(androidAppUrl);
         ratePopUp.OnComplete += OnRatePopUpClose;
         ratePopUp.Start();
     }
@@ -1467,8 +1462,8 @@ public class mainTitle : MonoBehaviour
                 case 0:
                     // The upload uses the currently selected profile, not the one stored under
                     // "brep" that OpenReportPanel shows.
-                    string THEprofile=saveopts.user;
-                    string FilePathStart = Path.Combine(Application.persistentDataPath, THEprofile);
+                    string currentProfile=saveopts.user;
+                    string FilePathStart = Path.Combine(Application.persistentDataPath, currentProfile);
                     // Only the gamestate file is checked; the actionlist and combinerlist reads
                     // below throw if either is missing.
                     if (!File.Exists(FilePathStart + "_gamestate.txt"))
@@ -1480,15 +1475,14 @@ public class mainTitle : MonoBehaviour
                     {
                         // Remembering the profile lets OpenReportPanel show the ticket's profile
                         // while the ticket stays open.
-                        PlayerPrefs.SetString("brep", THEprofile);
-                        string PPPPProfile = THEprofile;
+                        PlayerPrefs.SetString("brep", currentProfile);
                         string gstate = File.ReadAllText(FilePathStart + "_gamestate.txt");
                         string alist = File.ReadAllText(FilePathStart + "_actionlist.txt");
                         string clist = File.ReadAllText(FilePathStart + "_combinerlist.txt");
                         //stato = 1, ho aperto un ticket e mi sono stati forniti login, adesso invio il mio savegame
 
                         AS_MySQLFieldMethods.SetFieldValue(accountInfo, "status", "1");
-                        accountInfo.customInfo.pname = PPPPProfile;
+                        accountInfo.customInfo.pname = currentProfile;
                         accountInfo.customInfo.gstate = gstate;
                         accountInfo.customInfo.alist = alist;
                         accountInfo.customInfo.clist = clist;
