@@ -214,8 +214,7 @@ public class loader : MonoBehaviour {
 				folder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);				
 			}
 			//fine cartella data salvo la versione della compagnia
-			string tmp = folder;
-			folder = tmp+"/"+saveopts.companyFolderName+"/"+saveopts.saveFolderName;
+			folder = folder+"/"+saveopts.companyFolderName+"/"+saveopts.saveFolderName;
 			if(!Directory.Exists(folder)){
 				Directory.CreateDirectory(folder);
 			}
@@ -224,8 +223,7 @@ public class loader : MonoBehaviour {
 
 		}else if(Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor){
 			//gestione salvataggio file su Mac
-			string folder = string.Empty;
-			folder = Application.persistentDataPath+"/"+saveopts.companyFolderName+"/"+saveopts.saveFolderName;
+			string folder = Application.persistentDataPath+"/"+saveopts.companyFolderName+"/"+saveopts.saveFolderName;
 			if(!Directory.Exists(folder)){
 				Directory.CreateDirectory(folder);
 			}
@@ -236,10 +234,10 @@ public class loader : MonoBehaviour {
 		// match.
 		if(Application.platform == RuntimePlatform.Android){
 			//gestione salvataggio file su android
-			string iPhoneOSSaveDeviceFolderPath = Application.persistentDataPath;
+			string percorso = Application.persistentDataPath;
 			//separo la cartella supersecondaria di applicazione dalla cartella superiore
-			iPhoneOSSaveDeviceFolderPath = iPhoneOSSaveDeviceFolderPath.Substring(0,iPhoneOSSaveDeviceFolderPath.LastIndexOf('/'));
-			saveme.SetPath(iPhoneOSSaveDeviceFolderPath);
+			percorso = percorso.Substring(0,percorso.LastIndexOf('/'));
+			saveme.SetPath(percorso);
 		}else if(Application.platform == RuntimePlatform.IPhonePlayer){
 			//gestione salvataggio file su iphone
 			saveme.SetPath(Application.persistentDataPath);
