@@ -105,26 +105,26 @@ public class mioSys : MonoBehaviour
 			Debug.Log ("(P) ERROR: " + message);	
 		} else {
 			Debug.Log ("(P) Account System: " + message + " - Add any custom Logic here!");
-			string filepath_Best;
-			string filepath_Last;
+			string filepath_Gamestate;
+			string filepath_Actionlist;
 			string pname = this.accountInfo.customInfo.pname;
 			string filepath_User;
-			string filepath_Level;
+			string filepath_Player;
 			string filepath_Download;
 			string filepath_Upload;
 			string filepath_Savegame;
 			string filepath_Offline;
 			filepath_User = Path.Combine (this.dirPath, this.newSetUserEmail);
-			filepath_Level = Path.Combine (filepath_User, pname);
-			filepath_Download = Path.Combine (filepath_Level, "Download");
-			filepath_Upload = Path.Combine (filepath_Level, "Upload");
-			filepath_Savegame = Path.Combine (filepath_Level, "Savegame");
-			filepath_Offline = Path.Combine (filepath_Level, "Offline");
+			filepath_Player = Path.Combine (filepath_User, pname);
+			filepath_Download = Path.Combine (filepath_Player, "Download");
+			filepath_Upload = Path.Combine (filepath_Player, "Upload");
+			filepath_Savegame = Path.Combine (filepath_Player, "Savegame");
+			filepath_Offline = Path.Combine (filepath_Player, "Offline");
 			if (!Directory.Exists (filepath_User)) {
 				Directory.CreateDirectory (filepath_User);	
 			}
-			if (!Directory.Exists (filepath_Level)) {
-				Directory.CreateDirectory (filepath_Level);	
+			if (!Directory.Exists (filepath_Player)) {
+				Directory.CreateDirectory (filepath_Player);	
 			}
 			if (!Directory.Exists (filepath_Download)) {
 				Directory.CreateDirectory (filepath_Download);	
@@ -139,13 +139,13 @@ public class mioSys : MonoBehaviour
 				Directory.CreateDirectory (filepath_Offline);	
 			}
 			if (modoDati == 0) {
-				filepath_Best = Path.Combine (filepath_Download, pname + gamestateFilename);
-				filepath_Last = Path.Combine (filepath_Download, pname + actionlistFilename);
+				filepath_Gamestate = Path.Combine (filepath_Download, pname + gamestateFilename);
+				filepath_Actionlist = Path.Combine (filepath_Download, pname + actionlistFilename);
 				string filepath_Combiner = Path.Combine (filepath_Download, pname + combinerlistFilename);
-				StreamWriter sw = new StreamWriter(File.Open(filepath_Best, FileMode.Create));
+				StreamWriter sw = new StreamWriter(File.Open(filepath_Gamestate, FileMode.Create));
 				sw.WriteLine (accountInfo.customInfo.gstate);
 				sw.Close();
-				sw = new StreamWriter(File.Open(filepath_Last, FileMode.Create));
+				sw = new StreamWriter(File.Open(filepath_Actionlist, FileMode.Create));
 				sw.WriteLine (accountInfo.customInfo.alist);
 				sw.Close();
 				sw = new StreamWriter(File.Open(filepath_Combiner, FileMode.Create));
@@ -153,12 +153,12 @@ public class mioSys : MonoBehaviour
 				sw.Close();
 				outMessage.text = "scaricamento dal online su file di " + pname + " effettuato.";
 			} else if (modoDati == 1) {
-				filepath_Best = Path.Combine (filepath_Upload, pname + gamestateFilename);
-				filepath_Last = Path.Combine (filepath_Upload, pname + actionlistFilename);
+				filepath_Gamestate = Path.Combine (filepath_Upload, pname + gamestateFilename);
+				filepath_Actionlist = Path.Combine (filepath_Upload, pname + actionlistFilename);
 				string filepath_Combiner = Path.Combine (filepath_Upload, pname + combinerlistFilename);
 				string[] dir = Directory.GetFiles(filepath_Upload);
 				Debug.Log(dir.Length);
-				if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) {
+				if (!File.Exists(filepath_Gamestate) || !File.Exists(filepath_Actionlist) || !File.Exists(filepath_Combiner)) {
 						
 					outMessage.text = "La cartella \"" + filepath_Upload + "\" non contiene i tre file, non posso inviare.";
 					
@@ -166,8 +166,8 @@ public class mioSys : MonoBehaviour
 				
 				}
 				int id = System.Convert.ToInt32(AS_MySQLFieldMethods.GetFieldValue(accountInfo, "id"));
-				accountInfo.customInfo.gstate = File.ReadAllText(filepath_Best);
-				accountInfo.customInfo.alist = File.ReadAllText(filepath_Last);
+				accountInfo.customInfo.gstate = File.ReadAllText(filepath_Gamestate);
+				accountInfo.customInfo.alist = File.ReadAllText(filepath_Actionlist);
 				accountInfo.customInfo.clist = File.ReadAllText(filepath_Combiner);
 				if (newSetMessage != string.Empty) {
 					accountInfo.customInfo.msg = newSetMessage;
@@ -182,8 +182,8 @@ public class mioSys : MonoBehaviour
 					PlayerPrefs.SetString(accountInfo.customInfo.pname + "_combinerlist", accountInfo.customInfo.clist);
 					outMessage.text = "salvataggio in game di " + accountInfo.customInfo.pname + " effettuato.";
 			} else if (modoDati == 3) {
-				filepath_Best = Path.Combine(filepath_Savegame, pname + gamestateFilename);
-				filepath_Last = Path.Combine(filepath_Savegame, pname + actionlistFilename);
+				filepath_Gamestate = Path.Combine(filepath_Savegame, pname + gamestateFilename);
+				filepath_Actionlist = Path.Combine(filepath_Savegame, pname + actionlistFilename);
 				string filepath_Combiner = Path.Combine(filepath_Savegame, pname + combinerlistFilename);
 				
 				if (!PlayerPrefs.HasKey(accountInfo.customInfo.pname + "_gamestate"))						{
@@ -191,10 +191,10 @@ public class mioSys : MonoBehaviour
 					return;
 				}
 				
-				StreamWriter sw = new StreamWriter(File.Open(filepath_Best, FileMode.Create));
+				StreamWriter sw = new StreamWriter(File.Open(filepath_Gamestate, FileMode.Create));
 				sw.WriteLine(PlayerPrefs.GetString(accountInfo.customInfo.pname + "_gamestate"));
 				sw.Close();
-				sw = new StreamWriter(File.Open(filepath_Last, FileMode.Create));
+				sw = new StreamWriter(File.Open(filepath_Actionlist, FileMode.Create));
 				sw.WriteLine(PlayerPrefs.GetString(accountInfo.customInfo.pname + "_actionlist"));
 				sw.Close();
 				sw = new StreamWriter(File.Open(filepath_Combiner, FileMode.Create));
@@ -202,25 +202,25 @@ public class mioSys : MonoBehaviour
 				sw.Close();
 				outMessage.text = "Esportazione da PlayerPrefs su File effettuata per " + this.newSetUserEmail +  " -> "+ pname + "\nPath: " + filepath_Savegame;
 			} else if (modoDati == 4) {
-				filepath_Best = Path.Combine(filepath_Offline, pname + gamestateFilename);
-				filepath_Last = Path.Combine(filepath_Offline, pname + actionlistFilename);
+				filepath_Gamestate = Path.Combine(filepath_Offline, pname + gamestateFilename);
+				filepath_Actionlist = Path.Combine(filepath_Offline, pname + actionlistFilename);
 				string filepath_Combiner = Path.Combine(filepath_Offline, pname + combinerlistFilename);
 				
-				string destfilepath_Best = Path.Combine(Application.persistentDataPath, pname + gamestateFilename);
-				string destfilepath_Last = Path.Combine(Application.persistentDataPath, pname + actionlistFilename);
+				string destfilepath_Gamestate = Path.Combine(Application.persistentDataPath, pname + gamestateFilename);
+				string destfilepath_Actionlist = Path.Combine(Application.persistentDataPath, pname + actionlistFilename);
 				string destfilepath_Combiner = Path.Combine(Application.persistentDataPath, pname + combinerlistFilename);
 				
 				string[] dir = Directory.GetFiles(filepath_Offline);
 				Debug.Log(dir.Length);
-				if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) {
+				if (!File.Exists(filepath_Gamestate) || !File.Exists(filepath_Actionlist) || !File.Exists(filepath_Combiner)) {
 				
 					outMessage.text = "La cartella \"" + filepath_Offline + "\" non contiene i tre file.\nOperazione Annullata!";
 					return;
 				
 				}
 				
-				File.Copy(filepath_Best, destfilepath_Best, true);
-				File.Copy(filepath_Last, destfilepath_Last, true);
+				File.Copy(filepath_Gamestate, destfilepath_Gamestate, true);
+				File.Copy(filepath_Actionlist, destfilepath_Actionlist, true);
 				File.Copy(filepath_Combiner, destfilepath_Combiner, true);
 				
 				outMessage.text = "Salvataggio su " + Application.persistentDataPath + " di " + this.newSetUserEmail +  " -> "+ pname + " effettuato.";
@@ -248,15 +248,15 @@ public class mioSys : MonoBehaviour
 		
 		string pname = offlinePlayerName.text;
 		string filepath_User;
-		string filepath_Level;
+		string filepath_Player;
 		string filepath_Offline;
-		string filepath_Best;
-		string filepath_Last;
+		string filepath_Gamestate;
+		string filepath_Actionlist;
 		filepath_User = Path.Combine (this.dirPath, this.newSetUserEmail);
-		filepath_Level = Path.Combine (filepath_User, pname);
-		filepath_Offline = Path.Combine(filepath_Level, "Offline");
-		filepath_Best = Path.Combine(filepath_Offline, pname + gamestateFilename);
-		filepath_Last = Path.Combine(filepath_Offline, pname + actionlistFilename);
+		filepath_Player = Path.Combine (filepath_User, pname);
+		filepath_Offline = Path.Combine(filepath_Player, "Offline");
+		filepath_Gamestate = Path.Combine(filepath_Offline, pname + gamestateFilename);
+		filepath_Actionlist = Path.Combine(filepath_Offline, pname + actionlistFilename);
 		string filepath_Combiner = Path.Combine(filepath_Offline, pname + combinerlistFilename);
 		
 		if (!Directory.Exists(filepath_Offline))
@@ -265,19 +265,19 @@ public class mioSys : MonoBehaviour
 			return;
 		}
 		
-		if (!File.Exists(filepath_Best) || !File.Exists(filepath_Last) || !File.Exists(filepath_Combiner)) 
+		if (!File.Exists(filepath_Gamestate) || !File.Exists(filepath_Actionlist) || !File.Exists(filepath_Combiner)) 
 		{
 			outMessage.text = "La cartella \"" + filepath_Offline + "\" non contiene i tre file.\nOperazione Annullata!";
 			return;
 		}
 		
-		string CurrentBestTiles = File.ReadAllText(filepath_Best);
-		string CurrentLastActions = File.ReadAllText(filepath_Last);
-		string CurrentCombinators = File.ReadAllText(filepath_Combiner);
+		string gamestate = File.ReadAllText(filepath_Gamestate);
+		string actionlist = File.ReadAllText(filepath_Actionlist);
+		string combinerlist = File.ReadAllText(filepath_Combiner);
 		
-		PlayerPrefs.SetString(pname + "_gamestate", CurrentBestTiles);
-		PlayerPrefs.SetString(pname + "_actionlist", CurrentLastActions);
-		PlayerPrefs.SetString(pname + "_combinerlist", CurrentCombinators);
+		PlayerPrefs.SetString(pname + "_gamestate", gamestate);
+		PlayerPrefs.SetString(pname + "_actionlist", actionlist);
+		PlayerPrefs.SetString(pname + "_combinerlist", combinerlist);
 		
 		outMessage.text = filepath_Offline + "\nSalvataggio su PlayerPrefs di " + this.newSetUserEmail +  " -> "+ pname + " effettuato.";
 	}
