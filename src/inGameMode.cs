@@ -167,11 +167,11 @@ public class inGameMode : MonoBehaviour {
 		helpCoolDownValueLbl.Text = cool.ToString();
 		suggeTempoValueLbl.Text = sugge.ToString();
 		// Skipping is stored inverted: 0 shows the toggle down, any other value shows it up.
-		setButton(skipMiniCheckBtn,skip == 0 ? true : false);
+		setButton(skipMiniCheckBtn,skip == 0);
 
-		setButton(hoPenaltyCheckBtn,tap == 1 ? true : false);
-		setButton(mapAidCheckBtn,map == 1 ? true : false);
-		setButton(combAidCheckBtn,comb == 1 ? true : false);
+		setButton(hoPenaltyCheckBtn,tap == 1);
+		setButton(mapAidCheckBtn,map == 1);
+		setButton(combAidCheckBtn,comb == 1);
 		
 	}
 	
