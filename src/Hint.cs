@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,7 +102,7 @@ public class Hint {
     public bool RequirementsSatisfied() {
         // A requirement is met when the key's value is exactly the stored number, and any single
         // match makes this return false; a value that is not a number makes float.Parse throw.
-        foreach (Requirements r in requirements) { if (GameKeys.HasExactly(r.key, float.Parse(r.value),"value")) return false; }
+        foreach (Requirements r in requirements) { if (GameKeys.HasExactly(r.key, float.Parse(r.value,CultureInfo.InvariantCulture),"value")) return false; }
         return true;
     }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
@@ -311,20 +312,20 @@ public class ente : MonoBehaviour {
 
 				switch(split2[0]) {
 				case "+":
-					SYLADOR.GameKeys.Add(split2[1],float.Parse(split2[2]),"value");
+					SYLADOR.GameKeys.Add(split2[1],float.Parse(split2[2],CultureInfo.InvariantCulture),"value");
 					break;
 				case "-":
-					SYLADOR.GameKeys.Subtract(split2[1],float.Parse(split2[2]),"value");
+					SYLADOR.GameKeys.Subtract(split2[1],float.Parse(split2[2],CultureInfo.InvariantCulture),"value");
 					break;
 				case "=":
-					SYLADOR.GameKeys.Setf(split2[1],float.Parse(split2[2]),"value");
+					SYLADOR.GameKeys.Setf(split2[1],float.Parse(split2[2],CultureInfo.InvariantCulture),"value");
 					break;
 					
 				case "closeup":
 					switch(split2[1]) {
 					case "last":
 						if (sC.lastSelection != null && sC.lastSelection is ente) {
-							Invoke("closeLastCloseUp",float.Parse(split2[2]));
+							Invoke("closeLastCloseUp",float.Parse(split2[2],CultureInfo.InvariantCulture));
 						}
 						break;
 					}
@@ -335,7 +336,7 @@ public class ente : MonoBehaviour {
 					// Entries after a "sound" entry never run.
 					foreach (ente myEnte in sC.enti) {
 						if (myEnte.id==split2[1] && myEnte.entSound!=null) {
-							myEnte.preparePlaySound(float.Parse(split2[2]));
+							myEnte.preparePlaySound(float.Parse(split2[2],CultureInfo.InvariantCulture));
 							return;
 						}
 					}
@@ -393,7 +394,7 @@ public class ente : MonoBehaviour {
 					break;
 					
 				case "snotify":
-					gC.gControl.ttx.showTextDelay(babel.trd(split2[2]),float.Parse(split2[1]));
+					gC.gControl.ttx.showTextDelay(babel.trd(split2[2]),float.Parse(split2[1],CultureInfo.InvariantCulture));
 					break;
 					
 				case "snotifytut":
@@ -420,10 +421,10 @@ public class ente : MonoBehaviour {
 					case "zoom":
 						switch(split2[1]) {
 						case "min":
-							sC.screenController.setMinZoomDelayed(float.Parse(split2[2]));
+							sC.screenController.setMinZoomDelayed(float.Parse(split2[2],CultureInfo.InvariantCulture));
 							break;
 						case "max":
-							sC.screenController.setMaxZoomDelayed(float.Parse(split2[2]));
+							sC.screenController.setMaxZoomDelayed(float.Parse(split2[2],CultureInfo.InvariantCulture));
 							break;
 						case "auto":
 							if (split2[2]!="out") {
@@ -455,7 +456,7 @@ public class ente : MonoBehaviour {
 								// tutData is "name@seconds". A value of exactly -1 is treated as
 								// 0.
 								float timeShow=-1;
-								timeShow=float.Parse(tutData[1]);
+								timeShow=float.Parse(tutData[1],CultureInfo.InvariantCulture);
 								if (timeShow==-1) timeShow=0;
 
 								gC.gControl.showTutorBoxDelayed(tutData[0],timeShow);

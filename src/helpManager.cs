@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -114,7 +115,7 @@ public class HelpManager : MonoBehaviour {
 		} else {
 			foreach(Hint obj in s_hCurrentHints){
 				// float.Parse throws when closeup.value is not a number.
-				if(SYLADOR.GameKeys.HasExactly(obj.closeup.key, float.Parse(obj.closeup.value))){
+				if(SYLADOR.GameKeys.HasExactly(obj.closeup.key, float.Parse(obj.closeup.value,CultureInfo.InvariantCulture))){
 					obj.Sparkle(silente);
 				}
 			}

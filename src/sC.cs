@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -699,18 +700,18 @@ public class sC : MonoBehaviour {
 				if(bits.Length!=3){return;}
 				switch (bits[0]){
 					case "+":
-						UDEA.GameKeys.Add(bits[1],float.Parse(bits[2]),"value");
+						UDEA.GameKeys.Add(bits[1],float.Parse(bits[2],CultureInfo.InvariantCulture),"value");
 						break;
 					case "-":
-						UDEA.GameKeys.Subtract(bits[1],float.Parse(bits[2]),"value");
+						UDEA.GameKeys.Subtract(bits[1],float.Parse(bits[2],CultureInfo.InvariantCulture),"value");
 						break;
 					case "=":
-						UDEA.GameKeys.Setf(bits[1],float.Parse(bits[2]),"value");
+						UDEA.GameKeys.Setf(bits[1],float.Parse(bits[2],CultureInfo.InvariantCulture),"value");
 						break;
 					case "sound":
 						foreach(ente en in enti){
 							if (en.id==bits[1] && en.entSound!=null){
-								en.preparePlaySound(float.Parse(bits[2]));
+								en.preparePlaySound(float.Parse(bits[2],CultureInfo.InvariantCulture));
 								// Plays only the first matching ente's sound and then stops
 								// processing any later actions.
 								return;

@@ -408,6 +408,23 @@ public class GameTests
 	}
 
 	[Fact]
+	public void S29_scene_and_object_actions_read_their_numbers_with_a_dot_on_a_comma_locale_too()
+	{
+		World.NewGame();
+		Italian(() =>
+		{
+			World.Node("Cantina_Test", "act== luce 0.5");
+			World.Node("lanterna", "value=1", "act== olio 0.25");
+			ente lanterna = null;
+			World.EnterLarge("Cantina_Test", p => lanterna = World.Ente(p, "lanterna", dt.tp.ITEMREQ, 0, 0));
+			Assert.Equal(0.5f, UDEA.GameKeys.Valuef("luce"));
+			World.Tap(lanterna);
+			Assert.Equal(0.25f, UDEA.GameKeys.Valuef("olio"));
+		});
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void S30_a_fadeto_rule_brings_in_track_2_on_the_beat_and_records_it()
 	{
 		World.NewGame();
