@@ -10,6 +10,6 @@ public static class ColorExtensions {
 	}
 
 	public static Color ZeroAlpha(this Color c) {
-		return new Color(c.r, c.g, c.b, 0f);
+		return c.Alpha(0f);
 	}
 }

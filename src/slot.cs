@@ -101,12 +101,7 @@ public class slot : MonoBehaviour {
 		prepara();
 		SYLADOR.GameKeys.Seti(id, 0);
 		if (SYLADOR.GameKeys.Value("carrier") == id) SYLADOR.GameKeys.Set("carrier", string.Empty);
-		if (isDrag || sC.currentSlot == this) {
-			sC.inDragging = false;
-			sC.isGuiDrag = false;
-			sC.iconaOff = Vector3.zero;
-			sC.iconaPivotOff = Vector3.zero;
-		}
+		if (isDrag || sC.currentSlot == this) liberaDrag();
 		if (sC.currentSlot == this) sC.currentSlot = null;
 		if (zoomed) gC.gControl.otherSlotDezoom(null);
 		isDrag = false;
@@ -140,12 +135,7 @@ public class slot : MonoBehaviour {
 		isCombDrop = false;
 		CancelInvoke("fineDrag");
 		if (hilighted) hilight(false);
-		if (eraDrag) {
-			sC.inDragging = false;
-			sC.isGuiDrag = false;
-			sC.iconaOff = Vector3.zero;
-			sC.iconaPivotOff = Vector3.zero;
-		}
+		if (eraDrag) liberaDrag();
 		if (SYLADOR.GameKeys.Value("carrier") == id) SYLADOR.GameKeys.Set("carrier", string.Empty);
 		StopAllCoroutines();
 		if (delay > 0f && icona != null && gameObject.activeInHierarchy) {
@@ -256,6 +246,14 @@ public class slot : MonoBehaviour {
 		Vector3 w = sC.cameraMain.ScreenToWorldPoint(s) + sC.iconaOff + sC.screenController.toccoOff;
 		s = sC.cameraMain.WorldToScreenPoint(w);
 		piazza(daSchermo(s));
+	}
+
+	// sC back to no drag: its flags and the icon offsets cleared.
+	static void liberaDrag() {
+		sC.inDragging = false;
+		sC.isGuiDrag = false;
+		sC.iconaOff = Vector3.zero;
+		sC.iconaPivotOff = Vector3.zero;
 	}
 
 	// Top-left corner of a control in GUI pixels (screen top-left, y down): RelativePosition summed up the parents.
