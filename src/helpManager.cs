@@ -71,10 +71,8 @@ public class HelpManager : MonoBehaviour {
     }
 
     public static cmlData GetHintAsCML() {
-        FindCurrentHint();
-        s_hCurrentHint = s_hCurrentHints.FirstOrDefault();
-        // Uses id as an index into Elements; s_hCurrentHint is the hint just found.
-        return s_lHints.Elements[s_hCurrentHint.id];
+        // Uses id as an index into Elements; the hint is the one GetHint finds.
+        return s_lHints.Elements[GetHint().id];
     }
 	
     private static void FindCurrentHint(bool silente = false) {
